@@ -11,8 +11,6 @@ namespace ODBCSaver
 	using MySql.Data.MySqlClient;
 	using MySql.Data.Types;
 	
-	public delegate void DataSaverDefineEventHandler(object sender, DataSaverEventArgs e);
-	
 	/// <summary>
 	/// A <see cref="DataSaver">DataSaver</see> helps you to read/write an object to a table/row of a database.
 	/// <p>

@@ -7,7 +7,6 @@ using System.Security.Cryptography;
 using System.Runtime.InteropServices;    //Marshal class
 using System.Globalization;  //Culture
 using System.Security.Principal;
-using EPocalipse.IFilter;
 
 namespace Phrases
 {
