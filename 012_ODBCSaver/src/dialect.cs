@@ -20,7 +20,8 @@ namespace ODBCSaver
         {
             MSSQL,
             MYSQL,
-            MSACCESS
+            MSACCESS,
+            OleDb
         }
         private sqlProvider pr;
         private ISQLProvider d;
