@@ -117,6 +117,26 @@ namespace LNFLATBROWSERLib
     [ComImport, TypeLibType((short)34), Guid("1EA41CB9-3E8D-43C4-961F-637F83B8D72B"), ClassInterface((short)0), ComSourceInterfaces("LNFLATBROWSERLib._DLNFlatBrowserEvents\0\0")]
     public class LNFlatBrowserClass : _DLNFlatBrowser, LNFlatBrowser, _DLNFlatBrowserEvents_Event
     {
+        [DispId(1)]
+        public virtual extern string defaultLocation { [MethodImpl(MethodImplOptions.InternalCall)] [return: MarshalAs(UnmanagedType.BStr)] get; [MethodImpl(MethodImplOptions.InternalCall)] [param: MarshalAs(UnmanagedType.BStr)] set; }
+
+        [DispId(2)]
+        public virtual extern int flags { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+
+        [DispId(3)]
+        public virtual extern bool menu { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+
+        [DispId(4)]
+        public virtual extern int Ambient { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+
+        public virtual extern event _DLNFlatBrowserEvents_OnStatusTextChangeEventHandler OnStatusTextChange;
+        public virtual extern event _DLNFlatBrowserEvents_OnBeforeNavigate2EventHandler OnBeforeNavigate2;
+        public virtual extern event _DLNFlatBrowserEvents_NewWindow2EventHandler NewWindow2;
+        public virtual extern event _DLNFlatBrowserEvents_NavigateComplete2EventHandler NavigateComplete2;
+        public virtual extern event _DLNFlatBrowserEvents_DocumentCompleteEventHandler DocumentComplete;
+        public virtual extern event _DLNFlatBrowserEvents_OnProgressEventHandler OnProgress;
+        public virtual extern event _DLNFlatBrowserEvents_FileDownloadEventHandler FileDownload;
+
         /// <summary>
         /// This DispId must match GetBrowser on _DLNFlatBrowser, because calls are bound by DispId.
         /// </summary>
@@ -137,6 +157,18 @@ namespace LNFLATBROWSERLib
     [ComImport, Guid("78076B6D-985A-45F4-8077-A201557DE218"), TypeLibType((short)4112), InterfaceType((short)2)]
     public interface _DLNFlatBrowser
     {
+        [DispId(1)]
+        string defaultLocation { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
+
+        [DispId(2)]
+        int flags { get; set; }
+
+        [DispId(3)]
+        bool menu { get; set; }
+
+        [DispId(4)]
+        int Ambient { get; set; }
+
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
         [DispId(5)]
         [return: MarshalAs(UnmanagedType.IDispatch)]
@@ -185,6 +217,30 @@ namespace LNFLATBROWSERLib
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
         [DispId(7)]
         void FileDownload(ref bool Cancel);
+    }
+
+    /// <summary>
+    /// The coclass interface. No CoClass attribute, so nothing can create the COM object (which needs
+    /// the maker's control) with new.
+    /// </summary>
+    [ComImport, Guid("78076B6D-985A-45F4-8077-A201557DE218")]
+    public interface LNFlatBrowser : _DLNFlatBrowser, _DLNFlatBrowserEvents_Event
+    {
+    }
+
+    /// <summary>
+    /// The events of _DLNFlatBrowserEvents as .NET events.
+    /// </summary>
+    [ComVisible(false), TypeLibType((short)16)]
+    public interface _DLNFlatBrowserEvents_Event
+    {
+        event _DLNFlatBrowserEvents_OnStatusTextChangeEventHandler OnStatusTextChange;
+        event _DLNFlatBrowserEvents_OnBeforeNavigate2EventHandler OnBeforeNavigate2;
+        event _DLNFlatBrowserEvents_NewWindow2EventHandler NewWindow2;
+        event _DLNFlatBrowserEvents_NavigateComplete2EventHandler NavigateComplete2;
+        event _DLNFlatBrowserEvents_DocumentCompleteEventHandler DocumentComplete;
+        event _DLNFlatBrowserEvents_OnProgressEventHandler OnProgress;
+        event _DLNFlatBrowserEvents_FileDownloadEventHandler FileDownload;
     }
 
     /// <summary>

@@ -64,6 +64,29 @@ namespace VERSIONVERIFIERLib
         [System.Runtime.CompilerServices.MethodImplAttribute((System.Runtime.CompilerServices.MethodImplOptions.InternalCall | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig))]
         [System.Runtime.InteropServices.DispIdAttribute(2)]
         public virtual extern void CheckUpdates([System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] string LocalXMLPath);
+        
+        public virtual extern event _DVersionVerifierEvents_OnNewVersionEventHandler OnNewVersion;
+    }
+    
+    /// <summary>
+    /// VersionVerifier: the coclass interface. No CoClass attribute, so nothing can create the COM
+    /// object (which needs the maker's control) with new.
+    /// </summary>
+    [System.Runtime.InteropServices.ComImportAttribute()]
+    [System.Runtime.InteropServices.GuidAttribute("9D0D3DDA-99EE-4EF2-B184-528E10160780")]
+    public interface VersionVerifier : _DVersionVerifier, _DVersionVerifierEvents_Event
+    {
+    }
+    
+    /// <summary>
+    /// _DVersionVerifierEvents_Event: the events of _DVersionVerifierEvents as .NET events.
+    /// </summary>
+    [System.Runtime.InteropServices.ComVisible(false)]
+    [System.Runtime.InteropServices.ComEventInterfaceAttribute(typeof(_DVersionVerifierEvents), typeof(_DVersionVerifierEvents_EventProvider))]
+    [System.Runtime.InteropServices.TypeLibTypeAttribute(System.Runtime.InteropServices.TypeLibTypeFlags.FHidden)]
+    public interface _DVersionVerifierEvents_Event
+    {
+        event _DVersionVerifierEvents_OnNewVersionEventHandler OnNewVersion;
     }
     
     /// <summary>

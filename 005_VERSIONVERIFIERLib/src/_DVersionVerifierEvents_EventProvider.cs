@@ -80,6 +80,9 @@ namespace VERSIONVERIFIERLib {
             }
         }
         
+        // The interface's event, carried by the add_/remove_ pair above.
+        event _DVersionVerifierEvents_OnNewVersionEventHandler _DVersionVerifierEvents_Event.OnNewVersion { add { add_OnNewVersion(value); } remove { remove_OnNewVersion(value); } }
+
         /// <summary>
         /// Throws InvalidCastException if container is not an IConnectionPointContainer.
         /// </summary>
@@ -88,7 +91,6 @@ namespace VERSIONVERIFIERLib {
         }
          
         public void Dispose() {
-            this.Finalize();
             System.GC.SuppressFinalize(this);
         }
     }

@@ -496,6 +496,17 @@ namespace LLUPDATECTRLLib {
             }
         }
         
+        // The interface's events, each carried by the add_/remove_ pair above.
+        event _DLLUpdateCTRLEvents_OnBeginFileEventHandler _DLLUpdateCTRLEvents_Event.OnBeginFile { add { add_OnBeginFile(value); } remove { remove_OnBeginFile(value); } }
+        event _DLLUpdateCTRLEvents_OnAllCompletedEventHandler _DLLUpdateCTRLEvents_Event.OnAllCompleted { add { add_OnAllCompleted(value); } remove { remove_OnAllCompleted(value); } }
+        event _DLLUpdateCTRLEvents_OnEndFileEventHandler _DLLUpdateCTRLEvents_Event.OnEndFile { add { add_OnEndFile(value); } remove { remove_OnEndFile(value); } }
+        event _DLLUpdateCTRLEvents_OnProgressEventHandler _DLLUpdateCTRLEvents_Event.OnProgress { add { add_OnProgress(value); } remove { remove_OnProgress(value); } }
+        event _DLLUpdateCTRLEvents_OnURLVerifiedEventHandler _DLLUpdateCTRLEvents_Event.OnURLVerified { add { add_OnURLVerified(value); } remove { remove_OnURLVerified(value); } }
+        event _DLLUpdateCTRLEvents_URLVerifyCompletedEventHandler _DLLUpdateCTRLEvents_Event.URLVerifyCompleted { add { add_URLVerifyCompleted(value); } remove { remove_URLVerifyCompleted(value); } }
+        event _DLLUpdateCTRLEvents_OnBeforeOpenEventHandler _DLLUpdateCTRLEvents_Event.OnBeforeOpen { add { add_OnBeforeOpen(value); } remove { remove_OnBeforeOpen(value); } }
+        event _DLLUpdateCTRLEvents_OnDomainPageEventHandler _DLLUpdateCTRLEvents_Event.OnDomainPage { add { add_OnDomainPage(value); } remove { remove_OnDomainPage(value); } }
+        event _DLLUpdateCTRLEvents_OnNewDomainEventHandler _DLLUpdateCTRLEvents_Event.OnNewDomain { add { add_OnNewDomain(value); } remove { remove_OnNewDomain(value); } }
+        
         /// <summary>
         /// The container is only cast here; no connection point is looked up until the first
         /// handler is added. An object that does not implement IConnectionPointContainer fails this
@@ -509,10 +520,6 @@ namespace LLUPDATECTRLLib {
         /// Releases resources associated with the object. 
         /// </summary>
         public void Dispose() {
-            // Runs Finalize now instead of leaving it to the finalizer thread.
-            Finalize();
-            // Finalize has already run, so the runtime is told not to run it again for this
-            // object.
             System.GC.SuppressFinalize(this);
         }
     }

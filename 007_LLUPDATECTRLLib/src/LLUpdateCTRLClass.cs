@@ -11,6 +11,25 @@ namespace LLUPDATECTRLLib {
     /// </summary>
     [ComImport, Guid("F5E8A5BD-2AEA-4A17-90BB-20D8FA3A359A"), TypeLibType(TypeLibTypeFlags.FCanCreate | TypeLibTypeFlags.FControl), ClassInterface(ClassInterfaceType.None), ComSourceInterfaces("LLUPDATECTRLLib._DLLUpdateCTRLEvents\0\0")]
     public class LLUpdateCTRLClass : _DLLUpdateCTRL, LLUpdateCTRL, _DLLUpdateCTRLEvents_Event {
+        [DispId(1)]
+        public virtual extern int NumberDownloadEngines { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+
+        [DispId(2)]
+        public virtual extern int TimeOut { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+
+        [DispId(3)]
+        public virtual extern object MetaTags { [MethodImpl(MethodImplOptions.InternalCall)] [return: MarshalAs(UnmanagedType.Struct)] get; [MethodImpl(MethodImplOptions.InternalCall)] [param: MarshalAs(UnmanagedType.Struct)] set; }
+
+        public virtual extern event _DLLUpdateCTRLEvents_OnBeginFileEventHandler OnBeginFile;
+        public virtual extern event _DLLUpdateCTRLEvents_OnAllCompletedEventHandler OnAllCompleted;
+        public virtual extern event _DLLUpdateCTRLEvents_OnEndFileEventHandler OnEndFile;
+        public virtual extern event _DLLUpdateCTRLEvents_OnProgressEventHandler OnProgress;
+        public virtual extern event _DLLUpdateCTRLEvents_OnURLVerifiedEventHandler OnURLVerified;
+        public virtual extern event _DLLUpdateCTRLEvents_URLVerifyCompletedEventHandler URLVerifyCompleted;
+        public virtual extern event _DLLUpdateCTRLEvents_OnBeforeOpenEventHandler OnBeforeOpen;
+        public virtual extern event _DLLUpdateCTRLEvents_OnDomainPageEventHandler OnDomainPage;
+        public virtual extern event _DLLUpdateCTRLEvents_OnNewDomainEventHandler OnNewDomain;
+
         /// <summary>
         /// Method bodies come from the COM object. Each DispId must match the control's own
         /// dispatch id, or calls reach the wrong member. UnmanagedType.Struct passes object as a

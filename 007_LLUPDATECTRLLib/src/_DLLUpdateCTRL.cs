@@ -13,6 +13,15 @@ using System.Runtime.InteropServices;
 [TypeLibType(TypeLibTypeFlags.FHidden | TypeLibTypeFlags.FDispatchable)]
 public interface _DLLUpdateCTRL
 {
+	[DispId(1)]
+	int NumberDownloadEngines { get; set; }
+
+	[DispId(2)]
+	int TimeOut { get; set; }
+
+	[DispId(3)]
+	object MetaTags { [return: MarshalAs(UnmanagedType.Struct)] get; [param: MarshalAs(UnmanagedType.Struct)] set; }
+
 	/// <summary>
 	/// Struct marshals object parameters and results as VARIANT, so any value a VARIANT can hold
 	/// may be passed or returned.
@@ -71,4 +80,14 @@ public interface _DLLUpdateCTRL
 	[DispId(15)]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
 	int DownloadAndParse([MarshalAs(UnmanagedType.BStr)] string URL);
+}
+
+/// <summary>
+/// The coclass interface: the control's dispinterface together with its events. No CoClass attribute,
+/// so nothing can create the COM object (which needs the maker's control) with new.
+/// </summary>
+[ComImport]
+[Guid("5ea617fc-9ac2-4f59-97dc-b003468742cf")]
+public interface LLUpdateCTRL : _DLLUpdateCTRL, _DLLUpdateCTRLEvents_Event
+{
 }

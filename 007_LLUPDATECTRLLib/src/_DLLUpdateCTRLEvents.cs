@@ -55,6 +55,26 @@ public interface _DLLUpdateCTRLEvents
 }
 
 /// <summary>
+/// The events of _DLLUpdateCTRLEvents as .NET events; the event provider advises a sink helper for
+/// each handler added.
+/// </summary>
+[ComVisible(false)]
+[ComEventInterface(typeof(_DLLUpdateCTRLEvents), typeof(_DLLUpdateCTRLEvents_EventProvider))]
+[TypeLibType(TypeLibTypeFlags.FHidden)]
+public interface _DLLUpdateCTRLEvents_Event
+{
+	event _DLLUpdateCTRLEvents_OnBeginFileEventHandler OnBeginFile;
+	event _DLLUpdateCTRLEvents_OnAllCompletedEventHandler OnAllCompleted;
+	event _DLLUpdateCTRLEvents_OnEndFileEventHandler OnEndFile;
+	event _DLLUpdateCTRLEvents_OnProgressEventHandler OnProgress;
+	event _DLLUpdateCTRLEvents_OnURLVerifiedEventHandler OnURLVerified;
+	event _DLLUpdateCTRLEvents_URLVerifyCompletedEventHandler URLVerifyCompleted;
+	event _DLLUpdateCTRLEvents_OnBeforeOpenEventHandler OnBeforeOpen;
+	event _DLLUpdateCTRLEvents_OnDomainPageEventHandler OnDomainPage;
+	event _DLLUpdateCTRLEvents_OnNewDomainEventHandler OnNewDomain;
+}
+
+/// <summary>
 /// The delegates below mirror the event methods parameter for parameter. Types and MarshalAs
 /// settings must stay identical so handlers receive arguments marshalled as the event interface
 /// declares. ComVisible(false) keeps the delegates out of COM exports.
