@@ -171,7 +171,7 @@ namespace CaldaVio
 
 		private void urlDownloader_simpleDownloaderEventHandler(object sender, SimpleDownloaderArguments e)
 		{
-			if(e.result != ResultCode.NoKey)
+			if(e.result != ResultCode.KeyNotExist)
 				this.rg.RegistrationSent();
 		}
 	}
