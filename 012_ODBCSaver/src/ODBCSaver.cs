@@ -948,7 +948,7 @@ namespace ODBCSaver
 			DType td = new DType( toObject.GetType() );
 			Table t = new Table( con, typeof( SystemReferenceTable ) );
 			t.SQL += "where fromID =" + ID + " AND attribute='" + attribute
-				+ "' AND fromTable='" + Dialect.WrapName( this.table ) + "' AND ToTable='" + td.GetTableName() 
+				+ "' AND fromTable='" + Dialect.WrapName( this.table ) + "' AND ToTable='" + Dialect.WrapName( td.GetTableName() )
 				+ "' and ToID=" + toObject.ID;
 			return t.GetFirst()!=null;
 		}

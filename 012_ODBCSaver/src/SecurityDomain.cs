@@ -75,6 +75,7 @@ namespace ODBCSaver
             if (sr == null)
                 sr = new SecurityRecord(con);
             sr.Domain = this;
+            sr.SuperAdmin = admin;
             sr.everyOne = everyone;
             sr.Mask = mask;
             sr.OwnerMask = ownerMask;
@@ -201,11 +202,10 @@ namespace ODBCSaver
         /// <returns></returns>
         public SecurityRecord GetEveryOneRecord()
         {
-            string mtq = "select * from SystemReferenceTable,SecurityRecord.everyOne where SecurityRecord.ID=SystemReferenceTable.fromID and ";
-            mtq +=" SystemReferenceTable.fromTable='SecurityRecord' and SystemReferenceTable.ToID="+ID+" and SystemReferenceTable.toTable='SecurityDomain' where SystemReferenceTable.everyOne='True'";
-            Table tb = new Table(con, typeof(SystemReferenceTable));
-            tb.SQL = mtq;
-            return (SecurityRecord)tb.GetFirst();
+            foreach (SecurityRecord sr in SecurityRecords)
+                if (sr.everyOne)
+                    return sr;
+            return null;
         }
         /// <summary>
         /// A static method that retrives the current user records.
@@ -364,6 +364,7 @@ namespace ODBCSaver
             if (sr == null)
                 sr = new SecurityRecord(con);
             sr.Domain = this;
+            sr.SuperAdmin = admin;
             sr.everyOne = everyone;
             sr.Mask = mask;
             sr.OwnerMask = ownerMask;

@@ -358,6 +358,8 @@ namespace ODBCSaver
             dbTypes.Add(tm);
             tm = typeof(SecurityGroup);
             dbTypes.Add(tm);
+            tm = typeof(SecurityUser);
+            dbTypes.Add(tm);
 
             foreach(System.Type t in dbTypes)
             {
