@@ -6,14 +6,14 @@ using Xunit;
 namespace Tests
 {
     // A DataSaver class as a program declares one: each property is a column; Secret is encrypted.
-    public class Customer : DataSaver
+    public class SaverCustomer : DataSaver
     {
-        public Customer(Connection conn) : base(conn, typeof(Customer)) { }
-        public Customer(Connection conn, string id) : base(conn, typeof(Customer), id) { }
+        public SaverCustomer(Connection conn) : base(conn, typeof(SaverCustomer)) { }
+        public SaverCustomer(Connection conn, string id) : base(conn, typeof(SaverCustomer), id) { }
         public string Name { get { return (string)GetProperty("Name"); } set { SetProperty("Name", value); } }
         public int Age { get { return (int)GetProperty("Age"); } set { SetProperty("Age", value); } }
         public string Secret { get { return (string)GetProperty("Secret"); } set { SetProperty("Secret", value); } }
-        public Customer Partner { get { return (Customer)GetProperty("Partner"); } set { SetProperty("Partner", value); } }
+        public SaverCustomer Partner { get { return (SaverCustomer)GetProperty("Partner"); } set { SetProperty("Partner", value); } }
         public override bool isEncrypt(string name) { return name == "Secret"; }
     }
 
@@ -27,14 +27,14 @@ namespace Tests
         {
             mc.Open();
             con = new Connection(mc);
-            Tables.BuildTables(con, new Type[] { typeof(Customer) }, false);
+            Tables.BuildTables(con, new Type[] { typeof(SaverCustomer) }, false);
         }
 
         public void Dispose() { mc.Close(); }
 
-        Customer NewCustomer(string name)
+        SaverCustomer NewCustomer(string name)
         {
-            Customer c = new Customer(con);
+            SaverCustomer c = new SaverCustomer(con);
             c.Name = name;
             c.SaveProperties();
             return c;
@@ -44,39 +44,39 @@ namespace Tests
         public void BuildTablesCreatesTheClassAndSystemTables()
         {
             var tables = Tables.ListTables(con);
-            foreach (string t in new[] { "customer", "systemreferencetable", "securitydomain", "securitygroup", "securityrecord", "securityuser", "systemlogger" })
+            foreach (string t in new[] { "savercustomer", "systemreferencetable", "securitydomain", "securitygroup", "securityrecord", "securityuser", "systemlogger" })
                 Assert.True(tables.ContainsKey(t), t);
-            Assert.True(DataSaver.ListColumns(con, "Customer").ContainsKey("Partner"));
+            Assert.True(DataSaver.ListColumns(con, "SaverCustomer").ContainsKey("Partner"));
         }
 
         [Fact]
         public void SaveLoadAndUpdateKeepQuotesAndBackslashes()
         {
-            Customer c = NewCustomer(@"O'Neil \ C:\temp");
+            SaverCustomer c = NewCustomer(@"O'Neil \ C:\temp");
             c.Age = 42;
             c.SaveProperties();
-            Customer loaded = new Customer(con, c.ID);
+            SaverCustomer loaded = new SaverCustomer(con, c.ID);
             Assert.Equal(@"O'Neil \ C:\temp", loaded.Name);
             Assert.Equal(42, loaded.Age);
             loaded.Name = "it's \\n";
             loaded.SaveProperties();
-            Assert.Equal("it's \\n", new Customer(con, c.ID).Name);
+            Assert.Equal("it's \\n", new SaverCustomer(con, c.ID).Name);
         }
 
         [Fact]
         public void ReferencesBetweenObjects()
         {
-            Customer a = NewCustomer("a"), b = NewCustomer("b"), c = NewCustomer("c");
+            SaverCustomer a = NewCustomer("a"), b = NewCustomer("b"), c = NewCustomer("c");
             c.Partner = a;
             c.SaveProperties();
             c.Partner = b;
             c.SaveProperties();
-            Assert.Equal("b", new Customer(con, c.ID).Partner.Name);
+            Assert.Equal("b", new SaverCustomer(con, c.ID).Partner.Name);
             Assert.Equal(1, c.ReferencesFromMe().Count);
             c.SetReference(a, "friends");
             Assert.True(c.ExistsReference(a, "friends"));
             Assert.False(c.ExistsReference(b, "friends"));
-            Assert.Equal(c.ID, ((Customer)a.ReferencesToMe(typeof(Customer), "friends").GetFirst()).ID);
+            Assert.Equal(c.ID, ((SaverCustomer)a.ReferencesToMe(typeof(SaverCustomer), "friends").GetFirst()).ID);
         }
 
         [Fact]
@@ -114,24 +114,24 @@ namespace Tests
         [Fact]
         public void EncryptedPropertyRoundTrip()
         {
-            Customer c = new Customer(con);
+            SaverCustomer c = new SaverCustomer(con);
             c.Secret = "my secret";
             c.SaveProperties();
-            var raw = new MySqlCommand("SELECT Secret FROM Customer WHERE ID=@id", mc);
+            var raw = new MySqlCommand("SELECT Secret FROM SaverCustomer WHERE ID=@id", mc);
             raw.Parameters.AddWithValue("@id", c.ID);
             Assert.NotEqual("my secret", (string)raw.ExecuteScalar());
-            Assert.Equal("my secret", new Customer(con, c.ID).Secret);
+            Assert.Equal("my secret", new SaverCustomer(con, c.ID).Secret);
         }
 
         [Fact]
         public void TableCursorEnumeratesCountsAndDeletes()
         {
-            Customer a = NewCustomer("a"), b = NewCustomer("b");
-            Table t = new Table(con, typeof(Customer));
+            SaverCustomer a = NewCustomer("a"), b = NewCustomer("b");
+            Table t = new Table(con, typeof(SaverCustomer));
             Assert.Equal(2, t.Count);
             Assert.Equal(a.ID, t.GetFirst().ID);
             string names = "";
-            foreach (Customer c in t)
+            foreach (SaverCustomer c in t)
                 names += c.Name;
             Assert.Equal("ab", names);
             // An object another one refers to is not deleted.
@@ -139,7 +139,7 @@ namespace Tests
             b.SaveProperties();
             Assert.Throws<Exception>(() => t.DeleteObject(a));
             t.DeleteObject(b);
-            Assert.Equal(1, new Table(con, typeof(Customer)).Count);
+            Assert.Equal(1, new Table(con, typeof(SaverCustomer)).Count);
             Assert.Equal(0, new Table(con, typeof(SystemReferenceTable)).Count);
         }
     }
