@@ -69,7 +69,7 @@ namespace DatabaseFileExtension
             textBox1.Name = "textBox1";
             textBox1.Size = new System.Drawing.Size(358, 20);
             textBox1.TabIndex = 1;
-            textBox1.Text = "Provider='Microsoft.Jet.OLEDB.4.0';Data Source='Sample.mdb';";
+            textBox1.Text = "Driver=SQLite3;Database=Sample.db;NoCreat=1;";
             // 
             // button1
             // 

@@ -1,5 +1,5 @@
 using System;
-using System.Data.OleDb;
+using System.Data.Odbc;
 using System.IO;
 using System.Windows.Forms;
 
@@ -12,14 +12,14 @@ namespace DatabaseFileExtension
             InitializeComponent();
 
             string path = Path.GetDirectoryName(Application.ExecutablePath);
-            // Uses Sample.mdb beside the executable rather than the designer's relative path, so
+            // Uses Sample.db beside the executable rather than the designer's relative path, so
             // the working directory does not matter.
-            textBox1.Text = "Provider='Microsoft.Jet.OLEDB.4.0';Data Source='" + path + "\\Sample.mdb';";
+            textBox1.Text = "Driver=SQLite3;Database=" + path + "/Sample.db;NoCreat=1;";
         }
 
         private void button1_Click(object sender, EventArgs e)
         {
-            OleDbConnection con = new OleDbConnection();
+            OdbcConnection con = new OdbcConnection();
             try
             {
                 con.ConnectionString = textBox1.Text;
@@ -55,7 +55,7 @@ namespace DatabaseFileExtension
             }
 
 
-            OleDbConnection con = new OleDbConnection();
+            OdbcConnection con = new OdbcConnection();
             try
             {
                 con.ConnectionString = textBox1.Text; //connection string
@@ -67,11 +67,11 @@ namespace DatabaseFileExtension
                 return;
             }
 
-            OleDbCommand cmd = con.CreateCommand();
+            OdbcCommand cmd = con.CreateCommand();
             cmd.CommandText = textBox2.Text; //SQL
             try
             {
-                OleDbDataReader rs = cmd.ExecuteReader();
+                OdbcDataReader rs = cmd.ExecuteReader();
                 int i = 1;
                 if (rs.HasRows)
                 {
