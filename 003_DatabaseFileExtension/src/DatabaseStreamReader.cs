@@ -1,4 +1,3 @@
-using System;
 using System.Data.Odbc;
 using System.IO;
 using System.Text;
