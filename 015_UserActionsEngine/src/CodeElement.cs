@@ -287,11 +287,9 @@ namespace UserActionsEngine
 			{
 				onMouseDown = value;
 				
-				// This writes the child's field and skips its setter, so onmousedown reaches
-				// direct children only and not grandchildren.
 				if(onMouseDown.ContainsEvent && childs != null)
 					foreach(ElementItem el in childs)
-						el.onMouseDown = value;
+						el.OnMouseDown = value;
 			}
 		}
 		#endregion
@@ -304,11 +302,9 @@ namespace UserActionsEngine
 			{
 				onMouseUp = value;
 				
-				// As with mouse down, the field is written directly, so propagation stops one
-				// level below.
 				if(onMouseUp.ContainsEvent && childs != null)
 					foreach(ElementItem el in childs)
-						el.onMouseUp = value;
+						el.OnMouseUp = value;
 			}
 		}
 		#endregion

@@ -9,7 +9,6 @@ namespace UserActionsEngine
     /// </summary>
     public delegate bool onClick(IHTMLEventObj arg);
     public delegate bool onKeyPressed(IHTMLEventObj arg);
-    public delegate bool onMouse();
     /// <summary>
     /// Event sink for the MSHTML document. A bool member returning true lets the browser go on with
     /// the event, and false cancels it. Events the engine does not act on are left empty or simply

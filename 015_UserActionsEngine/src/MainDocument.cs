@@ -121,8 +121,6 @@ namespace UserActionsEngine
         {}
     }
 
-    public delegate bool onClick(mshtml.IHTMLEventObj arg);
-    public delegate bool onKeyPressed(mshtml.IHTMLEventObj arg);
     public delegate void onMouse(mshtml.IHTMLEventObj arg);
 
     [System.Runtime.InteropServices.InterfaceTypeAttribute(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
