@@ -237,7 +237,7 @@ namespace SHDocVw
                         foreach (string pair in v.Split(';'))
                         {
                             int eq = pair.IndexOf('=');
-                            if (eq > 0) try { Cookies.Add(u, new Cookie(pair.Substring(0, eq).Trim(), pair.Substring(eq + 1).Trim())); } catch (CookieException) { }
+                            if (eq > 0) try { Cookies.Add(u, new Cookie(pair.Substring(0, eq).Trim(), pair.Substring(eq + 1).Trim(), "/")); } catch (CookieException) { }
                         }
                     else try { req.Headers[n] = v; } catch (ArgumentException) { }
                 }

@@ -290,7 +290,17 @@ namespace mshtml
             {
                 StringBuilder sb = new StringBuilder();
                 Text(node, sb);
-                return Regex.Replace(sb.ToString(), @" *\r\n *", "\r\n").Trim(' ');
+                return Regex.Replace(sb.ToString(), @" *\r\n *", "\r\n").Trim();
+            }
+        }
+        /// <summary>The text directly inside the element (not in its child elements), as a page view shows it.</summary>
+        internal string OwnText
+        {
+            get
+            {
+                StringBuilder sb = new StringBuilder();
+                foreach (HtmlNode n in node.ChildNodes) if (n.NodeType == HtmlNodeType.Text) sb.Append(n.InnerText);
+                return Regex.Replace(HtmlEntity.DeEntitize(sb.ToString()), @"\s+", " ").Trim();
             }
         }
         static readonly Regex blocks = new Regex("^(p|div|tr|li|ul|ol|table|h[1-6]|form|dl|dt|dd|pre|blockquote|address|center|hr)$");
@@ -641,6 +651,19 @@ namespace mshtml
             e.doc = this;
             wrappers[n] = e;
             return e;
+        }
+
+        /// <summary>The window a frame or iframe element shows: the frames' browsers are in document order.</summary>
+        internal IHTMLWindow2 FrameWindow(IHTMLElement frame)
+        {
+            int i = 0;
+            foreach (HtmlNode n in html.DocumentNode.Descendants())
+                if (n.Name == "frame" || n.Name == "iframe")
+                {
+                    if (Wrap(n) == frame) return i < frameBrowsers.Count ? frameBrowsers[i].window : null;
+                    i++;
+                }
+            return null;
         }
 
         HTMLGenericElementClass Root { get { return Wrap(html.DocumentNode.SelectSingleNode("./html")); } }
