@@ -107,7 +107,7 @@ namespace SHDocVw
             if (history.Count < 2) return;
             history.RemoveAt(history.Count - 1);
             object[] h = history[history.Count - 1];
-            Load((string)h[0], (byte[])h[1], (string)h[2], null, false);
+            Load((string)h[0], (byte[])h[1], (string)h[2], null, null, false);
         }
 
         internal void ShowElement(mshtml.IHTMLElement e)
@@ -123,7 +123,7 @@ namespace SHDocVw
             if (t == "_top") b = Top;
             else if (t == "_parent") b = parent ?? this;
             else if (t.Length > 0 && t != "_self" && t != "_blank") b = Top.Find(target) ?? this;
-            b.Load(url, post, headers, referrer, true);
+            b.Load(url, post, headers, target, referrer, true);
         }
 
         WebBrowserClass Find(string name)
@@ -139,14 +139,15 @@ namespace SHDocVw
             return null;
         }
 
-        void Load(string url, byte[] post, string headers, string referrer, bool remember)
+        void Load(string url, byte[] post, string headers, string target, string referrer, bool remember)
         {
             // A navigation started from an event handler replaces this one: this one then stops.
             int mine = ++navigation;
             WebBrowserClass top = Top;
-            object oUrl = url, flags = 0, frame = parent == null ? null : window.name, oPost = post, oHeaders = headers;
+            object oUrl = url, flags = 0, frame = target, oPost = post, oHeaders = headers;
             bool cancel = false;
             if (top.BeforeNavigate2 != null) top.BeforeNavigate2(this, ref oUrl, ref flags, ref frame, ref oPost, ref oHeaders, ref cancel);
+            if (cancel && mine == navigation) navigation--;
             if (cancel || mine != navigation) return;
 
             busy = true;
@@ -173,7 +174,7 @@ namespace SHDocVw
             for (int i = 0; i < frames.Count; i++)
             {
                 string src = HtmlEntity.DeEntitize(frames[i].GetAttributeValue("src", string.Empty)).Trim();
-                doc.frameBrowsers[i].Load(src.Length > 0 ? doc.Resolve(src) : "about:blank", null, null, final, false);
+                doc.frameBrowsers[i].Load(src.Length > 0 ? doc.Resolve(src) : "about:blank", null, null, null, final, false);
                 if (mine != navigation) return;
             }
 

@@ -628,7 +628,15 @@ namespace mshtml
         internal HTMLGenericElementClass Wrap(HtmlNode n)
         {
             HTMLGenericElementClass e;
-            if (wrappers.TryGetValue(n, out e)) return e;
+            lock (wrappers)
+            {
+                if (!wrappers.TryGetValue(n, out e)) wrappers[n] = e = NewElement(n);
+                return e;
+            }
+        }
+        HTMLGenericElementClass NewElement(HtmlNode n)
+        {
+            HTMLGenericElementClass e;
             switch (n.Name)
             {
                 case "a": e = new HTMLAnchorElementClass(); break;
@@ -649,7 +657,6 @@ namespace mshtml
             }
             e.node = n;
             e.doc = this;
-            wrappers[n] = e;
             return e;
         }
 
