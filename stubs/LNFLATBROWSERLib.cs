@@ -30,14 +30,8 @@ namespace LNFLATBROWSERLib
         public object GetBrowser()
         {
             if (browser == null)
-                browser = NewBrowser();
+                browser = new SHDocVw.WebBrowserClass();
             return browser;
-        }
-
-        private static object NewBrowser()
-        {
-            // TODO issue5: return new SHDocVw.WebBrowserClass(); once stubs/SHDocVw.cs is merged.
-            return null;
         }
 
         public void SetTemplate(string name)
