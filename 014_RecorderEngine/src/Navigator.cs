@@ -27,7 +27,7 @@ namespace RecorderEngine
 		public event OnLogging Logging;
 		public event OnAfterParseDocument ParsedDocument;
 		WebBrowserClass webBrowser;
-		private Thread playerThr;
+		public Thread playerThr;
 		private DWebBrowserEvents2_BeforeNavigate2EventHandler BeforeNavigate2E;
 		private DWebBrowserEvents2_DocumentCompleteEventHandler DocumentCompleteE;
 		private DWebBrowserEvents2_NavigateComplete2EventHandler NavigateCompleteE;
@@ -53,6 +53,27 @@ namespace RecorderEngine
 		public SortedList CookPostHidden;
 		bool performUserAction;
 		object syncparsing;
+		public Navigator(WebBrowserClass webBrowser)
+		{
+			this.webBrowser = webBrowser;
+			navigations = new ArrayList();
+			qnavigations = Queue.Synchronized(new Queue());
+			navParams = new ArrayList();
+			navs = new ArrayList();
+			documentElems = ArrayList.Synchronized(new ArrayList());
+			syncMDoc = new object();
+			syncparsing = new object();
+			go_next = new AutoResetEvent(false);
+			CookPostHidden = new SortedList();
+			// Attached by player() for the time of a playback.
+			BeforeNavigate2E = new DWebBrowserEvents2_BeforeNavigate2EventHandler(OnBeforeNavigate2);
+			DocumentCompleteE = new DWebBrowserEvents2_DocumentCompleteEventHandler(OnDocumentComplete);
+			NavigateCompleteE = new DWebBrowserEvents2_NavigateComplete2EventHandler(OnNavigate2Complete);
+			// The logging handlers stay attached; they log only while playing with EnableLogging.
+			webBrowser.BeforeNavigate2 += new DWebBrowserEvents2_BeforeNavigate2EventHandler(webBrowser_BeforeNavigate2);
+			webBrowser.NavigateComplete2 += new DWebBrowserEvents2_NavigateComplete2EventHandler(webBrowser_NavigateComplete2);
+			webBrowser.DocumentComplete += new DWebBrowserEvents2_DocumentCompleteEventHandler(webBrowser_DocumentComplete);
+		}
 		public bool InPlay
 		{
 			get{ return inPlay; }
@@ -461,7 +482,7 @@ namespace RecorderEngine
 					if(navItem.Url.IndexOf(formac.Host) >= 0)
 					{
 						int count = 0;
-						foreach(HTMLElementCollection el in form)
+						foreach(IHTMLElement el in form)
 						{
 							string elName = string.Empty;
 							if("mshtml.HTMLInputElementClass" == el.GetType().ToString())
@@ -590,7 +611,7 @@ namespace RecorderEngine
 			{
 				wk_post.SetData(navItem.PostDataString);
 			}
-			foreach(HTMLElementCollection el in targForm)
+			foreach(IHTMLElement el in targForm)
 			{
 				if(el.GetType().ToString() == "mshtml.HTMLInputElementClass")
 				{

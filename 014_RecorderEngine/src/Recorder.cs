@@ -16,9 +16,9 @@ using RecorderEngine;
 namespace RecorderEngine {
 	public delegate void OnBeforeNavigate(object sender, OnBeforeNavigateEventArg e);
 	public delegate void OnBeforeAddingNavigate(object sender, OnBeforeItemEventArg e);
-	public delegate void OnDocumentComplete(object sender, Navigate nav, object document, ref bool cancel);
-	public delegate void OnBeforeBlock(object sender, object block);
-	public delegate void OnBeforeUnBlock(object sender, object block);
+	public delegate void OnDocumentComplete(object sender, Navigate nav, SHDocVw.WebBrowser document, ref bool cancel);
+	public delegate void OnBeforeBlock(object sender, Block2 block);
+	public delegate void OnBeforeUnBlock(object sender, Block2 block);
 	public delegate void OnLogging(object sender, string e);
 
 	public class Recorder
@@ -152,13 +152,44 @@ namespace RecorderEngine {
 		private Hashtable advhosts;
 		private IHTMLElement lastActiveElement;
 
+		public Recorder(WebBrowserClass webBrowser) {
+			this.webBrowser = webBrowser;
+			navigations = new ArrayList();
+			block = new AutoResetEvent(false);
+			unblock = new AutoResetEvent(false);
+			documentElems = new ArrayList();
+			syncMDoc = new object();
+			syncBlock = new object();
+			adviced = new Hashtable();
+			advhosts = new Hashtable();
+			debugg = String.Empty;
+			catchEvts = new CatchEvents();
+			recLog = new LoggingEngine(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "RecorderEngine.rec.log"));
+			htmlEvH = new HTMLEventHandler();
+			htmlEvH.OnClick += new onClick(Recorder_onclick);
+			htmlEvH.OnKeyPressed += new onKeyPressed(htmlEvH_OnKeyPressed);
+			DocumentCompleteE = new DWebBrowserEvents2_DocumentCompleteEventHandler(OnDocumentComplete);
+			BeforeNavigate2E = new DWebBrowserEvents2_BeforeNavigate2EventHandler(OnBeforeNavigate2);
+			this.webBrowser.DocumentComplete += DocumentCompleteE;
+			this.webBrowser.BeforeNavigate2 += BeforeNavigate2E;
+			// The logging handlers log only while recording with EnableLogging.
+			this.webBrowser.BeforeNavigate2 += new DWebBrowserEvents2_BeforeNavigate2EventHandler(webBrowser_BeforeNavigate2);
+			this.webBrowser.NavigateComplete2 += new DWebBrowserEvents2_NavigateComplete2EventHandler(webBrowser_NavigateComplete2);
+			this.webBrowser.DocumentComplete += new DWebBrowserEvents2_DocumentCompleteEventHandler(webBrowser_DocumentComplete);
+		}
+
 		class advising {
 			internal UCOMIConnectionPoint icp;
 			internal int cookie;
 		}
 
-		[DllImport("wininet.dll", SetLastError = true)]
-		static extern bool InternetGetCookie(string url, string cookieName, StringBuilder cookieData, ref int size); 
+		// Internet Explorer's cookie store is the stand-in browser's cookie jar.
+		static bool InternetGetCookie(string url, string cookieName, StringBuilder cookieData, ref int size) {
+			Uri uri;
+			string cookies = Uri.TryCreate(url, UriKind.Absolute, out uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps) ? WebBrowserClass.Cookies.GetCookieHeader(uri) : string.Empty;
+			cookieData.Append(cookies);
+			return cookies.Length > 0;
+		}
 
 		/// <summary>
 		/// Resets the recorded list when recording starts. If the current document is a frameset
@@ -197,10 +228,12 @@ namespace RecorderEngine {
 			if (EnableBlock) {
 				if (blockThr == null) {
 					blockThr = new Thread(new ThreadStart(blocker));
+					blockThr.IsBackground = true;
 					blockThr.Start();
 				}
 				if (unblockThr == null) {
 					unblockThr = new Thread(new ThreadStart(unblocker));
+					unblockThr.IsBackground = true;
 					unblockThr.Start();
 				}
 			}
@@ -756,7 +789,7 @@ namespace RecorderEngine {
 
 					IHTMLElement ie = pEvtObj.srcElement;
 					if (getAnchorElement(pEvtObj.srcElement) != null) {
-						ie = getAnchorElement(pEvtObj.srcElement);
+						ie = (IHTMLElement)getAnchorElement(pEvtObj.srcElement);
 						lastAccessed = ie;
 					}
 
