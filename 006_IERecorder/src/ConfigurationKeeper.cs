@@ -52,6 +52,9 @@ namespace IERecorder
 		/// </summary>
 		internal void Load()
 		{
+			// Starts from the defaults, so a value the registry lacks (nothing saved yet) is reset
+			// too when Cancel in the options reloads.
+			appSet = new AppSettings();
 			//
 			//open the Veldaren software regisitry key
 			//

@@ -597,6 +597,12 @@ namespace IERecorder
 		}
 		private void StopPlaying(object sender, OnPlayingCompleteEventArg evArg)
 		{
+			// The navigator raises this on its player thread: the controls change on the panel's.
+			if(this.InvokeRequired)
+			{
+				this.Invoke(new OnPlayingComplete(StopPlaying), new object[]{sender, evArg});
+				return;
+			}
 			// The navigator reads KillThread back from the event argument.
 			evArg.KillThread = true;
 			bPlay.ImageIndex=4;
@@ -642,14 +648,19 @@ namespace IERecorder
 		/// </summary>
 		private void navEng_BeforePlItem( object sender, OnBeforeItemEventArg evArg)
 		{
-			ClearTreeColor();
-			foreach(TreeNode tn in trMain.Nodes)
-				if(((Navigate)tn.Tag).Equals(evArg.NavItem))
-				{
-					trMain.SelectedNode = tn;
-					this.HighlightTreeNode(tn);
-					break;
-				}
+			// Raised on the navigator's player thread: the tree is marked on the panel's thread,
+			// and the delay is waited on the player thread.
+			this.Invoke(new MethodInvoker(delegate
+			{
+				ClearTreeColor();
+				foreach(TreeNode tn in trMain.Nodes)
+					if(((Navigate)tn.Tag).Equals(evArg.NavItem))
+					{
+						trMain.SelectedNode = tn;
+						this.HighlightTreeNode(tn);
+						break;
+					}
+			}));
 			//Delay the Playing if necessary
 			if(ConfigurationKeeper.appSet.PlayingDelay>0)
 				Thread.Sleep(ConfigurationKeeper.appSet.PlayingDelay*1000);
@@ -810,6 +821,12 @@ namespace IERecorder
 		
 		private void navEng_BeforeAskParam(object sender, AskParam[] askItem)
 		{
+			// Asked on the player thread: the dialog is shown on the panel's thread.
+			if(this.InvokeRequired)
+			{
+				this.Invoke(new OnBeforeAskParam(navEng_BeforeAskParam), new object[]{sender, askItem});
+				return;
+			}
 			AskParamForm apf = new AskParamForm(askItem);
 			//no dialogResult available, we always wanna close
 			apf.ShowDialog();
@@ -982,6 +999,12 @@ namespace IERecorder
 		/// </summary>
 		private void mrn_OnStop(object sender)
 		{
+			// Raised on the multiple run's own thread: the controls change on the panel's.
+			if(this.InvokeRequired)
+			{
+				this.Invoke(new OnEmptyEvent(mrn_OnStop), new object[]{sender});
+				return;
+			}
 			navEng.StopPlaying		+= onPlayingComplete;
 			navEng.BeforeAskParam	+= onBeforeAskParam;
 			//navigation end, reset to stopped state

@@ -53,12 +53,14 @@ namespace IERecorder
 			this.tView.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
 			this.bOk.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.bOk.Location = new System.Drawing.Point(416, 208);
-			this.bOk.Size = new System.Drawing.Size(64, 20);
+			this.bOk.Size = new System.Drawing.Size(64, 23);
 			this.bOk.Text = "Ok";
 			this.bOk.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
 			this.AcceptButton = this.bOk;
 			this.CancelButton = this.bOk;
-			this.ClientSize = new System.Drawing.Size(484, 232);
+			this.bOk.TabIndex = 0;
+			this.tView.TabIndex = 1;
+			this.ClientSize = new System.Drawing.Size(484, 236);
 			this.Controls.Add(this.tView);
 			this.Controls.Add(this.bOk);
 			this.Name = "NavigationView";

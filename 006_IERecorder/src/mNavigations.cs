@@ -48,10 +48,10 @@ namespace IERecorder
 			this.lInfo.Size = new System.Drawing.Size(300, 20);
 			this.lInfo.Text = "Steps played on every run:";
 			this.lSteps.Location = new System.Drawing.Point(4, 26);
-			this.lSteps.Size = new System.Drawing.Size(392, 180);
+			this.lSteps.Size = new System.Drawing.Size(392, 178);
 			this.lSteps.HorizontalScrollbar = true;
-			this.bLoad.Location = new System.Drawing.Point(332, 210);
-			this.bLoad.Size = new System.Drawing.Size(64, 20);
+			this.bLoad.Location = new System.Drawing.Point(332, 208);
+			this.bLoad.Size = new System.Drawing.Size(64, 23);
 			this.bLoad.Text = "load...";
 			this.bLoad.Click += new System.EventHandler(this.bLoad_Click);
 			this.Controls.Add(this.lInfo);
