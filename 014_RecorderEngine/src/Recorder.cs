@@ -277,9 +277,9 @@ namespace RecorderEngine {
 		/// <summary>
 		/// Background loop woken by OnDocumentComplete. After waking it polls every 200 ms until
 		/// three things hold: the browser reports complete, every frame has a body (checkComplete),
-		/// and no download is in flight (innav == 0), and the block window a host shows on
-		/// BeforeBlock is up (a page may complete before it appears). Only then does it raise
-		/// BeforeUnBlock. Exceptions in a single poll are swallowed so the wait simply tries again.
+		/// and no download is in flight (innav == 0). Only then does it raise BeforeUnBlock, and
+		/// only if the block window is visible. Exceptions in a single poll are swallowed so the
+		/// wait simply tries again.
 		/// </summary>
 		private void unblocker() {
 			while (true) {
@@ -290,8 +290,7 @@ namespace RecorderEngine {
 							try {
 								if (this.webBrowser.ReadyState>=tagREADYSTATE.READYSTATE_COMPLETE
 									&& checkComplete()
-									&& innav == 0
-									&& (this.BeforeBlock == null || this.blockWnd == null || this.blockWnd.Visible)) {
+									&& innav == 0) {
 									if (this.blockWnd !=null
 										&& this.blockWnd.Visible
 										&& this.BeforeUnBlock != null) {
@@ -354,12 +353,6 @@ namespace RecorderEngine {
 
             curNav = null;
 			lastJSNav = null;
-			// Wakes the unblocker, which then waits for the whole page, frames included, to finish
-			// loading. It is woken before the page is processed: processing pumps messages, which
-			// may show the block window, and only the unblocker closes it.
-			if (EnableBlock) {
-				unblock.Set();
-			}
 			if (inRec && this.TraceUserAction) {
 				try {
 					if (webBrowser.Document != null) {
@@ -367,6 +360,12 @@ namespace RecorderEngine {
 						hangHandler(doc);
 					}
 				} catch {}
+			}
+
+			// Wakes the unblocker, which then waits for the whole page, frames included, to finish
+			// loading.
+			if (EnableBlock) {
+				unblock.Set();
 			}
 		}
 
