@@ -5,6 +5,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Windows.Forms;
 using mshtml;
 using RecorderEngine;
 using SHDocVw;
@@ -159,6 +160,38 @@ namespace Tests
             Assert.Equal("main", last.FrameName);
             Assert.Equal(next, last.Url);
             Assert.Equal(frames, ((Navigate)steps[0]).Url);
+        }
+
+        // The host shows the block window through Invoke, as the recorder panel does; the page loads
+        // on the host's thread, so the window shows while the host handles the page's events.
+        [Fact]
+        public void BlockWindowShowsWhileRecordingAndCloses()
+        {
+            string a = Page("a.html", "<html><body>a</body></html>");
+            WebBrowserClass browser = new WebBrowserClass();
+            Recorder recorder = new Recorder(browser);
+            recorder.EnableBlock = true;
+            recorder.TraceUserAction = true;
+            int shown = 0, closed = 0;
+            Thread ui = new Thread(() =>
+            {
+                using (Form host = new Form())
+                {
+                    recorder.BeforeBlock += (s, w) => { shown++; host.Invoke(new Func<DialogResult>(w.ShowDialog)); };
+                    recorder.BeforeUnBlock += (s, w) => { closed++; host.Invoke(new Action(w.Close)); };
+                    host.Shown += (s, e) => { recorder.StartRecording(); Go(browser, a); };
+                    System.Windows.Forms.Timer check = new System.Windows.Forms.Timer { Interval = 100 };
+                    check.Tick += (s, e) => { if (closed > 0) host.Close(); };
+                    check.Start();
+                    Application.Run(host);
+                }
+            }) { IsBackground = true };
+            ui.Start();
+
+            Assert.True(ui.Join(20000), "the block window stays");
+            recorder.StopRecording();
+            Assert.Equal(new[] { 1, 1 }, new[] { shown, closed });
+            Assert.Equal(a, ((Navigate)recorder.GetNavigations()[0]).Url);
         }
 
         [Fact]

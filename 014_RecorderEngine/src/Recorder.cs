@@ -146,6 +146,8 @@ namespace RecorderEngine {
 		private Block2 blockWnd;
 		private object syncBlock;
 		private bool thisisfirstNavigate;
+		// A block window is asked for and not yet shown and closed.
+		private volatile bool blockPending;
         private CatchEvents catchEvts;
 		public LoggingEngine recLog;
 		private string debugg;
@@ -267,6 +269,7 @@ namespace RecorderEngine {
 						if (this.BeforeBlock != null) {
 							this.BeforeBlock(this, this.blockWnd);
 						}
+						this.blockPending = false;
 					}
 				} catch {}
 				
@@ -276,9 +279,10 @@ namespace RecorderEngine {
 
 		/// <summary>
 		/// Background loop woken by OnDocumentComplete. After waking it polls every 200 ms until
-		/// three things hold: the browser reports complete, every frame has a body (checkComplete),
-		/// and no download is in flight (innav == 0). Only then does it raise BeforeUnBlock, and
-		/// only if the block window is visible. Exceptions in a single poll are swallowed so the
+		/// four things hold: the browser reports complete, every frame has a body (checkComplete),
+		/// no download is in flight (innav == 0), and a block window asked for is shown (a page may
+		/// load before it shows). Only then does it raise BeforeUnBlock, and only if the block
+		/// window is visible. Exceptions in a single poll are swallowed so the
 		/// wait simply tries again.
 		/// </summary>
 		private void unblocker() {
@@ -290,7 +294,8 @@ namespace RecorderEngine {
 							try {
 								if (this.webBrowser.ReadyState>=tagREADYSTATE.READYSTATE_COMPLETE
 									&& checkComplete()
-									&& innav == 0) {
+									&& innav == 0
+									&& !(this.blockPending && !this.blockWnd.Visible)) {
 									if (this.blockWnd !=null
 										&& this.blockWnd.Visible
 										&& this.BeforeUnBlock != null) {
@@ -323,6 +328,13 @@ namespace RecorderEngine {
 		private void OnDocumentComplete(object pDisp, ref object b) {
 			SHDocVw.WebBrowser webBrowser = (SHDocVw.WebBrowser)pDisp;
 			HTMLDocument mainDoc = (HTMLDocument)webBrowser.Document;
+
+			// Wakes the unblocker, which then waits for the whole page, frames included, to finish
+			// loading. It is woken first: the handlers below may pump messages and so show the block
+			// window (modal) before they return.
+			if (EnableBlock) {
+				unblock.Set();
+			}
 
 			bool dummy;
 
@@ -360,12 +372,6 @@ namespace RecorderEngine {
 						hangHandler(doc);
 					}
 				} catch {}
-			}
-
-			// Wakes the unblocker, which then waits for the whole page, frames included, to finish
-			// loading.
-			if (EnableBlock) {
-				unblock.Set();
 			}
 		}
 
@@ -499,6 +505,7 @@ namespace RecorderEngine {
 				}
 				if (this.blockWnd!=null
 					&& !this.blockWnd.Visible) {
+					this.blockPending = true;
 					this.block.Set();
 				}
 			}
