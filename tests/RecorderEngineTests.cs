@@ -177,11 +177,12 @@ namespace Tests
             {
                 using (Form host = new Form())
                 {
-                    recorder.BeforeBlock += (s, w) => { shown++; host.Invoke(new Func<DialogResult>(w.ShowDialog)); };
-                    recorder.BeforeUnBlock += (s, w) => { closed++; host.Invoke(new Action(w.Close)); };
+                    recorder.BeforeBlock += (s, w) => { host.Invoke(new Func<DialogResult>(w.ShowDialog)); shown++; };
+                    recorder.BeforeUnBlock += (s, w) => { host.Invoke(new Action(w.Close)); closed++; };
                     host.Shown += (s, e) => { recorder.StartRecording(); Go(browser, a); };
                     System.Windows.Forms.Timer check = new System.Windows.Forms.Timer { Interval = 100 };
-                    check.Tick += (s, e) => { if (closed > 0) host.Close(); };
+                    // Closed once the window's modal loop has ended (the host would not close from inside it).
+                    check.Tick += (s, e) => { if (shown > 0 && closed > 0) host.Close(); };
                     check.Start();
                     Application.Run(host);
                 }
