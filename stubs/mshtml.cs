@@ -39,6 +39,9 @@ namespace mshtml
         object all { get; }
         void click();
         string innerText { get; }
+        string outerText { get; }
+        string innerHTML { get; }
+        string outerHTML { get; }
         IHTMLStyle style { get; }
         void scrollIntoView(object varargStart);
     }
@@ -293,6 +296,10 @@ namespace mshtml
                 return Regex.Replace(sb.ToString(), @" *\r\n *", "\r\n").Trim();
             }
         }
+        /// <summary>Read, the same text as innerText.</summary>
+        public string outerText { get { return innerText; } }
+        public string innerHTML { get { return node.InnerHtml; } }
+        public string outerHTML { get { return node.OuterHtml; } }
         /// <summary>The text directly inside the element (not in its child elements), as a page view shows it.</summary>
         internal string OwnText
         {
