@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 using UserActionsEngine;
 
-using Recorder;
 using mshtml;
 
 using SHDocVw;

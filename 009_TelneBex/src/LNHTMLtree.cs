@@ -12,7 +12,6 @@ using mshtml;
 
 namespace TelneBex
 {
-    public delegate void OnClickEvent(object sender, ElementItem elemItem);
 
 	/// <summary>
 	/// Summary description for LNHTMLtree.

@@ -829,6 +829,37 @@ namespace TelneBex
 			return GetTextPreview(fi,fi.ElItem);
 		}
 
+		/// <summary>
+		/// The text of the given element (not fi.ElItem) as the field's Type reads it: Text gives the
+		/// innerText; URL the absolute address of the first link FindUrl finds (a link's or area's
+		/// href, an image's src, a button's form action); Other the part OthType names. A null element
+		/// gives an empty string.
+		/// </summary>
+		public static string GetTextPreview(FieldItem fi, UserActionsEngine.ElementItem elItem)
+		{
+			if(elItem==null)return string.Empty;
+			switch(fi.Type)
+			{
+				case FieldItem.FieldType.URL:
+					ElementItem urlItem=FindUrl(elItem);
+					if(urlItem==null)return string.Empty;
+					if(urlItem.Node is IHTMLAnchorElement)return ((IHTMLAnchorElement)urlItem.Node).href;
+					if(urlItem.Node is IHTMLAreaElement)return ((IHTMLAreaElement)urlItem.Node).href;
+					if(urlItem.Node is IHTMLImgElement)return ((IHTMLImgElement)urlItem.Node).src;
+					ElementItem form=MainDocument.GetFormByChild(urlItem);
+					return (form!=null)?((IHTMLFormElement)form.Node).action:string.Empty;
+				case FieldItem.FieldType.Other:
+					switch(fi.OthType)
+					{
+						case FieldItem.OtherType.OuterText: return elItem.Node.outerText;
+						case FieldItem.OtherType.InnerHTML: return elItem.Node.innerHTML;
+						case FieldItem.OtherType.OuterHTML: return elItem.Node.outerHTML;
+					}
+					break;
+			}
+			return elItem.Node.innerText;
+		}
+
 		public static string PerformJS(FieldItem fi, string text, object sender)
 		{
 			try
