@@ -71,9 +71,9 @@ namespace TelneBex
     }
 
     /// <summary>
-    /// Only the fields listed are copied. BelowDepends, DownloadAsFile, FileExtension and SubItems
-    /// return to their defaults in the copy, and the copy replaces FldItem on OK. Separators is
-    /// shared, but Add and Remove assign a new array, so the original is never changed.
+    /// Every field is copied, and the copy replaces FldItem on OK. Separators and SubItems are
+    /// shared, but Add, Remove and the separation dialog assign new arrays, so the originals are
+    /// never changed.
     /// </summary>
     public void SetElementItem( FieldItem fi, SHDocVw.WebBrowser webAgent )
     {
@@ -90,6 +90,10 @@ namespace TelneBex
       this.fi.Separators   = FldItem.Separators;
       this.fi.UseJS        = FldItem.UseJS;
       this.fi.Validator    = FldItem.Validator;
+      this.fi.SubItems     = FldItem.SubItems;
+      this.fi.BelowDepends = FldItem.BelowDepends;
+      this.fi.DownloadAsFile = FldItem.DownloadAsFile;
+      this.fi.FileExtension = FldItem.FileExtension;
       redrawItem();
     }
 

@@ -316,6 +316,8 @@ namespace TelneBex
 
         private void navigator_StopPlaying(object sender, OnPlayingCompleteEventArg evArg)
         {
+            // Playback ends on the navigator's thread: the editor is shown on the control's own.
+            if (InvokeRequired) { Invoke(new OnPlayingComplete(navigator_StopPlaying), new object[] { sender, evArg }); return; }
             // The trees must be filled from the parsed documents before a saved definition can be
             // located in them.
             parseDocuments();
