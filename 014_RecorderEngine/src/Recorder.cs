@@ -16,9 +16,9 @@ using RecorderEngine;
 namespace RecorderEngine {
 	public delegate void OnBeforeNavigate(object sender, OnBeforeNavigateEventArg e);
 	public delegate void OnBeforeAddingNavigate(object sender, OnBeforeItemEventArg e);
-	public delegate void OnDocumentComplete(object sender, Navigate nav, object document, ref bool cancel);
-	public delegate void OnBeforeBlock(object sender, object block);
-	public delegate void OnBeforeUnBlock(object sender, object block);
+	public delegate void OnDocumentComplete(object sender, Navigate nav, SHDocVw.WebBrowser document, ref bool cancel);
+	public delegate void OnBeforeBlock(object sender, Block2 block);
+	public delegate void OnBeforeUnBlock(object sender, Block2 block);
 	public delegate void OnLogging(object sender, string e);
 
 	public class Recorder
@@ -146,19 +146,52 @@ namespace RecorderEngine {
 		private Block2 blockWnd;
 		private object syncBlock;
 		private bool thisisfirstNavigate;
+		// A block window is asked for and not yet shown and closed.
+		private volatile bool blockPending;
         private CatchEvents catchEvts;
 		public LoggingEngine recLog;
 		private string debugg;
 		private Hashtable advhosts;
 		private IHTMLElement lastActiveElement;
 
+		public Recorder(WebBrowserClass webBrowser) {
+			this.webBrowser = webBrowser;
+			navigations = new ArrayList();
+			block = new AutoResetEvent(false);
+			unblock = new AutoResetEvent(false);
+			documentElems = new ArrayList();
+			syncMDoc = new object();
+			syncBlock = new object();
+			adviced = new Hashtable();
+			advhosts = new Hashtable();
+			debugg = String.Empty;
+			catchEvts = new CatchEvents();
+			recLog = new LoggingEngine(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "RecorderEngine.rec.log"));
+			htmlEvH = new HTMLEventHandler();
+			htmlEvH.OnClick += new onClick(Recorder_onclick);
+			htmlEvH.OnKeyPressed += new onKeyPressed(htmlEvH_OnKeyPressed);
+			DocumentCompleteE = new DWebBrowserEvents2_DocumentCompleteEventHandler(OnDocumentComplete);
+			BeforeNavigate2E = new DWebBrowserEvents2_BeforeNavigate2EventHandler(OnBeforeNavigate2);
+			this.webBrowser.DocumentComplete += DocumentCompleteE;
+			this.webBrowser.BeforeNavigate2 += BeforeNavigate2E;
+			// The logging handlers log only while recording with EnableLogging.
+			this.webBrowser.BeforeNavigate2 += new DWebBrowserEvents2_BeforeNavigate2EventHandler(webBrowser_BeforeNavigate2);
+			this.webBrowser.NavigateComplete2 += new DWebBrowserEvents2_NavigateComplete2EventHandler(webBrowser_NavigateComplete2);
+			this.webBrowser.DocumentComplete += new DWebBrowserEvents2_DocumentCompleteEventHandler(webBrowser_DocumentComplete);
+		}
+
 		class advising {
 			internal UCOMIConnectionPoint icp;
 			internal int cookie;
 		}
 
-		[DllImport("wininet.dll", SetLastError = true)]
-		static extern bool InternetGetCookie(string url, string cookieName, StringBuilder cookieData, ref int size); 
+		// Internet Explorer's cookie store is the stand-in browser's cookie jar.
+		static bool InternetGetCookie(string url, string cookieName, StringBuilder cookieData, ref int size) {
+			Uri uri;
+			string cookies = Uri.TryCreate(url, UriKind.Absolute, out uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps) ? WebBrowserClass.Cookies.GetCookieHeader(uri) : string.Empty;
+			cookieData.Append(cookies);
+			return cookies.Length > 0;
+		}
 
 		/// <summary>
 		/// Resets the recorded list when recording starts. If the current document is a frameset
@@ -197,10 +230,12 @@ namespace RecorderEngine {
 			if (EnableBlock) {
 				if (blockThr == null) {
 					blockThr = new Thread(new ThreadStart(blocker));
+					blockThr.IsBackground = true;
 					blockThr.Start();
 				}
 				if (unblockThr == null) {
 					unblockThr = new Thread(new ThreadStart(unblocker));
+					unblockThr.IsBackground = true;
 					unblockThr.Start();
 				}
 			}
@@ -234,6 +269,7 @@ namespace RecorderEngine {
 						if (this.BeforeBlock != null) {
 							this.BeforeBlock(this, this.blockWnd);
 						}
+						this.blockPending = false;
 					}
 				} catch {}
 				
@@ -243,9 +279,10 @@ namespace RecorderEngine {
 
 		/// <summary>
 		/// Background loop woken by OnDocumentComplete. After waking it polls every 200 ms until
-		/// three things hold: the browser reports complete, every frame has a body (checkComplete),
-		/// and no download is in flight (innav == 0). Only then does it raise BeforeUnBlock, and
-		/// only if the block window is visible. Exceptions in a single poll are swallowed so the
+		/// four things hold: the browser reports complete, every frame has a body (checkComplete),
+		/// no download is in flight (innav == 0), and a block window asked for is shown (a page may
+		/// load before it shows). Only then does it raise BeforeUnBlock, and only if the block
+		/// window is visible. Exceptions in a single poll are swallowed so the
 		/// wait simply tries again.
 		/// </summary>
 		private void unblocker() {
@@ -257,7 +294,8 @@ namespace RecorderEngine {
 							try {
 								if (this.webBrowser.ReadyState>=tagREADYSTATE.READYSTATE_COMPLETE
 									&& checkComplete()
-									&& innav == 0) {
+									&& innav == 0
+									&& !(this.blockPending && !this.blockWnd.Visible)) {
 									if (this.blockWnd !=null
 										&& this.blockWnd.Visible
 										&& this.BeforeUnBlock != null) {
@@ -290,6 +328,13 @@ namespace RecorderEngine {
 		private void OnDocumentComplete(object pDisp, ref object b) {
 			SHDocVw.WebBrowser webBrowser = (SHDocVw.WebBrowser)pDisp;
 			HTMLDocument mainDoc = (HTMLDocument)webBrowser.Document;
+
+			// Wakes the unblocker, which then waits for the whole page, frames included, to finish
+			// loading. It is woken first: the handlers below may pump messages and so show the block
+			// window (modal) before they return.
+			if (EnableBlock) {
+				unblock.Set();
+			}
 
 			bool dummy;
 
@@ -327,12 +372,6 @@ namespace RecorderEngine {
 						hangHandler(doc);
 					}
 				} catch {}
-			}
-
-			// Wakes the unblocker, which then waits for the whole page, frames included, to finish
-			// loading.
-			if (EnableBlock) {
-				unblock.Set();
 			}
 		}
 
@@ -466,6 +505,7 @@ namespace RecorderEngine {
 				}
 				if (this.blockWnd!=null
 					&& !this.blockWnd.Visible) {
+					this.blockPending = true;
 					this.block.Set();
 				}
 			}
@@ -756,7 +796,7 @@ namespace RecorderEngine {
 
 					IHTMLElement ie = pEvtObj.srcElement;
 					if (getAnchorElement(pEvtObj.srcElement) != null) {
-						ie = getAnchorElement(pEvtObj.srcElement);
+						ie = (IHTMLElement)getAnchorElement(pEvtObj.srcElement);
 						lastAccessed = ie;
 					}
 
