@@ -43,6 +43,13 @@ namespace EvvaNix
       }
     }
 
+    public SearchEngine()
+    {
+      InitializeComponent();
+      // the extractor drives the hosted control's browser
+      webAgent = (SHDocVw.WebBrowserClass)axLNFlatBrowser1.GetBrowser();
+    }
+
     protected override void Dispose( bool disposing )
     {
       if( disposing )

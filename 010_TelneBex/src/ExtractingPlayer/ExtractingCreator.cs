@@ -101,10 +101,9 @@ namespace ExtractingPlayer
 		private Navigate lastNextPage = null;
 		/// <summary>
 		/// Set when a next-page click is queued; the next pass compares its first row with
-		/// resultTest and stops once the page stops changing.
+		/// the previous page's first row (the item's resultTest) and stops once the page stops changing.
 		/// </summary>
 		private bool needToTest = false;
-		private ArrayList resultTest = new ArrayList();
 		/// <summary>
 		/// Reset before each next-page replay so that navigator_BeforeNav captures only the first
 		/// matching request of that replay.
@@ -151,6 +150,8 @@ namespace ExtractingPlayer
 		{
 			// load
 			this.extractions = TelneBex.SavingEngine.Load(filename, this.prjSettings);
+			// the project file keeps the delay between navigations (seconds) as DelayNavigation
+			int.TryParse(this.prjSettings.DelayNavigation, out this.prjSettings.Delay);
 			ArrayList ret = new ArrayList();
 			foreach (TelneBex.ExtractingItem itm in extractions)
 				ret.AddRange(TelneBex.logic.GetFields(itm));
@@ -273,6 +274,8 @@ namespace ExtractingPlayer
 			public ArrayList npNavs = new ArrayList();
 			public bool finished = false;
 			public bool FromBelow = false;
+			// the rows of this item's last page (a detail page's rows are kept apart from its list's)
+			public ArrayList resultTest = new ArrayList();
 
 		}
 		/// <summary>
@@ -451,13 +454,13 @@ namespace ExtractingPlayer
 					// A page whose first row equals the previous page's first row, compared key by
 					// key as strings, is taken to mean the next-page click led nowhere, so
 					// extraction stops.
-					if (retvals.Count > 0 && resultTest.Count > 0)
+					if (retvals.Count > 0 && rext.resultTest.Count > 0)
 					{
-						if ( ((System.Collections.Hashtable)retvals[0]).Count == ((System.Collections.Hashtable)resultTest[0]).Count)
+						if ( ((System.Collections.Hashtable)retvals[0]).Count == ((System.Collections.Hashtable)rext.resultTest[0]).Count)
 						{
 							foreach (object key in ((System.Collections.Hashtable)retvals[0]).Keys)
 							{
-								if (Convert.ToString(((System.Collections.Hashtable)retvals[0])[key])!=Convert.ToString(((System.Collections.Hashtable)resultTest[0])[key]))
+								if (Convert.ToString(((System.Collections.Hashtable)retvals[0])[key])!=Convert.ToString(((System.Collections.Hashtable)rext.resultTest[0])[key]))
 								{
 									OKTests = false;
 									break;
@@ -477,8 +480,8 @@ namespace ExtractingPlayer
 					}
 					needToTest=false;
 				}
-				resultTest = new ArrayList();
-				resultTest .AddRange(retvals);
+				rext.resultTest = new ArrayList();
+				rext.resultTest .AddRange(retvals);
 
 				// number of added rows
 				int added = 0;
@@ -976,7 +979,8 @@ namespace ExtractingPlayer
 
 				this.parseDoc = true;
 				this.MainDocuments = new ArrayList();
-				while (this.parseDoc)
+				// At least once: the player may end parseDoc before the first look at the documents.
+				do
 				{
 					Thread.Sleep(100);
 
@@ -988,6 +992,7 @@ namespace ExtractingPlayer
 								MainDocuments.Add(dcs);
 					}
 				}
+				while (this.parseDoc);
 				return MainDocuments;
 			}
 			catch{}
