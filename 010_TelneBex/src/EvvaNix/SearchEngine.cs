@@ -141,11 +141,8 @@ namespace EvvaNix
         catch {}
         if(extrThr.IsAlive)
         {
-          try
-          {
-            extrThr.Interrupt();
-          }
-          catch {}
+          // Abort alone ends a wait or sleep; under Mono an Interrupt just before it may abort the
+          // runtime itself when the thread waits in Invoke.
           extrThr.Abort();
         }
       }
