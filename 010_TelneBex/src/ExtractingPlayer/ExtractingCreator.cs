@@ -169,11 +169,9 @@ namespace ExtractingPlayer
 		}
 		public void Stop()
 		{
-			try
-			{  
-				this.navigator.Stop();
-			}
-			catch {}
+			// The player ends itself at its next pass once no extraction keeps it (navigator_StopPlaying):
+			// aborting it while it loops over its empty queue now and then aborts Mono's whole runtime.
+			extractingInProcess = false;
 		}
 
 		#endregion
@@ -263,8 +261,7 @@ namespace ExtractingPlayer
 				}
 				while (!rext.finished);
 			}
-			// end of navigation stuff
-			this.navigator.Stop();
+			// end of navigation stuff: the player ends itself (see Stop)
 			extractingInProcess = false;
 		}
 
