@@ -117,8 +117,6 @@ namespace Tests
             bool finished = false;
             engine.onNewResult += (s, r) => rows.Add(string.Join(" ", r.OrderBy(i => i.Key).Select(i => i.Key + "=" + i.Value)));
             engine.onNaturalyFinished += (s, all) => finished = true;
-            engine.onStatus += (s, t) => File.AppendAllText("/tmp/ep-status.log", DateTime.Now.ToString("HH:mm:ss.fff ") + t + "\n");
-            engine.onNewResult += (s, r) => File.AppendAllText("/tmp/ep-status.log", "ROW " + string.Join(" ", r.Select(i => i.Key + "=" + i.Value)) + "\n");
             engine.Start(parameters);
             DateTime end = DateTime.Now.AddSeconds(120);
             while (!finished && DateTime.Now < end && (stop == null || !stop(engine)))
@@ -130,7 +128,7 @@ namespace Tests
             return rows;
         }
 
-        static string Row(string[] b, string site)
+        string Row(string[] b)
         {
             return "author=" + b[3] + " link=" + site + "/book" + b[0] + ".html price=" + b[2] + " sheet=" + site + "/files/" + b[1] + ".csv title=" + b[1];
         }
@@ -140,7 +138,7 @@ namespace Tests
         {
             List<string> rows = Run(Project("/list.html?cat=books"), null);
 
-            Assert.Equal(books.Select(b => Row(b, site)).ToArray(), rows.ToArray());
+            Assert.Equal(books.Select(b => Row(b)).ToArray(), rows.ToArray());
             string port = new Uri(site).Port.ToString();
             foreach (string[] b in books)
                 Assert.Equal("sheet of " + b[1], File.ReadAllText(Path.Combine(dir, "files", "127.0.0.1" + port + "-files-" + b[1] + ".txt")));
@@ -152,7 +150,7 @@ namespace Tests
             SearchEngine stopped = null;
             List<string> rows = Run(Project("/list.html?cat=books"), null, e =>
             {
-                if (e.Results == null || e.Results.Count == 0) return false;
+                if (e.Results.Count == 0) return false;
                 e.Stop();
                 stopped = e;
                 return true;
@@ -173,7 +171,7 @@ namespace Tests
         {
             List<string> rows = Run(Project("/list.html?cat=none", "cat"), new Hashtable { { "cat", "books" } });
 
-            Assert.Equal(Row(books[0], site), rows.FirstOrDefault());
+            Assert.Equal(Row(books[0]), rows.FirstOrDefault());
         }
 
         [Fact]
