@@ -100,7 +100,7 @@ namespace Veldaren.ExtractingCreator
 			{
 				selectFile1.rbProject.Checked = true;
 				selectFile1.tExist.Text = args[0];
-				selectFile1.extractions = SavingEngine.Load(selectFile1.tExist.Text, selectFile1.projSett);
+				selectFile1.extractions = TelneBex.SavingEngine.Load(selectFile1.tExist.Text, selectFile1.projSett);
 				selectFile1.tDescription.Text = selectFile1.projSett.Description;
 				// firstRun is still true here, so the first Next step runs as if pressed.
 				bNext_Click(bNext, null);
@@ -150,7 +150,7 @@ namespace Veldaren.ExtractingCreator
 						{
 							if(selectFile1.rbProject.Checked)
 							{
-								selectFile1.extractions = SavingEngine.Load(selectFile1.tExist.Text, selectFile1.projSett);
+								selectFile1.extractions = TelneBex.SavingEngine.Load(selectFile1.tExist.Text, selectFile1.projSett);
 								selectFile1.tDescription.Text = selectFile1.projSett.Description;	
 								extractions = selectFile1.extractions;
 								prjSett = selectFile1.projSett;
@@ -180,14 +180,14 @@ namespace Veldaren.ExtractingCreator
 								if(output1.tFilename.Text.StartsWith("\\"))
 									output1.tFilename.Text = output1.tFilename.Text.Remove(0,1);
 
-								// Index 0 is CSV and index 1 is text. This must match the mapping
+								// Index 0 is text and index 1 is XML. This must match the mapping
 								// in bSave_Click.
 								switch(prjSett.OutputFormat)
 								{
-									case ProjectSettings.FileFormat.FFCSV:
+									case ProjectSettings.FileFormat.Text:
 										output1.cmType.SelectedIndex = 0;
 										break;
-									case ProjectSettings.FileFormat.FFTXT:
+									case ProjectSettings.FileFormat.XML:
 										output1.cmType.SelectedIndex = 1;
 										break;
 								}
@@ -486,10 +486,10 @@ namespace Veldaren.ExtractingCreator
 			switch(output1.cmType.SelectedIndex)
 			{
 				case 0:
-					prjSett.OutputFormat = ProjectSettings.FileFormat.FFCSV;
+					prjSett.OutputFormat = ProjectSettings.FileFormat.Text;
 					break;
 				case 1:
-					prjSett.OutputFormat = ProjectSettings.FileFormat.FFTXT;
+					prjSett.OutputFormat = ProjectSettings.FileFormat.XML;
 					break;
 			}
 
@@ -497,7 +497,7 @@ namespace Veldaren.ExtractingCreator
 			// checked.
 			string filename = selectFile1.radioButton1.Checked?selectFile1.tNew.Text:selectFile1.tExist.Text;
 
-			SavingEngine.Save(extractions, filename, prjSett);
+			TelneBex.SavingEngine.Save(extractions, filename, prjSett);
 
 			selectFile1.setts.AddRecent( filename);
 

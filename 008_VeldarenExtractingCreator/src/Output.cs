@@ -7,8 +7,6 @@ using System.Reflection;
 using ADODB;
 using MSDASC;
 using SHDocVw;
-using Veldaren.CaldaVio;
-using Veldaren.TelneBex;
 
 namespace Veldaren.ExtractingCreator
 {
