@@ -967,7 +967,7 @@ namespace Veldaren.ExtractingCreator
 						"\n\n" +
 						keycode + 
 						"\nInternet Explorer version: " +
-						regVer.ToString() +
+						Convert.ToString(regVer) +
 						"\nAssembly Version: " + 
 						assemblyVersion +
 						"\nNavigations: \n" +

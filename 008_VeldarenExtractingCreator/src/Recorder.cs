@@ -182,8 +182,8 @@ namespace Veldaren.ExtractingCreator
 		}
 
 		/// <summary>
-		/// Starting clears the recorder's own list. On stop, a recording with steps replaces the
-		/// navigations, and an empty one leaves them as they were.
+		/// Starting clears the recorder's own list. Once it holds a step it is the navigations; on
+		/// stop a copy of it stays, and an empty recording leaves the navigations as they were.
 		/// </summary>
 		private void bRec_Click(object sender, System.EventArgs e)
 		{
@@ -207,24 +207,27 @@ namespace Veldaren.ExtractingCreator
 		}
 
 		/// <summary>
-		/// Runs before the recorder adds a step: the list is redrawn once the step is in.
+		/// Runs before the recorder adds a step: the list is taken once the step is in.
 		/// </summary>
 		private void rec_BeforeAddNav(object sender, OnBeforeItemEventArg e)
 		{
 			if (IsHandleCreated)
-				BeginInvoke(new MethodInvoker(showNavigations));
+				BeginInvoke(new MethodInvoker(takeRecorded));
 		}
 
-		/// <summary>
-		/// While recording the new steps are shown, otherwise the navigations.
-		/// </summary>
+		private void takeRecorded()
+		{
+			if (rec.InRec && newNavigations.Count > 0)
+				navigations = newNavigations;
+			showNavigations();
+		}
+
 		private void showNavigations()
 		{
-			ArrayList shown = rec.InRec ? newNavigations : navigations;
 			lstNavigations.Items.Clear();
-			for (int i = 0; i < shown.Count; i++)
+			for (int i = 0; i < navigations.Count; i++)
 			{
-				Navigate n = (Navigate)shown[i];
+				Navigate n = (Navigate)navigations[i];
 				lstNavigations.Items.Add((i + 1) + ". " + (n is FormNavigate ? "form " : string.Empty) + n.Url);
 			}
 		}
