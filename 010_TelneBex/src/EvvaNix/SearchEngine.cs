@@ -43,6 +43,13 @@ namespace EvvaNix
       }
     }
 
+    public SearchEngine()
+    {
+      InitializeComponent();
+      // the extractor drives the hosted control's browser
+      webAgent = (SHDocVw.WebBrowserClass)axLNFlatBrowser1.GetBrowser();
+    }
+
     protected override void Dispose( bool disposing )
     {
       if( disposing )
@@ -134,11 +141,8 @@ namespace EvvaNix
         catch {}
         if(extrThr.IsAlive)
         {
-          try
-          {
-            extrThr.Interrupt();
-          }
-          catch {}
+          // Abort alone ends a wait or sleep; under Mono an Interrupt just before it may abort the
+          // runtime itself when the thread waits in Invoke.
           extrThr.Abort();
         }
       }
