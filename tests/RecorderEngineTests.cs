@@ -162,8 +162,8 @@ namespace Tests
             Assert.Equal(frames, ((Navigate)steps[0]).Url);
         }
 
-        // The host shows the block window through Invoke, as the recorder panel does; the page loads
-        // on the host's thread, so the window shows while the host handles the page's events.
+        // The host shows the block window through Invoke, as the recorder panel does, while its
+        // thread handles the page's events.
         [Fact]
         public void BlockWindowShowsWhileRecordingAndCloses()
         {
@@ -173,22 +173,19 @@ namespace Tests
             recorder.EnableBlock = true;
             recorder.TraceUserAction = true;
             int shown = 0, closed = 0;
-            Form host = null;
-            Thread ui = new Thread(() =>
+            using (Form host = new Form())
             {
-                host = new Form();
                 recorder.BeforeBlock += (s, w) => { host.Invoke(new Func<DialogResult>(w.ShowDialog)); shown++; };
                 recorder.BeforeUnBlock += (s, w) => { host.Invoke(new Action(w.Close)); closed++; };
-                host.Shown += (s, e) => { recorder.StartRecording(); Go(browser, a); };
-                Application.Run(host);
-            }) { IsBackground = true };
-            ui.Start();
-
-            // The host is left to its background thread: under Mono its loop does not always end
-            // when it is closed after a modal window it showed from a nested loop.
-            for (int i = 0; i < 200 && (shown == 0 || closed == 0); i++)
-                Thread.Sleep(100);
-            host.BeginInvoke(new Action(host.Close));
+                host.Show();
+                recorder.StartRecording();
+                Go(browser, a);
+                for (int i = 0; i < 400 && (shown == 0 || closed == 0); i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(50);
+                }
+            }
             recorder.StopRecording();
             Assert.Equal(new[] { 1, 1 }, new[] { shown, closed });
             Assert.Equal(a, ((Navigate)recorder.GetNavigations()[0]).Url);
