@@ -15,11 +15,8 @@ namespace Veldaren.WebCracker
 		bool IsVariableExist(string name);
 		string[] GetVariableValue(string name);
 		void SetVariableValue(string name, string value);
-		void SetVariableValue(string name, string[] values);
 		void AddVariableValue(string name, string value);
 		void RemoveVariable(string name);
-		void SetData(string data);
-		string GetData();
 	}
 
 	/// <summary>
@@ -28,13 +25,10 @@ namespace Veldaren.WebCracker
 	public interface IPostProcessor
 	{
 		NameValueCollection GetHash();
-		string[] GetVariableNames();
 		bool IsVariableExist(string name);
 		string[] GetVariableValue(string name);
 		void SetVariableValue(string name, string value);
 		void SetVariableValue(string name, string[] values);
-		void AddVariableValue(string name, string value);
-		void RemoveVariable(string name);
 		void SetData(string data);
 		string GetData();
 	}
@@ -49,9 +43,6 @@ namespace Veldaren.WebCracker
 		bool IsVariableExist(string name);
 		string[] GetVariableValue(string name);
 		void SetVariableValue(string name, string value);
-		void SetVariableValue(string name, string[] values);
-		void AddVariableValue(string name, string value);
-		void RemoveVariable(string name);
 		void SetData(string data);
 		string GetData();
 	}
@@ -171,20 +162,14 @@ namespace Veldaren.WebCracker
 		bool IGetProcessor.IsVariableExist(string name) { return query.IsVariableExist(name); }
 		string[] IGetProcessor.GetVariableValue(string name) { return query.GetVariableValue(name); }
 		void IGetProcessor.SetVariableValue(string name, string value) { query.SetVariableValue(name, new string[]{value}); }
-		void IGetProcessor.SetVariableValue(string name, string[] values) { query.SetVariableValue(name, values); }
 		void IGetProcessor.AddVariableValue(string name, string value) { query.AddVariableValue(name, value); }
 		void IGetProcessor.RemoveVariable(string name) { query.RemoveVariable(name); }
-		void IGetProcessor.SetData(string data) { query.SetData(data); }
-		string IGetProcessor.GetData() { return query.GetData(); }
 
 		NameValueCollection IPostProcessor.GetHash() { return post.GetHash(); }
-		string[] IPostProcessor.GetVariableNames() { return post.GetVariableNames(); }
 		bool IPostProcessor.IsVariableExist(string name) { return post.IsVariableExist(name); }
 		string[] IPostProcessor.GetVariableValue(string name) { return post.GetVariableValue(name); }
 		void IPostProcessor.SetVariableValue(string name, string value) { post.SetVariableValue(name, new string[]{value}); }
 		void IPostProcessor.SetVariableValue(string name, string[] values) { post.SetVariableValue(name, values); }
-		void IPostProcessor.AddVariableValue(string name, string value) { post.AddVariableValue(name, value); }
-		void IPostProcessor.RemoveVariable(string name) { post.RemoveVariable(name); }
 		void IPostProcessor.SetData(string data) { post.SetData(data); }
 		string IPostProcessor.GetData() { return post.GetData(); }
 
@@ -193,9 +178,6 @@ namespace Veldaren.WebCracker
 		bool ICookieProcessor.IsVariableExist(string name) { return cookies.IsVariableExist(name); }
 		string[] ICookieProcessor.GetVariableValue(string name) { return cookies.GetVariableValue(name); }
 		void ICookieProcessor.SetVariableValue(string name, string value) { cookies.SetVariableValue(name, new string[]{value}); }
-		void ICookieProcessor.SetVariableValue(string name, string[] values) { cookies.SetVariableValue(name, values); }
-		void ICookieProcessor.AddVariableValue(string name, string value) { cookies.AddVariableValue(name, value); }
-		void ICookieProcessor.RemoveVariable(string name) { cookies.RemoveVariable(name); }
 		void ICookieProcessor.SetData(string data) { cookies.SetData(data); }
 		string ICookieProcessor.GetData() { return cookies.GetData(); }
 
