@@ -6,7 +6,6 @@ using System.Data.Odbc;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
@@ -16,6 +15,7 @@ using RecorderEngine;
 using TelneBex;
 using Veldaren.ExtractingCreator;
 using Xunit;
+using static Tests.Helpers;
 
 namespace Tests
 {
@@ -34,10 +34,7 @@ namespace Tests
         public ExtractingPlayerTests()
         {
             Directory.CreateDirectory(dir);
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            site = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
+            site = LoopbackSite();
             listener.Prefixes.Add(site + "/");
             listener.Start();
             new Thread(Serve) { IsBackground = true }.Start();

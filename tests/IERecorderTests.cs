@@ -15,6 +15,7 @@ using RecorderEngine;
 using SHDocVw;
 using UserActionsEngine;
 using Xunit;
+using static Tests.Helpers;
 
 namespace Tests
 {
@@ -39,9 +40,9 @@ namespace Tests
         public IERecorderTests()
         {
             Directory.CreateDirectory(dir);
-            start = Page("start.html", "<html><body><a href='search.html'>search</a></body></html>");
-            search = Page("search.html", "<html><body><form action='results.html' onsubmit='return true'><input name='q'><input type='submit' value='Find'></form></body></html>");
-            Page("results.html", "<html><body>results</body></html>");
+            start = Page(dir, "start.html", "<html><body><a href='search.html'>search</a></body></html>");
+            search = Page(dir, "search.html", "<html><body><form action='results.html' onsubmit='return true'><input name='q'><input type='submit' value='Find'></form></body></html>");
+            Page(dir, "results.html", "<html><body>results</body></html>");
             RegistryKey key = Registry.LocalMachine.CreateSubKey(Key);
             foreach (string name in key.GetValueNames()) saved[name] = key.GetValue(name);
             foreach (string name in key.CreateSubKey("Recent").GetValueNames()) saved["Recent\\" + name] = key.OpenSubKey("Recent").GetValue(name);
@@ -80,18 +81,11 @@ namespace Tests
             Directory.Delete(dir, true);
         }
 
-        string Page(string name, string html)
-        {
-            File.WriteAllText(Path.Combine(dir, name), html);
-            return new Uri(Path.Combine(dir, name)).AbsoluteUri;
-        }
-
         WebBrowserClass Explorer { get { return (WebBrowserClass)browser.GetOcx(); } }
 
         void Go(string url)
         {
-            object o = null;
-            Explorer.Navigate(url, ref o, ref o, ref o, ref o);
+            Helpers.Go(Explorer, url);
         }
 
         IHTMLElement Element(string tag, int index)
@@ -99,14 +93,9 @@ namespace Tests
             return (IHTMLElement)((HTMLDocument)Explorer.Document).getElementsByTagName(tag).item(index, index);
         }
 
-        static T Get<T>(object o, string field)
-        {
-            return (T)o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-        }
-
         void Click(string button)
         {
-            Get<Button>(panel, button).PerformClick();
+            C<Button>(panel, button).PerformClick();
         }
 
         static T Find<T>(Control c, Func<T, bool> match) where T : Control
@@ -144,10 +133,10 @@ namespace Tests
 
         string[] Tree()
         {
-            return Get<TreeView>(panel, "trMain").Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
+            return C<TreeView>(panel, "trMain").Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
         }
 
-        string Mode { get { return Get<StatusBarPanel>(panel, "stMode").Text.Trim(); } }
+        string Mode { get { return C<StatusBarPanel>(panel, "stMode").Text.Trim(); } }
 
         // From the search page: rec, type a query, submit the form (a form step), stop.
         void Record()
@@ -177,7 +166,7 @@ namespace Tests
 
         void Select(int node)
         {
-            TreeView tree = Get<TreeView>(panel, "trMain");
+            TreeView tree = C<TreeView>(panel, "trMain");
             tree.SelectedNode = tree.Nodes[node];
         }
 
@@ -187,15 +176,15 @@ namespace Tests
             Record();
 
             Assert.Equal(new[] { search, "action: onsubmit" }, Tree());
-            Assert.Equal("2", Get<StatusBarPanel>(panel, "stCount").Text);
-            Assert.True(Get<Button>(panel, "bPlay").Enabled && Get<Button>(panel, "bSave").Enabled);
+            Assert.Equal("2", C<StatusBarPanel>(panel, "stCount").Text);
+            Assert.True(C<Button>(panel, "bPlay").Enabled && C<Button>(panel, "bSave").Enabled);
         }
 
         [Fact]
         public void ShowsTheBlockWindowWhileAPageLoadsAndClosesIt()
         {
             int shown = 0, closed = 0;
-            Recorder recorder = Get<Recorder>(panel, "recEng");
+            Recorder recorder = C<Recorder>(panel, "recEng");
             // Raised after the panel's own handlers: the window was up, and is closed again.
             recorder.BeforeBlock += (s, w) => shown++;
             recorder.BeforeUnBlock += (s, w) => closed++;
@@ -213,7 +202,7 @@ namespace Tests
             Record();
             ConfigurationKeeper.appSet.PlayingDelay = 1;
             HashSet<string> bold = new HashSet<string>();
-            TreeView tree = Get<TreeView>(panel, "trMain");
+            TreeView tree = C<TreeView>(panel, "trMain");
 
             Stopwatch watch = Stopwatch.StartNew();
             Click("bPlay");
@@ -229,7 +218,7 @@ namespace Tests
             Assert.Equal(new Uri(Path.Combine(dir, "results.html")).AbsoluteUri + "?q=green+tea", Explorer.LocationURL);
             Assert.DoesNotContain(tree.Nodes.Cast<TreeNode>(), n => n.NodeFont.Bold || n.Text.EndsWith(" "));
             // The buttons shown on selection were made on the panel's thread, so they take clicks.
-            Assert.False(Get<Button>(panel, "bView").InvokeRequired);
+            Assert.False(C<Button>(panel, "bView").InvokeRequired);
         }
 
         [Fact]
@@ -290,24 +279,24 @@ namespace Tests
             Open(step);
             answers.Enqueue(f =>
             {
-                DataRow q = Get<DataSet>(f, "GETdataSet").Tables[0].Rows[0];
+                DataRow q = C<DataSet>(f, "GETdataSet").Tables[0].Rows[0];
                 q["varAsk"] = true;
                 q["valAsk"] = "Which tea?";
-                Get<DataSet>(f, "POSTdataSet").Tables[0].Rows[0]["val"] = "2";
-                Get<DataSet>(f, "COOKIESdataSet").Tables[0].Rows[0]["val"] = "8";
-                Get<DataSet>(f, "AUTHdataSet").Tables[0].Rows[0]["val"] = "bob";
+                C<DataSet>(f, "POSTdataSet").Tables[0].Rows[0]["val"] = "2";
+                C<DataSet>(f, "COOKIESdataSet").Tables[0].Rows[0]["val"] = "8";
+                C<DataSet>(f, "AUTHdataSet").Tables[0].Rows[0]["val"] = "bob";
                 Press(f, "Ok");
             });
 
             Select(0);
             Click("bEdit");
 
-            step = (RegularNavigate)Get<ArrayList>(panel, "navigations")[0];
+            step = (RegularNavigate)C<ArrayList>(panel, "navigations")[0];
             Assert.Equal("Which tea?", ((AskParamItem)step.Asks["q"]).Question);
             Assert.Equal("page=2", step.PostDataString);
             Assert.Equal("sid=8", step.Cookies);
             Assert.StartsWith("http://bob@127.0.0.1:1/find", step.Url);
-            Assert.True(Get<Button>(panel, "bSave").Enabled);
+            Assert.True(C<Button>(panel, "bSave").Enabled);
         }
 
         [Fact]
@@ -318,7 +307,7 @@ namespace Tests
             Open(new FormNavigate { Url = "onsubmit", EventType = "onsubmit", ElementPath = "::html.0::body.0::form.0", FormData = new[] { form } });
             answers.Enqueue(f =>
             {
-                DataRow q = Get<DataTable>(f, "dt").Rows[0];
+                DataRow q = C<DataTable>(f, "dt").Rows[0];
                 q["val"] = "mint";
                 q["varAsk"] = true;
                 q["valAsk"] = "Which tea?";
@@ -328,10 +317,10 @@ namespace Tests
             Select(0);
             Click("bEdit");
 
-            FormNavigate step = (FormNavigate)Get<ArrayList>(panel, "navigations")[0];
+            FormNavigate step = (FormNavigate)C<ArrayList>(panel, "navigations")[0];
             Assert.Equal("mint", ((FormDataRegular)step.FormData[0][0]).Value);
             Assert.Equal("Which tea?", ((AskParamItem)step.Asks["q"]).Question);
-            Assert.True(Get<Button>(panel, "bSave").Enabled);
+            Assert.True(C<Button>(panel, "bSave").Enabled);
         }
 
         [Fact]
@@ -343,8 +332,8 @@ namespace Tests
             Click("bDelete");
 
             Assert.Equal(new[] { "http://127.0.0.1:1/b" }, Tree());
-            Assert.Single(Get<ArrayList>(panel, "navigations"));
-            Assert.True(Get<Button>(panel, "bSave").Enabled);
+            Assert.Single(C<ArrayList>(panel, "navigations"));
+            Assert.True(C<Button>(panel, "bSave").Enabled);
         }
 
         [Fact]
@@ -388,7 +377,7 @@ namespace Tests
             answers.Enqueue(f =>
             {
                 Press(f, "next >");
-                DataTable sets = Get<DataTable>(Get<object>(f, "mParams1"), "dt");
+                DataTable sets = C<DataTable>(C<object>(f, "mParams1"), "dt");
                 sets.Rows.Add("oolong");
                 sets.Rows.Add("mint");
                 Press(f, "finish");

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 using mshtml;
@@ -11,6 +10,7 @@ using RecorderEngine;
 using SHDocVw;
 using UserActionsEngine;
 using Xunit;
+using static Tests.Helpers;
 
 namespace Tests
 {
@@ -29,10 +29,7 @@ namespace Tests
         public RecorderEngineTests()
         {
             Directory.CreateDirectory(dir);
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            site = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
-            free.Stop();
+            site = LoopbackSite() + "/";
             listener.Prefixes.Add(site);
             listener.Start();
             new Thread(Serve) { IsBackground = true }.Start();
@@ -62,22 +59,11 @@ namespace Tests
             }
         }
 
-        string Page(string name, string html)
-        {
-            File.WriteAllText(Path.Combine(dir, name), html);
-            return new Uri(Path.Combine(dir, name)).AbsoluteUri;
-        }
-
         string LastRequest(string start)
         {
             lock (requests) return requests.FindLast(r => r.StartsWith(start));
         }
 
-        static void Go(WebBrowserClass browser, string url)
-        {
-            object o = null;
-            browser.Navigate(url, ref o, ref o, ref o, ref o);
-        }
 
         static IHTMLElement Element(object document, string tag, int index)
         {
@@ -101,8 +87,8 @@ namespace Tests
         [Fact]
         public void RecordsTypedAddressAndClickedLink()
         {
-            string b = Page("b.html", "<html><body>b</body></html>");
-            string a = Page("a.html", "<html><body><a href='b.html'>to b</a></body></html>");
+            string b = Page(dir, "b.html", "<html><body>b</body></html>");
+            string a = Page(dir, "a.html", "<html><body><a href='b.html'>to b</a></body></html>");
             WebBrowserClass browser = new WebBrowserClass();
             Recorder recorder = new Recorder(browser);
             int added = 0;
@@ -142,10 +128,10 @@ namespace Tests
         [Fact]
         public void RecordsNavigationInANamedFrame()
         {
-            Page("main.html", "<html><body>main</body></html>");
-            string next = Page("next.html", "<html><body>next</body></html>");
-            Page("menu.html", "<html><body><a href='next.html' target='main'>next</a></body></html>");
-            string frames = Page("frames.html", "<html><frameset cols='20%,80%'><frame name='menu' src='menu.html'><frame name='main' src='main.html'></frameset></html>");
+            Page(dir, "main.html", "<html><body>main</body></html>");
+            string next = Page(dir, "next.html", "<html><body>next</body></html>");
+            Page(dir, "menu.html", "<html><body><a href='next.html' target='main'>next</a></body></html>");
+            string frames = Page(dir, "frames.html", "<html><frameset cols='20%,80%'><frame name='menu' src='menu.html'><frame name='main' src='main.html'></frameset></html>");
             WebBrowserClass browser = new WebBrowserClass();
             Recorder recorder = new Recorder(browser);
             recorder.TraceUserAction = true;
@@ -167,7 +153,7 @@ namespace Tests
         [Fact]
         public void BlockWindowShowsWhileRecordingAndCloses()
         {
-            string a = Page("a.html", "<html><body>a</body></html>");
+            string a = Page(dir, "a.html", "<html><body>a</body></html>");
             WebBrowserClass browser = new WebBrowserClass();
             Recorder recorder = new Recorder(browser);
             recorder.EnableBlock = true;
@@ -270,7 +256,7 @@ namespace Tests
         [Fact]
         public void PlaysARecordedFormStepWithItsFields()
         {
-            string form = Page("search.html", "<html><body><form action='" + site + "result' onsubmit='return true'><input name='q'><input type='submit' value='Find'></form></body></html>");
+            string form = Page(dir, "search.html", "<html><body><form action='" + site + "result' onsubmit='return true'><input name='q'><input type='submit' value='Find'></form></body></html>");
             WebBrowserClass browser = new WebBrowserClass();
             Recorder recorder = new Recorder(browser);
             recorder.TraceUserAction = true;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using mshtml;
@@ -12,6 +11,7 @@ using TelneBex;
 using UserActionsEngine;
 using Veldaren.ExtractingCreator;
 using Xunit;
+using static Tests.Helpers;
 
 namespace Tests
 {
@@ -30,31 +30,15 @@ namespace Tests
             foreach (string[] r in new[] { new[] { "1", "Alpha", "12.50 USD", "new" }, new[] { "2", "Beta", "7.00 EUR", "used" },
                 new[] { "3", "Gamma", "30.10 USD", "new" }, new[] { "4", "Delta", "4.99 GBP", "rare" } })
                 rows += "<tr><td><a href='book" + r[0] + ".html'>" + r[1] + "</a></td><td>" + r[2] + "</td><td><img src='" + r[0] + ".png'></td><td><b>" + r[3] + "</b> in stock</td></tr>";
-            list = Page("list.html", "<html><body><h1>Books</h1><table>" + rows + "</table><p><a href='list2.html'>Next page</a></p></body></html>");
-            string index = Page("index.html", "<html><body><a href='list.html'>Books</a></body></html>");
-            steps = new ArrayList { new RegularNavigate(index), new RegularNavigate(list), new RegularNavigate(Page("book1.html", "<html><body>Alpha</body></html>")) };
+            list = Page(dir, "list.html", "<html><body><h1>Books</h1><table>" + rows + "</table><p><a href='list2.html'>Next page</a></p></body></html>");
+            string index = Page(dir, "index.html", "<html><body><a href='list.html'>Books</a></body></html>");
+            steps = new ArrayList { new RegularNavigate(index), new RegularNavigate(list), new RegularNavigate(Page(dir, "book1.html", "<html><body>Alpha</body></html>")) };
         }
 
         public void Dispose()
         {
             foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) f.Close();
             Directory.Delete(dir, true);
-        }
-
-        string Page(string name, string html)
-        {
-            File.WriteAllText(Path.Combine(dir, name), html);
-            return new Uri(Path.Combine(dir, name)).AbsoluteUri;
-        }
-
-        static object F(object o, string name)
-        {
-            for (Type t = o.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                if (f != null) return f.GetValue(o);
-            }
-            throw new MissingFieldException(o.GetType().Name, name);
         }
 
         // Shows the editor on a form and replays the steps up to the list page (the second step).
@@ -244,7 +228,7 @@ namespace Tests
         {
             WebBrowserClass browser = new WebBrowserClass();
             object none = null;
-            browser.Navigate(Page("form.html", "<html><body><form action='find.html'><input type='submit' value='Go'></form><p>One, <i>two</i></p></body></html>"), ref none, ref none, ref none, ref none);
+            browser.Navigate(Page(dir, "form.html", "<html><body><form action='find.html'><input type='submit' value='Go'></form><p>One, <i>two</i></p></body></html>"), ref none, ref none, ref none, ref none);
             MainDocument doc = new MainDocument((HTMLDocument)browser.Document);
             ElementItem form = doc.GetItemFromPath("::html::body.0::form.0"), p = doc.GetItemFromPath("::html::body.0::p.0");
             FieldItem fi = new FieldItem { Name = "f", ElItem = form };

@@ -14,6 +14,7 @@ using SHDocVw;
 using TelneBex;
 using Veldaren.ExtractingCreator;
 using Xunit;
+using static Tests.Helpers;
 using Timer = System.Windows.Forms.Timer;
 
 namespace Tests
@@ -42,10 +43,10 @@ namespace Tests
 
             Directory.CreateDirectory(dir);
             string rows = string.Join("", new[] { "Alpha", "Beta", "Gamma" }.Select((t, i) => "<tr><td><a href='book" + (i + 1) + ".html'>" + t + "</a></td><td>" + (i + 5) + ".00</td></tr>"));
-            index = new RegularNavigate(Page("index.html", "<html><body><a href='list.html'>Books</a></body></html>"));
-            list = new RegularNavigate(Page("list.html", "<html><body><table>" + rows + "</table><a href='list2.html'>Next page</a></body></html>"));
-            book = new RegularNavigate(Page("book1.html", "<html><body><table><tr><td>Author</td><td>Ann</td></tr></table></body></html>"));
-            list2 = new RegularNavigate(Page("list2.html", "<html><body><table>" + rows + "</table></body></html>"));
+            index = new RegularNavigate(Page(dir, "index.html", "<html><body><a href='list.html'>Books</a></body></html>"));
+            list = new RegularNavigate(Page(dir, "list.html", "<html><body><table>" + rows + "</table><a href='list2.html'>Next page</a></body></html>"));
+            book = new RegularNavigate(Page(dir, "book1.html", "<html><body><table><tr><td>Author</td><td>Ann</td></tr></table></body></html>"));
+            list2 = new RegularNavigate(Page(dir, "list2.html", "<html><body><table>" + rows + "</table></body></html>"));
         }
 
         public void Dispose()
@@ -67,22 +68,6 @@ namespace Tests
             Directory.Delete(dir, true);
         }
 
-        string Page(string name, string html)
-        {
-            File.WriteAllText(Path.Combine(dir, name), html);
-            return new Uri(Path.Combine(dir, name)).AbsoluteUri;
-        }
-
-        static object F(object o, string name)
-        {
-            for (Type t = o.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
-                if (f != null) return f.GetValue(o);
-            }
-            throw new MissingFieldException(o.GetType().Name, name);
-        }
-        static T C<T>(object o, string name) { return (T)F(o, name); }
 
         Form1 Open(params string[] args)
         {
