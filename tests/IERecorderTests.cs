@@ -189,8 +189,13 @@ namespace Tests
             recorder.BeforeBlock += (s, w) => shown++;
             recorder.BeforeUnBlock += (s, w) => closed++;
 
-            Record();
+            // Recording stays on until the window has come and gone, as it does while a user waits
+            // for the page: the recorder's threads block and unblock only while it records.
+            Go(start);
+            Click("bRec");
+            Element("a", 0).click();
             Pump(() => shown > 0 && closed > 0);
+            Click("bRec");
 
             Assert.True(blocked < 100, "the block window stayed up");
             Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f is Block2 && f.Visible);
