@@ -208,8 +208,10 @@ namespace AxLLUPDATECTRLLib
 {
     public class AxHost : StandIns.ActiveXHost
     {
+        // The download engine has no user interface: at run time its host shows nothing.
         protected AxHost(string clsid) : base(clsid)
         {
+            Visible = false;
         }
     }
 }

@@ -122,7 +122,7 @@ namespace Tests
             foreach (Navigate n in new[] { index, list, book, list2 })
                 items.Add(defined.FirstOrDefault(d => d.NavItem == n) ?? new ExtractingItem { NavItem = n });
             string file = Path.Combine(dir, "books.lnex");
-            TelneBex.SavingEngine.Save(items, file, new ProjectSettings { OutputFile = Path.Combine(dir, "out", "books.txt") });
+            TelneBex.SavingEngine.Save(items, file, new ProjectSettings { OutputFile = Path.Combine(dir, "out", "books.txt"), DelayNavigation = "0" });
             return file;
         }
         static ExtractingItem Defined(Navigate page, string row, params string[] fields)
@@ -232,7 +232,7 @@ namespace Tests
             Assert.Equal("Settings", State(form));
         }
         // Output file and format, then Finished and Save: the project file holds them, the recent list
-        // names it; Back leads through every step to the file page; the recent menu reopens it.
+        // names it; Back leads through every step to the file page; the recent menu reopens it, delay included.
         [Fact]
         public void OutputIsCheckedSavedAndReopenedFromTheRecentList()
         {
@@ -273,7 +273,7 @@ namespace Tests
             Assert.Equal(file, C<TextBox>(select, "tExist").Text);
             Press(again, "bNext");
             Output reopened = C<Output>(again, "output1");
-            Assert.Equal(new object[] { 1, ";", "'" }, new object[] { C<ComboBox>(reopened, "cmType").SelectedIndex, C<TextBox>(reopened, "tColSep").Text, C<TextBox>(reopened, "tTxtQual").Text });
+            Assert.Equal(new object[] { 1, ";", "'", 3m }, new object[] { C<ComboBox>(reopened, "cmType").SelectedIndex, C<TextBox>(reopened, "tColSep").Text, C<TextBox>(reopened, "tTxtQual").Text, reopened.DelayNav.Value });
         }
 
         // The database output: a connection through the data-link prompt, the table picked from the list

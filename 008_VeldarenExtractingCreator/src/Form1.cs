@@ -173,6 +173,7 @@ namespace Veldaren.ExtractingCreator
 								output1.tDirname.Text = prjSett.OutputDirectory;
 								output1.tTxtQual.Text = prjSett.TextQualifier;
 								output1.tColSep.Text = prjSett.ColumnSeparator;
+								output1.DelayNav.Value = Convert.ToDecimal(prjSett.DelayNavigation);
 
 								// Collapses doubled backslashes and drops one leading backslash
 								// from the stored output path.
