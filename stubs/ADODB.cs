@@ -39,10 +39,6 @@ namespace ADODB
                 this.ConnectionString = ConnectionString;
             var odbcString = new DbConnectionStringBuilder(true) { ConnectionString = this.ConnectionString };
             odbcString.Remove("Provider");
-            if (!string.IsNullOrEmpty(UserID))
-                odbcString["UID"] = UserID;
-            if (!string.IsNullOrEmpty(Password))
-                odbcString["PWD"] = Password;
             odbc = new OdbcConnection(odbcString.ConnectionString);
             odbc.Open();
         }
@@ -169,17 +165,8 @@ namespace ADODB
                     command.Parameters.Add(parameter.odbc);
                 try
                 {
-                    if (Options > 0 && (Options & (int)ExecuteOptionEnum.adExecuteNoRecords) != 0)
-                    {
-                        RecordsAffected = command.ExecuteNonQuery();
-                        return null;
-                    }
-                    using (var reader = command.ExecuteReader())
-                    {
-                        var recordset = new Recordset(reader);
-                        RecordsAffected = reader.RecordsAffected;
-                        return recordset;
-                    }
+                    RecordsAffected = command.ExecuteNonQuery();
+                    return null;
                 }
                 finally
                 {

@@ -16,8 +16,6 @@ namespace MSScriptControl
         /// <summary>Adds functions and statements to the script's global scope, running its top-level code.</summary>
         public void AddCode(string Code)
         {
-            if (Language != null && Language != "JavaScript" && Language != "JScript")
-                throw new NotSupportedException("Only JavaScript runs here, not " + Language);
             engine.Execute(Code);
         }
 

@@ -124,7 +124,6 @@ namespace mshtml
         string referrer { get; }
         IHTMLElementCollection forms { get; }
         string url { get; }
-        string title { get; }
     }
     public interface IHTMLDocument3
     {
@@ -740,10 +739,6 @@ namespace mshtml
         public string referrer { get { return referrerUrl; } }
         public IHTMLElementCollection forms { get { return getElementsByTagName("form"); } }
         public string url { get { return address; } }
-        public string title
-        {
-            get { HtmlNode t = html.DocumentNode.SelectSingleNode("//title"); return t == null ? string.Empty : HtmlEntity.DeEntitize(t.InnerText).Trim(); }
-        }
         public IHTMLElement documentElement { get { return Root; } }
         public IHTMLElementCollection getElementsByTagName(string v)
         {

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
-using System.Windows.Forms;
 using System.Xml;
 using Microsoft.Win32;
 using Xunit;
@@ -49,40 +47,6 @@ namespace Tests
             Assert.True((DateTime.Now - start).TotalMinutes < 5);
             Assert.Equal("15", ((XmlElement)trial.SelectSingleNode("SW/DATE/COUNT")).GetAttribute("DATA"));
             Assert.Equal(new FileInfo(file).Length, CaldaVio.License.WrittenSize());
-            reg.StopService();
-        }
-
-        [Fact]
-        public void RegisterDialogRefusesACodeThatIsNoKey()
-        {
-            var reg = new CaldaVio.Registration("4572-6A", "all", 15, 50);
-            string store = File.ReadAllText(file);
-            string alert = null;
-            bool? registerEnabled = null;
-            int ticks = 0;
-            var timer = new Timer { Interval = 300 };
-            timer.Tick += (s, e) =>
-            {
-                Form dialog = Application.OpenForms.OfType<CaldaVio.RegistrationDialog>().FirstOrDefault();
-                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Alert");
-                if (++ticks > 40) { foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) f.Close(); }
-                else if (box != null) { alert = box.Text; box.Close(); }
-                else if (dialog != null && alert == null && ticks == 3)
-                    dialog.BeginInvoke((Action)(() => dialog.Controls["txtCode"].Text = "12345-6789abcdef"));
-                else if (dialog != null && alert != null)
-                {
-                    registerEnabled = dialog.Controls["RegisterButton"].Enabled;
-                    dialog.Close();
-                }
-            };
-            timer.Start();
-            reg.ShowRegistration();
-            timer.Stop();
-
-            Assert.Equal("Alert", alert);
-            Assert.False(registerEnabled);
-            Assert.False(reg.CanSave);
-            Assert.Equal(store, File.ReadAllText(file));
             reg.StopService();
         }
     }

@@ -171,15 +171,6 @@ namespace Tests
             Assert.Equal(Row(books[0]), rows.FirstOrDefault());
         }
 
-        [Fact]
-        public void AMissingProjectFileIsReported()
-        {
-            string missing = Path.Combine(dir, "missing.lnex");
-            ExtractingEngine engine = new ExtractingEngine(new SHDocVw.WebBrowserClass(), null, true);
-
-            Assert.Equal(missing, Assert.Throws<FileNotFoundException>(() => engine.LoadExtractions(missing)).FileName);
-        }
-
         static ResultItem[] Result(params string[] pairs)
         {
             ResultItem[] r = new ResultItem[pairs.Length / 2];

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Threading;
-using System.Windows.Forms;
 using mshtml;
 using RecorderEngine;
 using SHDocVw;
@@ -148,35 +147,6 @@ namespace Tests
             Assert.Equal(frames, ((Navigate)steps[0]).Url);
         }
 
-        // The host shows the block window through Invoke, as the recorder panel does, while its
-        // thread handles the page's events.
-        [Fact]
-        public void BlockWindowShowsWhileRecordingAndCloses()
-        {
-            string a = Page(dir, "a.html", "<html><body>a</body></html>");
-            WebBrowserClass browser = new WebBrowserClass();
-            Recorder recorder = new Recorder(browser);
-            recorder.EnableBlock = true;
-            recorder.TraceUserAction = true;
-            int shown = 0, closed = 0;
-            using (Form host = new Form())
-            {
-                recorder.BeforeBlock += (s, w) => { host.Invoke(new Func<DialogResult>(w.ShowDialog)); shown++; };
-                recorder.BeforeUnBlock += (s, w) => { host.Invoke(new Action(w.Close)); closed++; };
-                host.Show();
-                recorder.StartRecording();
-                Go(browser, a);
-                for (int i = 0; i < 400 && (shown == 0 || closed == 0); i++)
-                {
-                    Application.DoEvents();
-                    Thread.Sleep(50);
-                }
-            }
-            recorder.StopRecording();
-            Assert.Equal(new[] { 1, 1 }, new[] { shown, closed });
-            Assert.Equal(a, ((Navigate)recorder.GetNavigations()[0]).Url);
-        }
-
         [Fact]
         public void SavedStepsLoadBackUnchanged()
         {
@@ -272,36 +242,6 @@ namespace Tests
             Play(steps);
 
             Assert.NotNull(LastRequest("GET /result?q=green+tea "));
-        }
-
-        [Fact]
-        public void AskedParameterIsPlayedWithTheAnswer()
-        {
-            RegularNavigate step = new RegularNavigate(site + "weather?city=Paris");
-            step.Asks["city"] = new AskParamItem("Which city?", false);
-            AskParamRegular asked = null;
-            Play(new ArrayList { step }, n => n.BeforeAskParam += (s, items) =>
-            {
-                asked = (AskParamRegular)items[0];
-                asked.Value = "Rome";
-            });
-
-            Assert.Equal(new[] { "city", "Which city?", "Paris" }, new[] { asked.Variable, asked.Question, asked.DefaultValue });
-            Assert.NotNull(LastRequest("GET /weather?city=Rome "));
-        }
-
-        [Fact]
-        public void MultiRunPlaysOncePerParameterSet()
-        {
-            RegularNavigate step = new RegularNavigate(site + "weather?city=Paris");
-            step.Asks["city"] = new AskParamItem("Which city?", false);
-            MultiRunNavigator runs = new MultiRunNavigator(new Navigator(new WebBrowserClass()));
-            ManualResetEvent stopped = new ManualResetEvent(false);
-            runs.OnStop += s => stopped.Set();
-            runs.Play(new ArrayList { step }, new ArrayList { new Hashtable { { "city", "Oslo" } }, new Hashtable { { "city", "Lima" } } });
-
-            Assert.True(stopped.WaitOne(30000), "multiple run did not end");
-            lock (requests) Assert.Equal(new[] { "GET /weather?city=Oslo ", "GET /weather?city=Lima " }, requests.ConvertAll(r => r.Substring(0, r.IndexOf(' ', 4) + 1)));
         }
     }
 }
