@@ -120,17 +120,6 @@ namespace Tests
             return f => { Find<ComboBox>(f, c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path; Press(f, button); };
         }
 
-        static void Pump(Func<bool> done)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done())
-            {
-                Assert.True(watch.ElapsedMilliseconds < 30000, "timed out");
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(10);
-            }
-        }
-
         string[] Tree()
         {
             return C<TreeView>(panel, "trMain").Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
@@ -152,7 +141,7 @@ namespace Tests
         void Play()
         {
             Click("bPlay");
-            Pump(() => Mode == "idle");
+            Wait(() => Mode == "idle");
         }
 
         // Opens steps through the panel's load button, from a file written by the recorder engine.
@@ -194,7 +183,7 @@ namespace Tests
             Go(start);
             Click("bRec");
             Element("a", 0).click();
-            Pump(() => shown > 0 && closed > 0);
+            Wait(() => shown > 0 && closed > 0);
             Click("bRec");
 
             Assert.True(blocked < 100, "the block window stayed up");
@@ -211,7 +200,7 @@ namespace Tests
 
             Stopwatch watch = Stopwatch.StartNew();
             Click("bPlay");
-            Pump(() =>
+            Wait(() =>
             {
                 foreach (TreeNode n in tree.Nodes)
                     if (n.NodeFont != null && n.NodeFont.Bold) bold.Add(n.Text.Trim());
@@ -390,7 +379,7 @@ namespace Tests
             lock (visited) visited.Clear();
 
             Click("bMultiple");
-            Pump(() => Mode == "idle");
+            Wait(() => Mode == "idle");
 
             lock (visited) Assert.Equal(new[] { "q=oolong", "q=mint" }, visited.Where(u => u.Contains("results.html")).Select(u => u.Substring(u.IndexOf('?') + 1)));
         }

@@ -62,26 +62,6 @@ namespace Tests
         static IHTMLElement Element(TelneBexControl tbc, string tag, int index) { return (IHTMLElement)Document(tbc).getElementsByTagName(tag).item(index, index); }
         static void Tab(TelneBexControl tbc, int index) { ((TabControl)Part(tbc, "tabControl1")).SelectedIndex = index; Application.DoEvents(); }
 
-        // Presses a button; each modal window it opens is handed to answer.
-        static void Press(object owner, string button, Action<Form> answer)
-        {
-            ArrayList done = new ArrayList(Application.OpenForms);
-            Timer timer = new Timer { Interval = 100 };
-            timer.Tick += delegate
-            {
-                foreach (Form box in Application.OpenForms.Cast<Form>().ToArray())
-                {
-                    if (!box.Modal || done.Contains(box)) continue;
-                    done.Add(box);
-                    answer(box);
-                }
-            };
-            timer.Start();
-            try { ((Button)F(owner, button)).PerformClick(); }
-            finally { timer.Stop(); }
-        }
-        static void Accept(Form box) { ((Button)box.AcceptButton).PerformClick(); }
-        static void Yes(Form box) { box.Controls.OfType<Button>().First(b => b.Text == "Yes").PerformClick(); }
         static string[][] Preview(object owner, string button)
         {
             string[][] rows = null;
@@ -142,7 +122,7 @@ namespace Tests
             SelectRows(tbc);
             Tab(tbc, 1);
             Timer yes = new Timer { Interval = 100 };
-            yes.Tick += delegate { Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal); if (box != null) { yes.Stop(); Yes(box); } };
+            yes.Tick += delegate { Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal); if (box != null) { yes.Stop(); Click("Yes")(box); } };
             yes.Start();
             Element(tbc, "a", 4).click(); // the page's click shows the link's node, which asks to keep it
             Tab(tbc, 2);

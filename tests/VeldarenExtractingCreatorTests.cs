@@ -78,42 +78,6 @@ namespace Tests
             return form;
         }
         static string State(Form1 form) { return F(form, "state").ToString(); }
-        static void Wait(Func<bool> done)
-        {
-            DateTime end = DateTime.Now.AddSeconds(30);
-            while (!done() && DateTime.Now < end) { Application.DoEvents(); Thread.Sleep(20); }
-            Assert.True(done(), "timed out");
-        }
-
-        // Runs act while a timer hands each window it opens to answer (message boxes: OK) until wait
-        // message boxes have come; their texts come back.
-        static List<string> Answer(Action act, Action<Form> answer = null, int wait = 0)
-        {
-            List<string> messages = new List<string>();
-            ArrayList done = new ArrayList(Application.OpenForms);
-            Timer timer = new Timer { Interval = 100 };
-            timer.Tick += delegate
-            {
-                foreach (Form box in Application.OpenForms.Cast<Form>().ToArray())
-                {
-                    if (!box.Visible || done.Contains(box)) continue;
-                    done.Add(box);
-                    FieldInfo text = box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
-                    if (text != null) messages.Add((string)text.GetValue(box));
-                    (answer ?? Click("OK"))(box);
-                }
-            };
-            timer.Start();
-            try { act(); Application.DoEvents(); Wait(() => messages.Count >= wait); }
-            finally { timer.Stop(); }
-            return messages;
-        }
-        static List<string> Press(object owner, string button, Action<Form> answer = null, int wait = 0)
-        {
-            return Answer(() => C<Button>(owner, button).PerformClick(), answer, wait);
-        }
-        static Action<Form> Click(string text) { return box => box.Controls.OfType<Button>().First(b => b.Text == text).PerformClick(); }
-        static void Accept(Form box) { ((Button)box.AcceptButton).PerformClick(); }
 
         // A project of the four pages, the given ones defined, saved by the project file engine.
         string Project(params ExtractingItem[] defined)
