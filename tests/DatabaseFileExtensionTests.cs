@@ -71,6 +71,9 @@ namespace Tests
             return form;
         }
 
+        [System.Runtime.InteropServices.DllImport("libc")]
+        static extern int readlink(string path, byte[] target, int size);
+
         static string TempFolder()
         {
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
@@ -124,6 +127,29 @@ namespace Tests
                 doc.Load(Path.Combine(dir, "2.lndt"));
                 Assert.Equal("Select * from myTable where ID=2", doc.DocumentElement["SQL"].InnerText);
                 Assert.Equal(form.Controls["textBox1"].Text, doc.DocumentElement["ConnectionString"].InnerText);
+            }
+        }
+
+        [Fact]
+        public void GenerateAddsTheKeyToAnUppercaseWhereAndClosesTheDatabase()
+        {
+            string dir = TempFolder();
+            string db = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Sample.db");
+            using (Form1 form = Open())
+            {
+                form.Controls["textBox4"].Text = dir;
+                form.Controls["textBox2"].Text = "Select * from myTable WHERE ID > 1";
+                Assert.Empty(Click(form, "button3"));
+                Assert.Equal(new[] { "1.lndt", "2.lndt" }, Directory.GetFiles(dir).Select(Path.GetFileName).OrderBy(n => n));
+                XmlDocument doc = new XmlDocument();
+                doc.Load(Path.Combine(dir, "1.lndt"));
+                Assert.Equal("Select * from myTable WHERE ID > 1 and ID=2", doc.DocumentElement["SQL"].InnerText);
+                // No file of this process still has the database open.
+                Assert.DoesNotContain(db, new DirectoryInfo("/proc/self/fd").GetFiles().Select(f =>
+                {
+                    byte[] target = new byte[4096];
+                    return System.Text.Encoding.UTF8.GetString(target, 0, Math.Max(0, readlink(f.FullName, target, target.Length)));
+                }));
             }
         }
 

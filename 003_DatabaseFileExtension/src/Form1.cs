@@ -69,9 +69,10 @@ namespace DatabaseFileExtension
 
             OdbcCommand cmd = con.CreateCommand();
             cmd.CommandText = textBox2.Text; //SQL
+            OdbcDataReader rs = null;
             try
             {
-                OdbcDataReader rs = cmd.ExecuteReader();
+                rs = cmd.ExecuteReader();
                 int i = 1;
                 if (rs.HasRows)
                 {
@@ -84,10 +85,10 @@ namespace DatabaseFileExtension
                         // the catch below shows the message.
                         string id = rs[textBox3.Text].ToString();
 
-                        // Adds the key filter as an extra condition when the query contains a
-                        // lowercase " where ", else as a new clause: "Select * from myTable" with
+                        // Adds the key filter as an extra condition when the query contains
+                        // " where " in any case, else as a new clause: "Select * from myTable" with
                         // ID 5 gives "Select * from myTable where ID=5".
-                        if (textBox2.Text.IndexOf(" where ") > -1)
+                        if (textBox2.Text.IndexOf(" where ", StringComparison.OrdinalIgnoreCase) > -1)
                             sql = textBox2.Text + " and " + textBox3.Text + "=" + id;
                         else
 
@@ -95,9 +96,8 @@ namespace DatabaseFileExtension
 
                         // Files are numbered 1.lndt, 2.lndt and so on in read order, not by key,
                         // and same-named files are overwritten.
-                        StreamWriter sw = new StreamWriter(textBox4.Text + "\\" + i.ToString() + ".lndt");
-                        sw.Write(DatabaseFileExtension.DatabaseStreamReader.GetXML(textBox1.Text, sql));
-                        sw.Close();
+                        using (StreamWriter sw = new StreamWriter(textBox4.Text + "\\" + i.ToString() + ".lndt"))
+                            sw.Write(DatabaseFileExtension.DatabaseStreamReader.GetXML(textBox1.Text, sql));
                         i++;
                         label7.Text = "writing " + i.ToString();
                         // Repaints now, as the loop holds the UI thread.
@@ -112,6 +112,12 @@ namespace DatabaseFileExtension
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
+            }
+            finally
+            {
+                if (rs != null)
+                    rs.Close();
+                con.Close();
             }
 
 
