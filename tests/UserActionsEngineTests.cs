@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Xml;
 using mshtml;
 using SHDocVw;
@@ -51,6 +52,11 @@ namespace Tests
             Assert.True(bold.OnMouseDown.ContainsEvent);
             Assert.Equal("hint()", bold.OnMouseDown.PerformOnEvents);
             Assert.False(q.OnMouseDown.ContainsEvent);
+
+            // Every element under the form, the select's two options and the div's span and bold too.
+            ElementItem find = md.GetItemFromPath("::html::body.0::find.0");
+            Assert.Equal(find.Childs.Length + 4, find.AllChilds().Count);
+            Assert.Contains(bold, find.AllChilds().Cast<ElementItem>());
 
             // On a changed page (one more block in the form) the recorded path is gone; the closest
             // item is the same span one block further.

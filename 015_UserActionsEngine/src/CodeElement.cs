@@ -432,7 +432,7 @@ namespace UserActionsEngine
 			// empty.
 			finish:	
 			if(name!=null && name.Length>0 && val!=null)
-				retVal = "&"+name+"="+HttpUtility.UrlEncode(val);
+				retVal = "&"+HttpUtility.UrlEncode(name)+"="+HttpUtility.UrlEncode(val);
 			if(childs != null)
 				foreach(ElementItem cildNode in childs)
 					retVal += cildNode.GetChildsFormData();            
@@ -511,7 +511,10 @@ namespace UserActionsEngine
 			{
 				ArrayList list = new ArrayList();
 				foreach(ElementItem el in Childs)					
-					list.AddRange(el.AllChilds());				
+				{
+					list.Add(el);
+					list.AddRange(el.AllChilds());
+				}
 				return list;
 			}
 			return new ArrayList();
