@@ -148,6 +148,35 @@ namespace Tests
         }
 
         [Fact]
+        public void RecordsLinksTargetingTheirOwnOrParentFrame()
+        {
+            string c = Page(dir, "c.html", "<html><body>c</body></html>");
+            string b = Page(dir, "b.html", "<html><body><a href='c.html' target='_self'>to c</a></body></html>");
+            string a = Page(dir, "a.html", "<html><body><a href='b.html'>to b</a></body></html>");
+            Page(dir, "inner.html", "<html><body><a href='c.html' target='_parent'>to c</a></body></html>");
+            Page(dir, "outer.html", "<html><frameset><frame name='inner' src='inner.html'></frameset></html>");
+            string top = Page(dir, "top.html", "<html><body><a href='outer.html'>outer</a></body></html>");
+            WebBrowserClass browser = new WebBrowserClass();
+            Recorder recorder = new Recorder(browser);
+            recorder.TraceUserAction = true;
+            recorder.StartRecording();
+            Go(browser, a);
+            Element(browser.Document, "a", 0).click();
+            Element(browser.Document, "a", 0).click();
+            Assert.Equal(c, ((Navigate)recorder.GetNavigations()[2]).Url);
+            Assert.IsType<RegularNavigate>(recorder.GetNavigations()[2]);
+
+            recorder.StartRecording();
+            Go(browser, top);
+            Element(browser.Document, "a", 0).click();
+            object inner = "inner";
+            Element(((IHTMLWindow2)((HTMLDocument)browser.Document).frames.item(ref inner)).document, "a", 0).click();
+            recorder.StopRecording();
+            Assert.Equal(c, ((Navigate)recorder.GetNavigations()[2]).Url);
+            Assert.IsType<RegularNavigate>(recorder.GetNavigations()[2]);
+        }
+
+        [Fact]
         public void SavedStepsLoadBackUnchanged()
         {
             RegularNavigate regular = new RegularNavigate("http://127.0.0.1/a?x=1");

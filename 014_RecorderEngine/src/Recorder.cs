@@ -565,10 +565,10 @@ namespace RecorderEngine {
 					
 						IHTMLAnchorElement anchElem = getAnchorElement(lastAccessed);
 						if (anchElem!=null && anchElem.target!=null && anchElem.target.Length>0) {
-							// A link whose target names another window, other than _top, produces
-							// a navigation elsewhere. It is not recorded as a navigation of this
-							// frame.
-							if (anchElem.target != inDoc.parentWindow.name && anchElem.target.ToLower()!="_top") {
+							// A link whose target names another window, other than _top, _parent
+							// or _self, produces a navigation elsewhere. It is not recorded as a
+							// navigation of this frame.
+							if (anchElem.target != inDoc.parentWindow.name && anchElem.target.ToLower()!="_top" && anchElem.target.ToLower()!="_parent" && anchElem.target.ToLower()!="_self") {
 								logging += "3";
 								allow = false;
 							} else {
@@ -599,11 +599,13 @@ namespace RecorderEngine {
 			this.lastAccessed = null;
 			this.lastActiveElement = null;
 
-			// No target, _top or an empty target means the navigation happens in the document that
-			// raised it. That document is located by its index path from the top document. If the
-			// lookup throws, the navigation is not recorded.
+			// No target, _top, _parent, _self or an empty target means the navigation happens in the
+			// document that raised it. That document is located by its index path from the top
+			// document. If the lookup throws, the navigation is not recorded.
 			if (targetFrame==null
 				|| (string)targetFrame=="_top"
+				|| (string)targetFrame=="_parent"
+				|| (string)targetFrame=="_self"
 				|| (string)targetFrame==string.Empty) {
 				if (this.webBrowser.Document!=null) {
                     try {
@@ -616,6 +618,8 @@ namespace RecorderEngine {
 				}
 			} else if (targetFrame!=null
 				&& (string)targetFrame!="_top"
+				&& (string)targetFrame!="_parent"
+				&& (string)targetFrame!="_self"
 				&& (string)targetFrame!=string.Empty) {
 				logging+="3";
 				frameName = (string)targetFrame;
