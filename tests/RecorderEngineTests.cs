@@ -228,6 +228,25 @@ namespace Tests
         }
 
         [Fact]
+        public void StoppedPlaybackLeavesNoHandlerOnTheBrowser()
+        {
+            WebBrowserClass browser = new WebBrowserClass();
+            Navigator navigator = new Navigator(browser);
+            ManualResetEvent playing = new ManualResetEvent(false);
+            int completed = 0;
+            navigator.DocComplete += (object s, Navigate item, SHDocVw.WebBrowser w, ref bool parse) => completed++;
+            navigator.BeforePlItem += (s, e) => { playing.Set(); while (true) Thread.SpinWait(100); };
+            navigator.SetNavigations(new ArrayList { new RegularNavigate(site + "one") });
+            navigator.Play();
+            Assert.True(playing.WaitOne(30000));
+            navigator.Stop();
+            Assert.True(navigator.playerThr.Join(30000));
+
+            Go(browser, site + "two");
+            Assert.Equal(0, completed);
+        }
+
+        [Fact]
         public void PlaysCookiesRefreshedFromTheBrowser()
         {
             pages["/login"] = new[] { "<html><body>in</body></html>", "token=fresh" };

@@ -115,6 +115,10 @@ namespace RecorderEngine
 			inPlay = false;
 			try{playerThr.Interrupt();}catch{}
 			try{playerThr.Abort();}catch{}
+			// An aborted player thread does not reach its own detaching of these handlers.
+			webBrowser.BeforeNavigate2 -= BeforeNavigate2E;
+			webBrowser.DocumentComplete -= DocumentCompleteE;
+			webBrowser.NavigateComplete2 -= NavigateCompleteE;
 			documentElems.Clear();
 		}
 		public void Back()
