@@ -45,7 +45,7 @@ namespace RecorderEngine {
 	{
 		myMeta=myDocumentElements.item(i-1);
 		var old = (myMeta.onchange) ? myMeta.onchange : function () {};
-		myMeta.onchange = function () {document_onselectcustom(); old()};
+		myMeta.onchange = (function (old) { return function () {document_onselectcustom(); old()}; })(old);
 	}
 
 	myDocumentElements=document.getElementsByTagName('input');
