@@ -578,9 +578,9 @@ namespace RecorderEngine {
                             // Allowed only if the focused element is the clicked element or one of
                             // its descendants, or focus has not changed since the click.
                             if (!checkIdentic(lastAccessed, inDoc.activeElement) && lastActiveElement != inDoc.activeElement) {
+								allow=false;
 								logging+="5("+inDoc.activeElement.tagName+"!="+lastAccessed.tagName+")";
 								logging+="6"+inDoc.activeElement.tagName+"!="+lastActiveElement.tagName+")";
-								allow=false;
 							}
 						}
 					} else {
