@@ -202,6 +202,10 @@ namespace Tests
         {
             string file = Project(ListPage(list, "link"));
             Form1 form = Open(file);
+            Func<Form1, ContextMenu> recentMenu = f => (ContextMenu)typeof(SelectFile).GetMethod("makeMenu", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(C<SelectFile>(f, "selectFile1"), null);
+            Registry.LocalMachine.DeleteSubKey(recentKey);
+            Assert.Empty(recentMenu(form).MenuItems);
+            Assert.Null(Registry.LocalMachine.OpenSubKey(recentKey)); // reading the list makes no key (nor needs the right to)
             for (int i = 0; i < 4; i++) Press(form, "bNext");
             Output output = C<Output>(form, "output1");
             File.WriteAllText(Path.Combine(dir, "plain"), "");
@@ -231,7 +235,7 @@ namespace Tests
             Form1 again = Open();
             SelectFile select = C<SelectFile>(again, "selectFile1");
             C<RadioButton>(select, "rbProject").Checked = true;
-            ContextMenu menu = (ContextMenu)typeof(SelectFile).GetMethod("makeMenu", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(select, null);
+            ContextMenu menu = recentMenu(again);
             Assert.Equal("1. books.lnex", menu.MenuItems.Cast<MenuItem>().Single().Text);
             menu.MenuItems[0].PerformClick();
             Assert.Equal(file, C<TextBox>(select, "tExist").Text);
@@ -312,11 +316,14 @@ namespace Tests
             Press(form, "bNext");
             Assert.StartsWith("The video could not be downloaded", Press(form, "btnWatch", null, 1).Single());
 
+            const string ieKey = @"SOFTWARE\Microsoft\Internet Explorer"; // under Mono only an earlier report made it
+            Registry.LocalMachine.DeleteSubKeyTree(ieKey, false);
             Exception error;
             try { throw new InvalidOperationException("broken"); } catch (Exception e) { error = e; }
             List<string> report = Answer(() => typeof(Form1).GetMethod("Application_ThreadException", BindingFlags.Static | BindingFlags.NonPublic)
                 .Invoke(null, new object[] { form, new ThreadExceptionEventArgs(error) }), box => Click(box.Controls.OfType<Button>().Any(b => b.Text == "Yes") ? "Yes" : "OK")(box), 2);
             Assert.Equal(new[] { "Do You want to report the error to Veldaren's support group?", "Thank You for cooperation, You will be contacted shortly." }, report);
+            Assert.Null(Registry.LocalMachine.OpenSubKey(ieKey)); // the browser version is read, no key made
         }
     }
 }

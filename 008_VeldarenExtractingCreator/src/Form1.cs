@@ -953,15 +953,15 @@ namespace Veldaren.ExtractingCreator
                     // else send error and nav sequence
 				case DialogResult.Yes:		
 					object Optional = null;
-					// Reads the browser version for the report. CreateSubKey opens the key, or
-					// creates it if absent.
-					RegistryKey rk = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Microsoft\\Internet Explorer");
-					object regVer = rk.GetValue("Version");
-					rk.Close();
+					// Reads the browser version for the report. The key is opened for reading only;
+					// where it is absent the version stays empty.
+					RegistryKey rk = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Internet Explorer");
+					object regVer = rk == null ? null : rk.GetValue("Version");
+					if (rk != null) rk.Close();
 
 					string assemblyVersion = "1.2.1.15";
 					string FullEx =
-						"ExceptionText=" +
+						"ExceptionText=" + System.Net.WebUtility.UrlEncode(
 						e.Exception.Message.ToString().Replace("&", "***") +
 						"\n\n" +
 						e.Exception.StackTrace.ToString().Replace("&", "***") +
@@ -973,11 +973,11 @@ namespace Veldaren.ExtractingCreator
 						assemblyVersion +
 						"\nNavigations: \n" +
 						ConvertNavsToString().Replace("&", "***") +
-						"\nFrom: Creator&File=";
+						"\nFrom: Creator") + "&File=";
 
 					object HeadersAsString =
 						"Content-Type: application/x-www-form-urlencoded\n\r";
-					// ASCII encoding turns characters outside ASCII into '?'.
+					// The value is URL-encoded (its text as UTF-8), so the body is all ASCII.
 					object PostDataAsObject = Encoding.ASCII.GetBytes(FullEx);
 
 					object ue = "http://download.veldaren.com/exception/exception.aspx";

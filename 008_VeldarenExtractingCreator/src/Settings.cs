@@ -13,7 +13,9 @@ namespace Veldaren.ExtractingCreator
 		internal string[] GetRecent()
 		{
 			//Configuration Section and Store
-			RegistryKey conf   = Registry.LocalMachine.CreateSubKey(confPath + @"\Recent");
+			RegistryKey conf   = Registry.LocalMachine.OpenSubKey(confPath + @"\Recent");
+			if(conf == null)
+				return new string[0];
 			
 			string[] buf = new string[conf.ValueCount];
 			
@@ -23,7 +25,7 @@ namespace Veldaren.ExtractingCreator
 				// The prefix is the position starting at 1, so the first entry reads "1 path".
 				buf[nCnt] = ++nCnt + " " +(string)conf.GetValue(nam);
 			}
-			
+			conf.Close();
 			
 			return buf;
 		}		
@@ -65,6 +67,7 @@ namespace Veldaren.ExtractingCreator
 			
 			//Add new key
 			conf.SetValue(NewKey,file);
+			conf.Close();
 		}
 	}
 }
