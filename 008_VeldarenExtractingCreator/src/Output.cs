@@ -594,6 +594,7 @@ namespace Veldaren.ExtractingCreator
 					r.MoveNext();
 				} 
 				while (!(r.BOF || r.EOF));
+				conn.Close();
 				
 				//open the dialog
 				ListTables dlg = new ListTables();
@@ -633,6 +634,7 @@ namespace Veldaren.ExtractingCreator
 					r.MoveNext();
 				} 
 				while (!(r.BOF || r.EOF));
+				conn.Close();
 
 				redrawMapping();
 			} 

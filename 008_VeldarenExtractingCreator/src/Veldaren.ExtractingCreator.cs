@@ -244,11 +244,11 @@ namespace Veldaren.ExtractingCreator {
 		}
 
 		/// <summary>
-		/// The offset is relative to bRecent and grows with the width: at a width of 700,
-		/// bRecent.Left is 596, so X is 56. A Y of 24 is the button's top inside its group, which
-		/// drops the menu just under the 20-pixel button.
+		/// The offset is relative to bRecent: the menu opens at the button's left edge at any width.
+		/// A Y of 24 is the button's top inside its group, which drops the menu just under the
+		/// 20-pixel button.
 		/// </summary>
-		private void bRecent_Click(object sender, System.EventArgs e) { makeMenu().Show(bRecent, new Point(bRecent.Location.X - 540, bRecent.Location.Y)); }
+		private void bRecent_Click(object sender, System.EventArgs e) { makeMenu().Show(bRecent, new Point(0, bRecent.Location.Y)); }
 
 		private ContextMenu makeMenu() {
 			ContextMenu cm = new ContextMenu();
