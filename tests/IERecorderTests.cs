@@ -239,6 +239,25 @@ namespace Tests
         }
 
         [Fact]
+        public void KeepsOnlyTheNewestRecentFileWhenSetToKeepNone()
+        {
+            ConfigurationKeeper.appSet.RecentItems = 0;
+            ConfigurationKeeper keeper = C<ConfigurationKeeper>(panel, "confKeep");
+            MethodInfo add = typeof(ConfigurationKeeper).GetMethod("AddRecent", BindingFlags.NonPublic | BindingFlags.Instance);
+            // On a thread of its own, so a hang fails the test instead of stopping the run.
+            System.Threading.Thread adding = new System.Threading.Thread(() =>
+            {
+                add.Invoke(keeper, new object[] { "a.xml" });
+                add.Invoke(keeper, new object[] { "b.xml" });
+            }) { IsBackground = true };
+            adding.Start();
+
+            Assert.True(adding.Join(10000), "adding a recent file hung");
+            RegistryKey recentFiles = Registry.LocalMachine.OpenSubKey(Key + @"\Recent");
+            Assert.Equal(new object[] { "b.xml" }, recentFiles.GetValueNames().Select(n => recentFiles.GetValue(n)));
+        }
+
+        [Fact]
         public void CloseAsksToSaveTheUnsavedSteps()
         {
             string file = Path.Combine(dir, "closed.xml");

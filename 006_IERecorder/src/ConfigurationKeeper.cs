@@ -82,6 +82,7 @@ namespace IERecorder
 			{
 				//this raises an exception first time we load the program
 			}
+			key.Close();
 			// A missing value leaves the default, but text that is not "True" or "False" makes
 			// Parse throw and ends the load here.
 			if(traceHidden!=null)
@@ -135,6 +136,7 @@ namespace IERecorder
 			key.SetValue("recentItems",appSet.RecentItems);
 			key.SetValue("enableBlock",appSet.EnableBlock);
 			key.SetValue("enableLog",appSet.EnableLogging);
+			key.Close();
 		}
 		#endregion
 
@@ -157,6 +159,7 @@ namespace IERecorder
 				// file.xml".
 				filesList[i++]=i+" "+(string)key.GetValue(val);
 			}
+			key.Close();
 			return filesList;
 		}
 		/// <summary>
@@ -166,7 +169,8 @@ namespace IERecorder
 		/// <param name="file">the file to add to the most recent list</param>
 		internal void AddRecent(string file)
 		{
-			int max=appSet.RecentItems-1;
+			// Never below zero, or the loop below would wait for a count the emptied key cannot reach.
+			int max=Math.Max(appSet.RecentItems-1,0);
 			RegistryKey key=Registry.LocalMachine.CreateSubKey(confPath+@"\"+"Recent");
 			string lastFile;
 			// Deletes the first listed name until one slot is free; with names padded to nine
@@ -200,6 +204,7 @@ namespace IERecorder
 			// becomes "000000012".
 			string recs=highest.ToString().PadLeft(9,'0');
 			key.SetValue(recs,file);
+			key.Close();
 		}
 
 		#endregion
