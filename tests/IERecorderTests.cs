@@ -263,6 +263,11 @@ namespace Tests
             string file = Path.Combine(dir, "closed.xml");
             Record();
             answers.Enqueue(f => Press(f, "Yes"));
+            answers.Enqueue(f => Press(f, "Cancel"));
+            Click("bClose");
+            // The save was cancelled: the steps stay open.
+            Assert.Equal(new[] { search, "action: onsubmit" }, Tree());
+            answers.Enqueue(f => Press(f, "Yes"));
             answers.Enqueue(FileDialog(file, "Save"));
 
             Click("bClose");
@@ -289,12 +294,14 @@ namespace Tests
         public void EditsTheQueryPostCookieAndLoginOfAUrlStep()
         {
             RegularNavigate step = new RegularNavigate("http://127.0.0.1:1/find?q=tea") { PostDataString = "page=1", Cookies = "sid=7" };
+            step.Asks["page"] = new AskParamItem("Which page?", false);
             Open(step);
             answers.Enqueue(f =>
             {
                 DataRow q = C<DataSet>(f, "GETdataSet").Tables[0].Rows[0];
                 q["varAsk"] = true;
                 q["valAsk"] = "Which tea?";
+                C<DataSet>(f, "POSTdataSet").Tables[0].Rows[0]["varAsk"] = false;
                 C<DataSet>(f, "POSTdataSet").Tables[0].Rows[0]["val"] = "2";
                 C<DataSet>(f, "COOKIESdataSet").Tables[0].Rows[0]["val"] = "8";
                 C<DataSet>(f, "AUTHdataSet").Tables[0].Rows[0]["val"] = "bob";
@@ -306,6 +313,7 @@ namespace Tests
 
             step = (RegularNavigate)C<ArrayList>(panel, "navigations")[0];
             Assert.Equal("Which tea?", ((AskParamItem)step.Asks["q"]).Question);
+            Assert.False(step.Asks.ContainsKey("page"));
             Assert.Equal("page=2", step.PostDataString);
             Assert.Equal("sid=8", step.Cookies);
             Assert.StartsWith("http://bob@127.0.0.1:1/find", step.Url);

@@ -457,9 +457,9 @@ namespace IERecorder
 		//Anchor the treeview on resize
 		private void MainRec_SizeChanged(object sender, System.EventArgs e)
 		{
-			// 72 pixels leave room for the two button rows above and the status bar below;
-			// trMain_AfterSelect uses 92 while the view, edit and delete row is shown.
-			trMain.Height = this.Height-72;
+			// 72 pixels leave room for the two button rows above and the status bar below,
+			// 92 while the view, edit and delete row is shown, as in trMain_AfterSelect.
+			trMain.Height = this.Height-(trMain.SelectedNode != null ? 92 : 72);
 			bView.Location = new Point(bView.Location.X,Height-42);
 			bEdit.Location= new Point(bEdit.Location.X,Height-42);
 			bDelete.Location= new Point(bDelete.Location.X,Height-42);
@@ -552,7 +552,12 @@ namespace IERecorder
 			if(bSave.Enabled == true && navigations.Count > 0)
 			{
 				if(MessageBox.Show("Do you want to save navigations before close it?","save",MessageBoxButtons.YesNo)==DialogResult.Yes)
+				{
 					bSave_Click(null,null);
+					// A cancelled save dialog leaves save enabled: the steps stay open.
+					if(bSave.Enabled)
+						return;
+				}
 			}
 			navigations.Clear();
 			this.BuildTree();
@@ -779,6 +784,9 @@ namespace IERecorder
 		{
 			foreach(TreeNode tn in trMain.Nodes)
 			{
+				// The bold font HighlightTreeNode made for the node is released.
+				if(tn.NodeFont != null && tn.NodeFont != trMain.Font)
+					tn.NodeFont.Dispose();
 				tn.NodeFont = trMain.Font;
 				// Trim removes the padding added by HighlightTreeNode so the text is back to the
 				// plain label.

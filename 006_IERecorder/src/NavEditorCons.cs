@@ -645,13 +645,15 @@ namespace IERecorder
 					tmpCol.Add((string)dr[0], (string)dr[1]);
 					if(edType != EditType.AUTH)
 					{
-						// Only checked rows write an Asks entry. The entry replaces any earlier
-						// one with the same name.
+						// A checked row writes an Asks entry, replacing any earlier one with the
+						// same name; an unchecked row removes it.
 						if((bool)dr[2] == true)
 						{
 							AskParamItem api = new AskParamItem((string)dr[3], (bool)dr[4]);
 							navItem.Asks[(string)dr[0]] = api;
 						}	
+						else
+							navItem.Asks.Remove((string)dr[0]);
 					}
 				}
 
