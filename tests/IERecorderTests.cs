@@ -239,10 +239,34 @@ namespace Tests
         }
 
         [Fact]
+        public void KeepsOnlyTheNewestRecentFileWhenSetToKeepNone()
+        {
+            ConfigurationKeeper.appSet.RecentItems = 0;
+            ConfigurationKeeper keeper = C<ConfigurationKeeper>(panel, "confKeep");
+            MethodInfo add = typeof(ConfigurationKeeper).GetMethod("AddRecent", BindingFlags.NonPublic | BindingFlags.Instance);
+            // On a thread of its own, so a hang fails the test instead of stopping the run.
+            System.Threading.Thread adding = new System.Threading.Thread(() =>
+            {
+                add.Invoke(keeper, new object[] { "a.xml" });
+                add.Invoke(keeper, new object[] { "b.xml" });
+            }) { IsBackground = true };
+            adding.Start();
+
+            Assert.True(adding.Join(10000), "adding a recent file hung");
+            RegistryKey recentFiles = Registry.LocalMachine.OpenSubKey(Key + @"\Recent");
+            Assert.Equal(new object[] { "b.xml" }, recentFiles.GetValueNames().Select(n => recentFiles.GetValue(n)));
+        }
+
+        [Fact]
         public void CloseAsksToSaveTheUnsavedSteps()
         {
             string file = Path.Combine(dir, "closed.xml");
             Record();
+            answers.Enqueue(f => Press(f, "Yes"));
+            answers.Enqueue(f => Press(f, "Cancel"));
+            Click("bClose");
+            // The save was cancelled: the steps stay open.
+            Assert.Equal(new[] { search, "action: onsubmit" }, Tree());
             answers.Enqueue(f => Press(f, "Yes"));
             answers.Enqueue(FileDialog(file, "Save"));
 
@@ -270,12 +294,14 @@ namespace Tests
         public void EditsTheQueryPostCookieAndLoginOfAUrlStep()
         {
             RegularNavigate step = new RegularNavigate("http://127.0.0.1:1/find?q=tea") { PostDataString = "page=1", Cookies = "sid=7" };
+            step.Asks["page"] = new AskParamItem("Which page?", false);
             Open(step);
             answers.Enqueue(f =>
             {
                 DataRow q = C<DataSet>(f, "GETdataSet").Tables[0].Rows[0];
                 q["varAsk"] = true;
                 q["valAsk"] = "Which tea?";
+                C<DataSet>(f, "POSTdataSet").Tables[0].Rows[0]["varAsk"] = false;
                 C<DataSet>(f, "POSTdataSet").Tables[0].Rows[0]["val"] = "2";
                 C<DataSet>(f, "COOKIESdataSet").Tables[0].Rows[0]["val"] = "8";
                 C<DataSet>(f, "AUTHdataSet").Tables[0].Rows[0]["val"] = "bob";
@@ -287,6 +313,7 @@ namespace Tests
 
             step = (RegularNavigate)C<ArrayList>(panel, "navigations")[0];
             Assert.Equal("Which tea?", ((AskParamItem)step.Asks["q"]).Question);
+            Assert.False(step.Asks.ContainsKey("page"));
             Assert.Equal("page=2", step.PostDataString);
             Assert.Equal("sid=8", step.Cookies);
             Assert.StartsWith("http://bob@127.0.0.1:1/find", step.Url);
