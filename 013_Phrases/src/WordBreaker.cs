@@ -326,41 +326,52 @@ namespace Phrases
                             if (sl.key != sr.key)
                             {
                                 numberDifferent++;
-                                // Synchronize here scans the right side backwards along prev.
-                                // Unlike the forward walk, a successful skip does not take the
-                                // mismatch back, so it still counts toward the limit.
+                                // Synchronize here scans the right side backwards along prev. A
+                                // successful skip lands on a matching pair, which is stored below
+                                // and, like any matching pair, resets the count.
                                 word sol2 = Synchronize(sl, sr, WordsTryTosynchronize, true);
                                 if (sol2 != null)
+                                {
                                     sr = sol2;
+                                    numberDifferent = 0;
+                                }
 
+                                // The mismatched pair that reaches the limit is not stored, as in
+                                // the forward walk.
                                 if (numberDifferent >= NumberToIgnoreDifference)
                                 {
                                     down = numberDifferent - 1;
+                                    break;
                                 }
                             }
                             else
-                            {
-                                // Only matching pairs are put in front. Mismatched words in this
-                                // direction are stepped over and never stored.
-                                Sim.Insert(0, sl);
-                                SimRight.Insert(0, sr);
-                                UsedLeft[sl.endofword] = sl;
-                            }
+                                numberDifferent = 0;
 
-                            // This check runs for every left word visited, matched or not, so
-                            // stepped-over lang tokens are also subtracted from the length.
+                            // Every pair walked over is put in front, mismatched or not, as the
+                            // forward walk adds them at the end.
+                            Sim.Insert(0, sl);
+                            SimRight.Insert(0, sr);
+                            UsedLeft[sl.endofword] = sl;
+
+                            // This check runs for every left word stored, so lang tokens among
+                            // the mismatched words are also subtracted from the length.
                             if (lang.ContainsKey(sl.key))
                                 countLangTokens++;
 
                             sl = sl.prev;
                             sr = sr.prev;
 
+                            // At the start of either text, the numberDifferent mismatched pairs
+                            // stored last are taken off, so a match never begins with them.
                             if (sr == null || sl == null)
+                            {
+                                down = numberDifferent;
                                 break;
+                            }
                         }
-                        // When the limit was reached, (limit - 1) entries are taken off the front
-                        // of both lists. They are removed from the front because earlier words
-                        // were inserted at index 0.
+                        // When the limit was reached, the (limit - 1) mismatched entries stored
+                        // before it are taken off the front of both lists. They are removed from
+                        // the front because earlier words were inserted at index 0.
                         if (Sim.Count > down)
                         {
                             for (int i = 0; i < down; i++) 
@@ -376,11 +387,10 @@ namespace Phrases
                     if (Sim.Count - countLangTokens >= NumberWordsInSimiliar)
                     {
                         Similiarity s = new Similiarity();
-                        // The start is the word pair the search began from, not the first entry of
-                        // Sim, so words added by the backward walk lie before
-                        // StartLeft/StartRight.
-                        s.StartLeft = l;
-                        s.StartRight = r2;
+                        // The start is the first entry of Sim, so words added by the backward walk
+                        // lie inside StartLeft/StartRight and countLeft.
+                        s.StartLeft = (word) Sim[0];
+                        s.StartRight = (word) SimRight[0];
                         s.EndLeft = (word) Sim[Sim.Count-1];
                         s.EndRight = (word) SimRight[SimRight.Count-1];
                         s.countLeft = Sim.Count;
