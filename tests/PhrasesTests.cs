@@ -30,6 +30,11 @@ namespace Tests
             Assert.Single(found);
             Assert.Equal("revenue", found[0].EndLeft.key);
             Assert.Equal(5, found[0].countLeft);
+            // A changed word, words inserted on the right and another changed word stay in one match.
+            found = WordBreaker.CompareDocs("the board met today in private and agreed",
+                "the board met yesterday at noon in public and agreed", false, 3, 2, 5, new Hashtable());
+            Assert.Single(found);
+            Assert.Equal(8, found[0].countLeft);
         }
 
         [Fact]

@@ -277,13 +277,13 @@ namespace Phrases
                             numberDifferent++;
                             // The right side is allowed to skip ahead up to WordsTryTosynchronize
                             // words to find the current left key. If it is found, the right
-                            // position jumps there and the mismatch is taken back. This lets extra
-                            // words inserted on the right be tolerated.
+                            // position jumps there and, the pair now matching, the count is reset.
+                            // This lets extra words inserted on the right be tolerated.
                             word sol1 = Synchronize(sl, sr, WordsTryTosynchronize, false);
                             if (sol1 != null)
                             {
                                 sr = sol1;
-                                numberDifferent--;
+                                numberDifferent = 0;
                             }
                             // Reaching the limit ends the loop. The mismatched pair that stopped
                             // it was never added, but the earlier (limit - 1) mismatches were. For
