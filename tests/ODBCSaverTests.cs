@@ -109,6 +109,14 @@ namespace Tests
             domain.SetUser(bob, 0, 0, false, false);
             users.AddUser(bob);
             Assert.Equal("bob", domain.GetUserRecord(bob).ToString());
+            // ann has no record of her own: removing her keeps the Users record, setting her adds hers.
+            int mask = domain.GetGroupRecord(users).Mask;
+            domain.RemoveUser(user);
+            Assert.NotNull(domain.GetGroupRecord(users));
+            domain.SetUser(user, 0, 0, true, false);
+            Assert.Equal(mask, domain.GetGroupRecord(users).Mask);
+            Assert.True(domain.GetUserRecord(user).SuperAdmin);
+            Assert.Equal("ann", domain.GetUserRecord(user).ToString());
         }
 
         [Fact]

@@ -70,9 +70,10 @@ namespace ODBCSaver
         /// <returns></returns>
         public SecurityRecord SetUser(SecurityUser user, int mask, int ownerMask, bool admin, bool everyone)
         {
-            // An existing record for the user is updated instead of adding a second one.
+            // An existing record of the user's own is updated instead of adding a second one; a
+            // group's record that GetUserRecord falls back to is left to the group.
             SecurityRecord sr = this.GetUserRecord(user);
-            if (sr == null)
+            if (sr == null || sr.User != user)
                 sr = new SecurityRecord(con);
             sr.Domain = this;
             sr.SuperAdmin = admin;
@@ -86,7 +87,7 @@ namespace ODBCSaver
         public void RemoveUser(SecurityUser user)
         {
             SecurityRecord sr = this.GetUserRecord(user);
-            if (sr != null)
+            if (sr != null && sr.User == user)
             {
                 // References are cleared and saved before the delete, so the rows linking the
                 // record to domain, group and user are removed first.
