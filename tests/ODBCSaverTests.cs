@@ -1,11 +1,14 @@
 using System;
+using System.Globalization;
+using System.Reflection;
+using System.Threading;
 using MySql.Data.MySqlClient;
 using ODBCSaver;
 using Xunit;
 
 namespace Tests
 {
-    // A DataSaver class as a program declares one: each property is a column; Secret is encrypted.
+    // A DataSaver class as a program declares one: each property is a column; Secret is encrypted, Joined is a datetime column.
     public class SaverCustomer : DataSaver
     {
         public SaverCustomer(Connection conn) : base(conn, typeof(SaverCustomer)) { }
@@ -14,7 +17,22 @@ namespace Tests
         public int Age { get { return (int)GetProperty("Age"); } set { SetProperty("Age", value); } }
         public string Secret { get { return (string)GetProperty("Secret"); } set { SetProperty("Secret", value); } }
         public SaverCustomer Partner { get { return (SaverCustomer)GetProperty("Partner"); } set { SetProperty("Partner", value); } }
+        public double Balance { get { return (double)GetProperty("Balance"); } set { SetProperty("Balance", value); } }
+        public DateTime Joined { get { return (DateTime)GetProperty("Joined"); } set { SetProperty("Joined", value); } }
         public override bool isEncrypt(string name) { return name == "Secret"; }
+        public override string GetLengthOfString(string name) { return name == "Joined" ? Dialect.datetime : base.GetLengthOfString(name); }
+    }
+
+    // A DataSaver that is its own IType and builds its objects itself.
+    public class SaverFactory : DataSaver, IType
+    {
+        public SaverFactory(Connection conn) : base(conn, typeof(SaverFactory)) { }
+        public SaverFactory(Connection conn, string id) : base(conn, typeof(SaverFactory), id) { }
+        public string Name { get { return (string)GetProperty("Name"); } set { SetProperty("Name", value); } }
+        public MethodInfo[] GetMethods() { return GetType().GetMethods(); }
+        public string GetTableName() { return GetTableName(GetType()); }
+        public DataSaver GetClass(Connection c) { return new SaverFactory(c); }
+        public DataSaver GetClass(Connection c, string id) { return new SaverFactory(c, id); }
     }
 
     // Every test starts from freshly built tables in the database SUITE_TEST_DB names (tests/run starts it).
@@ -27,7 +45,7 @@ namespace Tests
         {
             mc.Open();
             con = new Connection(mc);
-            Tables.BuildTables(con, new Type[] { typeof(SaverCustomer) }, false);
+            Tables.BuildTables(con, new Type[] { typeof(SaverCustomer), typeof(SaverFactory) }, false);
         }
 
         public void Dispose() { mc.Close(); }
@@ -64,6 +82,44 @@ namespace Tests
         }
 
         [Fact]
+        public void NullColumnsLoadAndNullPropertiesSave()
+        {
+            SaverCustomer loaded = new SaverCustomer(con, NewCustomer("n").ID);
+            Assert.Equal(0.0, loaded.Balance);
+            loaded.LoadProperties();
+            Assert.False(loaded.useTableName());
+            loaded.Name = null;
+            loaded.SaveProperties();
+            Assert.Equal("", new SaverCustomer(con, loaded.ID).Name);
+        }
+
+        [Fact]
+        public void DatesAndNumbersUnderACultureWithOtherSeparators()
+        {
+            CultureInfo was = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("hu-HU");
+            try
+            {
+                SaverCustomer c = new SaverCustomer(con);
+                c.Joined = new DateTime(2020, 1, 2, 10, 20, 30);
+                c.Balance = 1.5;
+                c.SaveProperties();
+                SaverCustomer loaded = new SaverCustomer(con, c.ID);
+                Assert.Equal(new DateTime(2020, 1, 2, 10, 20, 30), loaded.Joined);
+                Assert.Equal(1.5, loaded.Balance);
+            }
+            finally { Thread.CurrentThread.CurrentCulture = was; }
+        }
+
+        [Fact]
+        public void ExtendedPropertyKeepsSpecialCharacters()
+        {
+            SaverCustomer c = new SaverCustomer(con);
+            c.SetEProperty("note", "a & b <c> \"d\" + e");
+            Assert.Equal("a & b <c> \"d\" + e", c.GetEProperty("note"));
+        }
+
+        [Fact]
         public void ReferencesBetweenObjects()
         {
             SaverCustomer a = NewCustomer("a"), b = NewCustomer("b"), c = NewCustomer("c");
@@ -77,6 +133,14 @@ namespace Tests
             Assert.True(c.ExistsReference(a, "friends"));
             Assert.False(c.ExistsReference(b, "friends"));
             Assert.Equal(c.ID, ((SaverCustomer)a.ReferencesToMe(typeof(SaverCustomer), "friends").GetFirst()).ID);
+            // A class that is its own IType builds the object at either end of a reference.
+            SaverFactory f = new SaverFactory(con);
+            f.Name = "f";
+            f.SaveProperties();
+            c.SetReference(f, "made");
+            f.SetReference(c, "made");
+            Assert.Equal("f", ((SaverFactory)c.ReferencesFromMe(typeof(SaverFactory), "made").GetFirst()).Name);
+            Assert.Equal("f", ((SaverFactory)c.ReferencesToMe(typeof(SaverFactory), "made").GetFirst()).Name);
         }
 
         [Fact]
@@ -117,6 +181,14 @@ namespace Tests
             Assert.Equal(mask, domain.GetGroupRecord(users).Mask);
             Assert.True(domain.GetUserRecord(user).SuperAdmin);
             Assert.Equal("ann", domain.GetUserRecord(user).ToString());
+        }
+
+        [Fact]
+        public void BuildTablesWithAlterCreatesAMissingSystemTable()
+        {
+            new MySqlCommand("DROP TABLE SystemLogger", mc).ExecuteNonQuery();
+            Tables.BuildTables(con, new Type[] { typeof(SaverCustomer) }, true);
+            Assert.True(Tables.ListTables(con).ContainsKey("systemlogger"));
         }
 
         [Fact]

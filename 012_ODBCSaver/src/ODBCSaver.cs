@@ -201,7 +201,7 @@ namespace ODBCSaver
 		{
 			if( rows.Count < 1 ) return false;
 			
-			foreach( DataColumn c in rows.Keys ) return (c.ColumnName.IndexOf(".")>-1);
+			foreach( string c in rows.Keys ) return (c.IndexOf(".")>-1);
 			
 			return false;
 			
@@ -265,8 +265,8 @@ namespace ODBCSaver
 						XmlElement xel = (XmlElement) xn;	
 						try
 						{
-							string key = HttpUtility.UrlDecode( xel.GetAttribute( "key" ));
-							string value = HttpUtility.UrlDecode( xel.GetAttribute( "value" ));
+							string key = HttpUtility.HtmlDecode( xel.GetAttribute( "key" ));
+							string value = HttpUtility.HtmlDecode( xel.GetAttribute( "value" ));
 							erows[ key ] = value;
 						}
 						catch
@@ -308,7 +308,7 @@ namespace ODBCSaver
 			XmlElement xel = (XmlElement) m_xd.DocumentElement.SelectSingleNode( "kv[@key=\"" + nameofProperty + "\"]");
 			if( xel == null )
 				return null;
-			return xel.GetAttribute( "value" );
+			return HttpUtility.HtmlDecode( xel.GetAttribute( "value" ) );
 		}
 
 		public void	SetProperty( string nameofProperty, object val )
@@ -420,7 +420,7 @@ namespace ODBCSaver
 								return false;
 						if( p == typeof( double ) || p == typeof( decimal ) || p == typeof( int ) )
 							if( valueToReturn == null || isDBNull)
-								return 0;
+								return System.Convert.ChangeType( 0, p );
 
 						if( Dialect.provider == dialect.sqlProvider.MYSQL && p == typeof( System.DateTime ) )
 						{
@@ -432,6 +432,8 @@ namespace ODBCSaver
 								if( mst.Year > 0 )
 									dt = mst.GetDateTime();
 							}
+							else if( !isDBNull )
+								dt = System.Convert.ToDateTime( valueToReturn, System.Globalization.CultureInfo.InvariantCulture );
 							PropertyChanged.Add( nameofProperty, dt );
 							return dt;
 						}
@@ -440,7 +442,7 @@ namespace ODBCSaver
 						{
 							if( isDBNull )
 								return null;
-							object temp= System.Convert.ChangeType(valueToReturn, p);
+							object temp= System.Convert.ChangeType(valueToReturn, p, System.Globalization.CultureInfo.InvariantCulture);
 							PropertyChanged.Add(nameofProperty, temp);
 							return temp;
 						}
@@ -547,13 +549,13 @@ namespace ODBCSaver
 					Type t= myField.FieldType;
 					try
 					{
-						myField.SetValue(this, System.Convert.ChangeType(rows[myField.Name], t));
+						myField.SetValue(this, System.Convert.ChangeType(rows[myField.Name], t, System.Globalization.CultureInfo.InvariantCulture));
 					}
 					catch
 					{}
 				}
 				else
-					myField.SetValue(this, rows[myField.Name]);
+					myField.SetValue(this, Convert.IsDBNull(rows[myField.Name]) ? null : rows[myField.Name]);
 			}
 			System.Reflection.PropertyInfo[] myProperties = GetProperties();
 			foreach(System.Reflection.PropertyInfo myProperty in myProperties)
@@ -571,13 +573,13 @@ namespace ODBCSaver
 						Type t= myProperty.PropertyType;
 						try
 						{
-							myProperty.SetValue(o, System.Convert.ChangeType(rows[myProperty.Name], t), null);
+							myProperty.SetValue(o, System.Convert.ChangeType(rows[myProperty.Name], t, System.Globalization.CultureInfo.InvariantCulture), null);
 						}
 						catch
 						{}
 					}
 					else
-						myProperty.SetValue(o, rows[myProperty.Name], null);
+						myProperty.SetValue(o, Convert.IsDBNull(rows[myProperty.Name]) ? null : rows[myProperty.Name], null);
 				}
 			}
 			PropertyChanged.Clear();
@@ -685,7 +687,10 @@ namespace ODBCSaver
 							continue;//we skip this.
 
 						object o=myProperty.GetValue(Owner, null);
-						if(o is Boolean)
+						// A property set to null clears its column.
+						if(o == null)
+							ins.AddMember(myProperty.Name, (DataSaver) null);
+						else if(o is Boolean)
 							ins.AddMember(myProperty.Name, (bool) o);
 						else if (o is System.Decimal)
 							ins.AddMember(myProperty.Name, (System.Decimal) o);

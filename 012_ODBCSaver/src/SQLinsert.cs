@@ -110,9 +110,9 @@ namespace ODBCSaver
 		public void AddMember(string name,DateTime Val)
 		{
 			if(di.provider==dialect.sqlProvider.MYSQL)
-				ht[name]="'"+Val.ToString("yyyy/MM/dd HH:mm:ss")+"'";
+				ht[name]="'"+Val.ToString("yyyy/MM/dd HH:mm:ss",System.Globalization.CultureInfo.InvariantCulture)+"'";
 			else
-				ht[name]="'"+Val.ToString("MM/dd/yyyy HH:mm:ss")+"'";
+				ht[name]="'"+Val.ToString("MM/dd/yyyy HH:mm:ss",System.Globalization.CultureInfo.InvariantCulture)+"'";
 		}
 		public void AddMember(string name,DataSaver Val)
 		{

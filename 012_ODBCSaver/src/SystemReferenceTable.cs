@@ -148,11 +148,11 @@ namespace ODBCSaver
         /// <returns></returns>
         public DataSaver GetObjectTo()
         {
-            // GetInterface checks the Type object's own class, so a Type that also implements
-            // IType is asked to build the object itself.
+            // A stored class that also implements IType is made on the connection and asked to
+            // build the object itself.
             if( typeTo.GetInterface("IType", true) != null)
             {
-                IType dsv = (IType)typeTo;
+                IType dsv = (IType)DataSaver.GetClass(this.con, typeTo);
                 // The id is passed as text, so ToID 42 is looked up as "42".
                 return dsv.GetClass(this.con, this.ToID.ToString());
             }
@@ -163,7 +163,7 @@ namespace ODBCSaver
         {
             if (typeFrom.GetInterface("IType", true) != null)
             {
-                IType dsv = (IType)typeFrom;
+                IType dsv = (IType)DataSaver.GetClass(this.con, typeFrom);
                 return dsv.GetClass(this.con, this.fromID.ToString());
             }
             else

@@ -379,10 +379,12 @@ namespace ODBCSaver
                     {}
                     CreateTable(con, t);
                 }
-                else
+                else if(fnames.ContainsKey(n))
                 {
                     AlterTable(con, t);
                 }
+                else
+                    CreateTable(con, t);
 
             }
 		}

@@ -62,7 +62,7 @@ namespace ODBCSaver
                 if (fulltext == false)
                     return "Create INDEX " + indexName + " on " + WrapName(table) + "(" + names + ")";
                 else
-                    return "Create FULLTEXT ON " + WrapName(table) + "("+names+") KEY INDEX ID";
+                    return "Create FULLTEXT INDEX ON " + WrapName(table) + "("+names+") KEY INDEX ID";
             else
                 if (provider == sqlProvider.MYSQL)
                     if (fulltext == false)

@@ -145,10 +145,12 @@ namespace ODBCSaver
 			// plaintext is never longer than ciphertext.
 			byte[] plainTextBytes = new byte[cipherTextBytes.Length];
 
-			// Start decrypting.
-			int decryptedByteCount = cryptoStream.Read(plainTextBytes, 
-				0, 
-				plainTextBytes.Length);
+			// Start decrypting; a read may return less than asked, so read until the end.
+			int decryptedByteCount = 0, readCount;
+			while ((readCount = cryptoStream.Read(plainTextBytes, 
+				decryptedByteCount, 
+				plainTextBytes.Length - decryptedByteCount)) > 0)
+				decryptedByteCount += readCount;
 
 			// Close both streams.
 			memoryStream.Close();
