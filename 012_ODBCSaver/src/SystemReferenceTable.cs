@@ -41,14 +41,13 @@ namespace ODBCSaver
         {
         }
         /// <summary>
-        /// Each index leads with the column it is named after and adds the other key columns, so
-        /// lookups from either end of a relation are covered.
+        /// The fromID and ToID indexes lead with the column they are named after and add the other
+        /// key columns, so lookups from either end of a relation are covered.
         /// </summary>
         public override string isIndex(string name, bool returnNameIndexOnly)
         {
             string b = this.Dialect.WrapName("fromID") + "," + this.Dialect.WrapName("attribute") + "," + this.Dialect.WrapName("fromTable") + "," + this.Dialect.WrapName("ToID") + "," + this.Dialect.WrapName("ToTable") + "";
-            // ToID is left out here because this index is the one returned for the name "ToID";
-            // the fromID index includes it.
+            // ToID is left out of the attribute index; the fromID and ToID indexes include it.
             string c = this.Dialect.WrapName("fromID") + "," + this.Dialect.WrapName("attribute") + "," + this.Dialect.WrapName("fromTable") + "," + this.Dialect.WrapName("ToTable");
             string d = this.Dialect.WrapName("ToID") + "," + this.Dialect.WrapName("attribute") + "," + this.Dialect.WrapName("fromTable") + "," + this.Dialect.WrapName("ToTable");
             if (name == "fromID")
@@ -61,13 +60,13 @@ namespace ODBCSaver
                     if (returnNameIndexOnly)
                         return "SystemReferenceTable_ToID";
                     else
-                        return Dialect.GetIndexSyntax("SystemReferenceTable_ToID", "SystemReferenceTable", c, false);
+                        return Dialect.GetIndexSyntax("SystemReferenceTable_ToID", "SystemReferenceTable", d, false);
                 else
                     if (name == "attribute")
                         if (returnNameIndexOnly)
                             return "SystemReferenceTable_attribute";
                         else
-                            return Dialect.GetIndexSyntax("SystemReferenceTable_attribute", "SystemReferenceTable", d, false);
+                            return Dialect.GetIndexSyntax("SystemReferenceTable_attribute", "SystemReferenceTable", c, false);
                     else
                         return base.isIndex(name, returnNameIndexOnly);
 

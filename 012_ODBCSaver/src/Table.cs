@@ -339,9 +339,9 @@ namespace ODBCSaver
 			{
 				if (SQL.ToLower().IndexOf("select *") > -1)
 				{//optimalize it...use count insted of *
-					string mySql = SQL.ToLower().Replace("select *", "select count(*)");
-					if (mySql.IndexOf("order by") > -1)
-						mySql = mySql.Substring(0, mySql.IndexOf("order by"));
+					string mySql = System.Text.RegularExpressions.Regex.Replace(SQL, "select \\*", "select count(*)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+					if (mySql.ToLower().IndexOf("order by") > -1)
+						mySql = mySql.Substring(0, mySql.ToLower().IndexOf("order by"));
 					Command cmdCount = (Command)con.CreateCommand();
 					cmdCount.CommandText = mySql;
 					try

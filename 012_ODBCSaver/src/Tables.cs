@@ -274,7 +274,7 @@ namespace ODBCSaver
             foreach(PropertyInfo pi in ds.GetProperties())
             { 
 				Type tb2 = myType;
-                if(!pi.DeclaringType.Equals(tb2))
+                if(!ds.DefineInDatabaseFromParent(pi.Name) && !pi.DeclaringType.Equals(tb2))
                     continue;
                 if(pi.GetIndexParameters().Length == 0 &&  (!pi.PropertyType.IsArray) )
                 {

@@ -66,9 +66,9 @@ namespace ODBCSaver
             else
                 if (provider == sqlProvider.MYSQL)
                     if (fulltext == false)
-                        return "Create INDEX " + indexName + " ON " + table + " " + names;
+                        return "Create INDEX " + indexName + " ON " + WrapName(table) + " (" + names + ")";
                     else
-                        return "Create FULLTEXT INDEX " + indexName + " ON " + WrapName(table) + " " + names;
+                        return "Create FULLTEXT INDEX " + indexName + " ON " + WrapName(table) + " (" + names + ")";
                 else
                     throw new Exception("Provider is not supported");
         }
