@@ -62,13 +62,13 @@ namespace ODBCSaver
                 if (fulltext == false)
                     return "Create INDEX " + indexName + " on " + WrapName(table) + "(" + names + ")";
                 else
-                    return "Create FULLTEXT ON " + WrapName(table) + "("+names+") KEY INDEX ID";
+                    return "Create FULLTEXT INDEX ON " + WrapName(table) + "("+names+") KEY INDEX ID";
             else
                 if (provider == sqlProvider.MYSQL)
                     if (fulltext == false)
-                        return "Create INDEX " + indexName + " ON " + table + " " + names;
+                        return "Create INDEX " + indexName + " ON " + WrapName(table) + " (" + names + ")";
                     else
-                        return "Create FULLTEXT INDEX " + indexName + " ON " + WrapName(table) + " " + names;
+                        return "Create FULLTEXT INDEX " + indexName + " ON " + WrapName(table) + " (" + names + ")";
                 else
                     throw new Exception("Provider is not supported");
         }
