@@ -188,6 +188,44 @@ namespace Tests
             Assert.Equal(new object[] { true, "pdf", true }, new object[] { edited.DownloadAsFile, edited.FileExtension, edited.BelowDepends });
         }
 
+        // Rows: a click on the page highlights the element; the window node is no row, first pick or later.
+        [Fact]
+        public void ClickedElementIsHighlightedAndOnlyElementNodesBecomeRows()
+        {
+            TelneBexControl tbc = Open();
+            object records = Part(tbc, "lnRecords1");
+            LNHTMLtree tree = (LNHTMLtree)F(records, "lnhtmLtree1");
+            TreeView view = (TreeView)F(tree, "trHTML");
+            view.SelectedNode = view.Nodes[0];
+            Assert.Equal(new[] { "Please choose row node first" }, Answer(tree.SelectRow));
+            Element(tbc, "tr", 0).click();
+            Press(records, "bSelectTag", Accept);
+            view.SelectedNode = view.Nodes[0];
+            Assert.Equal(new[] { "Please choose row node first" }, Answer(tree.SelectRow));
+
+            Assert.Equal("::html::body.0::table.0::tr.0", ((ElementItem)tree.GetExtractionElements().Cast<object>().Single()).Path);
+            Assert.Equal("#FF7F50", Element(tbc, "tr", 0).style.backgroundColor);
+        }
+
+        // A row added in the separation grid with a cell left empty: without a name it is dropped, with one it is kept, not enabled.
+        [Fact]
+        public void SeparationRowsAddedWithEmptyCellsAreTaken()
+        {
+            FieldItem price = new FieldItem { Name = "price", Separators = new[] { " " } };
+            LNSeparators sep = new LNSeparators();
+            sep.SetField(price, "12.50 USD");
+            Answer(() => sep.ShowDialog(), box =>
+            {
+                System.Data.DataTable table = ((System.Data.DataSet)F(box, "cdataSet")).Tables[0];
+                table.Rows.Add(null, "note");
+                table.Rows.Add(true);
+                ((Button)F(box, "bOk")).PerformClick();
+            });
+
+            Assert.Equal(new[] { "price0", "price1", "note" }, price.SubItems.Select(s => s.Name).ToArray());
+            Assert.DoesNotContain(price.SubItems, s => s.Enabled);
+        }
+
         // A saved definition given to PrepareExist is found again on the replayed page.
         [Fact]
         public void ReopenedDefinitionIsFoundOnTheReplayedPage()

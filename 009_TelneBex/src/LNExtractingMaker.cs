@@ -281,7 +281,7 @@ namespace TelneBex
                 // A background that is not a string is remembered as empty.
                 highlightedcolor = (iElem.style.backgroundColor != null && iElem.style.backgroundColor is string)
                     ? (string)iElem.style.backgroundColor : string.Empty;
-                iElem.style.backgroundColor = "FF7F50";
+                iElem.style.backgroundColor = "#FF7F50";
                 iElem.scrollIntoView(true);
             }
             catch { }

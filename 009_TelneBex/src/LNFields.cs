@@ -243,7 +243,7 @@ namespace TelneBex
 
 					// Preview rebuilds the path as row Path + RelativePath. If the row Path is P
 					// and the field Path is P followed by S, RelativePath becomes S.
-					cEditor.FldItem.RelativePath = cEditor.FldItem.ElItem.Path.Replace(rPath, string.Empty);
+					cEditor.FldItem.RelativePath = cEditor.FldItem.ElItem.Path.Substring(rPath.Length);
 					cEditor.FldItem.parentRow = rElem;
 
 					// set fields...

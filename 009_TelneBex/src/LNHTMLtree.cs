@@ -258,7 +258,8 @@ namespace TelneBex
 		/// </summary>
 		public void SelectRow()
 		{
-			if(this.trHTML.SelectedNode != null)
+			// Only an element node can be a row; a window or frame node asks for one.
+			if(this.trHTML.SelectedNode != null && this.trHTML.SelectedNode.Tag is ElementItem)
 			{
 				// The first pick is accepted as is. Later picks must pass canSibling against every
 				// element already chosen.

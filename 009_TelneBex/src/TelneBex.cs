@@ -683,10 +683,12 @@ namespace TelneBex
             Separations sep;
             foreach (DataRow dr in cdataSet.Tables[0].Rows)
             {
-                if (dr.ItemArray.Length > 0 && dr[1] != null)
+                // A row added in the grid holds database nulls in the cells left empty: a row
+                // without a name is skipped, an empty enabled cell counts as not enabled.
+                if (dr.ItemArray.Length > 0 && !dr.IsNull(1))
                 {
                     sep = new Separations();
-                    sep.Enabled = (bool)dr[0];
+                    sep.Enabled = !dr.IsNull(0) && (bool)dr[0];
                     sep.Name = (string)dr[1];
                     al.Add(sep);
                 }

@@ -39,8 +39,9 @@ namespace TelneBex
 			// This call is required by the Windows.Forms Designer.
 			InitializeComponent();
 
-            // This runs after InitializeComponent so the hosted browser exists. The editor then
-            // replays navigations in the browser shown beside it.
+            // The hosted browser is created with the control's window, so that window is made
+            // first. The editor then replays navigations in the browser shown beside it.
+            axWebBrowser1.CreateControl();
             lnExtractingMaker1.ConnectWebBrowser((SHDocVw.WebBrowserClass)axWebBrowser1.GetOcx());
 		}
         public void Extract(ArrayList navigations, Navigate stopAt)
