@@ -575,6 +575,7 @@ namespace TelneBex
         LNSeparators ls = new LNSeparators();
         ls.SetField( fi, tPreview.Text );
         ls.ShowDialog();
+        ls.Dispose();
       }
     }
   }

@@ -80,6 +80,10 @@ namespace TelneBex
 				{
 					components.Dispose();
 				}
+				// The documents stop delivering clicks to this control.
+				foreach(advising advised in adviced.Values)
+					if(advised.cookie != -1)
+						advised.ConnectionPoint.Unadvise(advised.cookie);
 			}
 			base.Dispose( disposing );
 		}
@@ -654,6 +658,7 @@ namespace TelneBex
         {
             AskParamForm aForm = new AskParamForm(askItem);
             aForm.ShowDialog();
+            aForm.Dispose();
         }
 
         /// <summary>

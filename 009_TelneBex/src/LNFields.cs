@@ -251,6 +251,7 @@ namespace TelneBex
 
 					this.redrawFields();
 				}
+				cEditor.Dispose();
 			}
 		}
 
@@ -340,6 +341,7 @@ namespace TelneBex
 					// redraw fields
 					this.redrawFields();
 				}
+				cEditor.Dispose();
 			}
 		}
 

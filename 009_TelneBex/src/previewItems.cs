@@ -96,11 +96,12 @@ namespace TelneBex
         #region public
         /// <summary>
         /// items[0] is the header row and each later entry is one data row, all as string arrays.
-        /// An empty list only clears the rows.
+        /// An empty list only clears the rows and columns.
         /// </summary>
         public void SetData(ArrayList items)
         {
             this.lItems.Items.Clear();
+            this.lItems.Columns.Clear();
             if (items.Count > 0)
             {
                 string[] headers = (string[])items[0];
