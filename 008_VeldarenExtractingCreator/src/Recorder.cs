@@ -44,6 +44,8 @@ namespace Veldaren.ExtractingCreator
 			InitializeComponent();
 
 			// Clicks on the pages are followed, so links and submitted forms are recorded as such.
+			// The hosted browser is created with the control's window, so that window is made first.
+			axWebBrowser1.CreateControl();
 			rec = new RecorderEngine.Recorder((SHDocVw.WebBrowserClass)axWebBrowser1.GetOcx());
 			rec.TraceUserAction = true;
 			rec.BeforeAddNav += new OnBeforeAddingNavigate(rec_BeforeAddNav);
