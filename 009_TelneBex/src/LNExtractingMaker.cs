@@ -80,6 +80,10 @@ namespace TelneBex
 				{
 					components.Dispose();
 				}
+				// The documents stop delivering clicks to this control.
+				foreach(advising advised in adviced.Values)
+					if(advised.cookie != -1)
+						advised.ConnectionPoint.Unadvise(advised.cookie);
 			}
 			base.Dispose( disposing );
 		}
@@ -281,7 +285,7 @@ namespace TelneBex
                 // A background that is not a string is remembered as empty.
                 highlightedcolor = (iElem.style.backgroundColor != null && iElem.style.backgroundColor is string)
                     ? (string)iElem.style.backgroundColor : string.Empty;
-                iElem.style.backgroundColor = "FF7F50";
+                iElem.style.backgroundColor = "#FF7F50";
                 iElem.scrollIntoView(true);
             }
             catch { }
@@ -654,6 +658,7 @@ namespace TelneBex
         {
             AskParamForm aForm = new AskParamForm(askItem);
             aForm.ShowDialog();
+            aForm.Dispose();
         }
 
         /// <summary>

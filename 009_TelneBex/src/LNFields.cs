@@ -243,7 +243,7 @@ namespace TelneBex
 
 					// Preview rebuilds the path as row Path + RelativePath. If the row Path is P
 					// and the field Path is P followed by S, RelativePath becomes S.
-					cEditor.FldItem.RelativePath = cEditor.FldItem.ElItem.Path.Replace(rPath, string.Empty);
+					cEditor.FldItem.RelativePath = cEditor.FldItem.ElItem.Path.Substring(rPath.Length);
 					cEditor.FldItem.parentRow = rElem;
 
 					// set fields...
@@ -251,6 +251,7 @@ namespace TelneBex
 
 					this.redrawFields();
 				}
+				cEditor.Dispose();
 			}
 		}
 
@@ -340,6 +341,7 @@ namespace TelneBex
 					// redraw fields
 					this.redrawFields();
 				}
+				cEditor.Dispose();
 			}
 		}
 
