@@ -207,7 +207,7 @@ namespace Tests
         }
 
         [Fact]
-        public void RowsAreSavedIntoADatabaseTableByTheMapping()
+        public void RowsAreSavedIntoADatabaseTableByTheMappingAndARefusedRowIsAnError()
         {
             DbConnectionStringBuilder db = new DbConnectionStringBuilder { ConnectionString = Environment.GetEnvironmentVariable("SUITE_TEST_DB") };
             string odbc = "Driver={MariaDB Unicode};Server=" + db["Server"] + ";Port=" + db["Port"] + ";Database=" + db["Database"] + ";User=" + db["Uid"] + ";";
@@ -222,6 +222,8 @@ namespace Tests
                 ResultsSaver saver = new ResultsSaver(settings);
                 saver.AddResultItem(Result("title", "Alpha", "price", "12.50", "author", "Ann"));
                 saver.AddResultItem(Result("title", "O'Brien"));
+                // a row the table refuses (a price longer than its column) is an error, not a row silently lost
+                Assert.ThrowsAny<Exception>(() => saver.AddResultItem(Result("title", "Gamma", "price", "30.10 for the hardback edition")));
                 saver.Close();
 
                 List<string> saved = new List<string>();

@@ -116,23 +116,19 @@ namespace ExtractingPlayer
 				i++;
 			}
 
-			try
-			{
-				cmd.ActiveConnection = this.dbOutput;
-				cmd.CommandType = CommandTypeEnum.adCmdText;
-				// Table and column names are concatenated into the SQL text; only values go
-				// through positional parameters. Keys and values are filled by the same Hashtable
-				// enumeration, so they stay aligned.
-				cmd.CommandText = "insert into " + prjSetts.TableName + " (" + string.Join(", ", fields) +") " +
-					"values (" + string.Join(", ", marks) + ")";
-				foreach (string val in vals)
-					cmd.Parameters.Append(cmd.CreateParameter(string.Empty, DataTypeEnum.adVarWChar,
-						ParameterDirectionEnum.adParamInput, val == null ? 1 : Math.Max(1, val.Length), val));
-				object affected;
-				object pars = Type.Missing;
-				cmd.Execute(out affected, ref pars, (int)ExecuteOptionEnum.adExecuteNoRecords);
-			}
-			catch(Exception){}
+			cmd.ActiveConnection = this.dbOutput;
+			cmd.CommandType = CommandTypeEnum.adCmdText;
+			// Table and column names are concatenated into the SQL text; only values go
+			// through positional parameters. Keys and values are filled by the same Hashtable
+			// enumeration, so they stay aligned.
+			cmd.CommandText = "insert into " + prjSetts.TableName + " (" + string.Join(", ", fields) +") " +
+				"values (" + string.Join(", ", marks) + ")";
+			foreach (string val in vals)
+				cmd.Parameters.Append(cmd.CreateParameter(string.Empty, DataTypeEnum.adVarWChar,
+					ParameterDirectionEnum.adParamInput, val == null ? 1 : Math.Max(1, val.Length), val));
+			object affected;
+			object pars = Type.Missing;
+			cmd.Execute(out affected, ref pars, (int)ExecuteOptionEnum.adExecuteNoRecords);
 		}
 
 		public static void SaveFile(string fileName, string content)
