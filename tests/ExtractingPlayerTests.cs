@@ -95,10 +95,15 @@ namespace Tests
                 Rows = new[] { new RowItem { RowPath = "::html::body.0::table.0::tr.0", Fields = new[] { Field("title", "::td.0", FieldItem.FieldType.Text), link, Field("price", "::td.1", FieldItem.FieldType.Text), sheet } } } };
             ExtractingItem detail = new ExtractingItem { NavItem = new RegularNavigate(site + "/book1.html"), ExtractionExist = true,
                 Rows = new[] { new RowItem { RowPath = "::html::body.0::div.0", Fields = new[] { Field("author", "::p.0", FieldItem.FieldType.Text) } } } };
+            return Save(list, detail);
+        }
+
+        string Save(params ExtractingItem[] items)
+        {
             ProjectSettings settings = new ProjectSettings { OutputFile = Path.Combine(dir, "rows.txt"), OutputDirectory = Path.Combine(dir, "files"), DelayNavigation = "0" };
             Directory.CreateDirectory(settings.OutputDirectory);
             string file = Path.Combine(dir, "books.lnex");
-            TelneBex.SavingEngine.Save(new ArrayList { list, detail }, file, settings);
+            TelneBex.SavingEngine.Save(new ArrayList(items), file, settings);
             return file;
         }
 
@@ -139,6 +144,29 @@ namespace Tests
             string port = new Uri(site).Port.ToString();
             foreach (string[] b in books)
                 Assert.Equal("sheet of " + b[1], File.ReadAllText(Path.Combine(dir, "files", "127.0.0.1" + port + "-files-" + b[1] + ".txt")));
+        }
+
+        // Each book takes two table rows (two row definitions: title and link, then price), and its
+        // detail page opens by a recorded click on its link.
+        [Fact]
+        public void ADetailClickOnRowsOfTwoDefinitionsOpensEachRowsOwnPage()
+        {
+            string trs = "";
+            foreach (string[] b in books.Take(3))
+                trs += "<tr><td><a href='/book" + b[0] + ".html'>" + b[1] + "</a></td></tr><tr><td>" + b[2] + "</td></tr>";
+            pages["/pairs.html"] = "<html><body><table>" + trs + "</table></body></html>";
+            FieldItem link = Field("link", "::td.0::a.0", FieldItem.FieldType.URL);
+            link.BelowDepends = true;
+            ExtractingItem list = new ExtractingItem { NavItem = new RegularNavigate(site + "/pairs.html"), ExtractionExist = true, Rows = new[] {
+                new RowItem { RowPath = "::html::body.0::table.0::tr.0", Fields = new[] { Field("title", "::td.0", FieldItem.FieldType.Text), link } },
+                new RowItem { RowPath = "::html::body.0::table.0::tr.1", Fields = new[] { Field("price", "::td.0", FieldItem.FieldType.Text) } } } };
+            FormNavigate click = new FormNavigate { ElementPath = "::html::body.0::table.0::tr.0::td.0::a.0", EventType = "onclick", Url = site + "/book1.html" };
+            ExtractingItem detail = new ExtractingItem { NavItem = click, ExtractionExist = true,
+                Rows = new[] { new RowItem { RowPath = "::html::body.0::div.0", Fields = new[] { Field("author", "::p.0", FieldItem.FieldType.Text) } } } };
+
+            List<string> rows = Run(Save(list, detail), null);
+
+            Assert.Equal(books.Take(3).Select(b => "author=" + b[3] + " link=" + site + "/book" + b[0] + ".html price=" + b[2] + " title=" + b[1]).ToArray(), rows.ToArray());
         }
 
         [Fact]

@@ -418,6 +418,8 @@ namespace ExtractingPlayer
 				foreach (ArrayList arr in allTDs)
 				{
 					Hashtable retTab = new Hashtable();
+					// the row element that holds the BelowDepends field: its path plus belowPath is the detail click
+					ElementItem trItem = null;
 					// Fields from all row definitions are merged into one table; when a key
 					// repeats, the later value overwrites the earlier one.
 					for (int k = 0 ; k < arr.Count ; k++)
@@ -433,14 +435,17 @@ namespace ExtractingPlayer
 								{
 									Hashtable intRet = TelneBex.logic.GetText(fi, itm);
 									if (fi.BelowDepends)
+									{
 										belowPath = fi.RelativePath;
+										trItem = fndEl;
+									}
 									foreach (string key in intRet.Keys)
 										retTab[key] = intRet[key];
 								}
 							}
 						}
-						trItems.Add(fndEl);
 					}
+					trItems.Add(trItem);
 					retvals.Add(retTab);
 				}
 				#endregion
@@ -814,6 +819,8 @@ namespace ExtractingPlayer
 			if (rext.FromBelow)
 			{
 				rext.FromBelow=false;
+				if (rext.npNavs.Count>0)
+					rext.npNavs.RemoveAt(0);
 				navigator.Back();
 			}
 			else
