@@ -794,7 +794,7 @@ namespace ExtractingPlayer
 				}
 				else
 				{
-					if (extItem.NextPageInner.Length==0)
+					if (extItem.NextPageInner.Length==0 && mainDoc != null)
 					{
 						RecorderEngine.FormNavigate fn = new RecorderEngine.FormNavigate();
 						// When there is no next-page text, the recorded path is clicked blindly;
@@ -974,11 +974,15 @@ namespace ExtractingPlayer
 			{
 				// set the timeout counter
 				this.lastAction = DateTime.Now;
-				// waiting for documents
+				// waiting for documents, 20 minutes at most from here (the idle player's passes keep
+				// pushing lastAction on); a navigation that gave none by then gives no documents
+				DateTime waitUntil = DateTime.Now.AddMinutes(20);
 				while (documents.Count == 0)
 				{
 					Thread.Sleep(100);
 					Application.DoEvents();
+					if (waitUntil < DateTime.Now)
+						return new ArrayList();
 				}
 
 				this.parseDoc = true;
