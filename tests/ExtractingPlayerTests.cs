@@ -207,7 +207,7 @@ namespace Tests
         }
 
         [Fact]
-        public void RowsAreSavedAsTextInTheColumnsOrder()
+        public void RowsAreSavedAsTextInTheColumnsOrderAlsoToABareFileName()
         {
             ProjectSettings settings = new ProjectSettings { OutputFile = Path.Combine(dir, "out", "rows.txt"), ColumnSeparator = ";", TextQualifier = "'" };
             ResultsSaver saver = new ResultsSaver(settings);
@@ -217,6 +217,17 @@ namespace Tests
             saver.Close();
 
             Assert.Equal(new[] { "'Alpha';'12.50';'Ann'", "'Beta';;'Bob'" }, File.ReadAllLines(settings.OutputFile));
+
+            // a bare file name is a file in the current folder
+            string cwd = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = dir;
+            try
+            {
+                saver = new ResultsSaver(new ProjectSettings { OutputFile = "bare.txt" });
+                saver.Close();
+            }
+            finally { Environment.CurrentDirectory = cwd; }
+            Assert.True(File.Exists(Path.Combine(dir, "bare.txt")));
         }
 
         [Fact]

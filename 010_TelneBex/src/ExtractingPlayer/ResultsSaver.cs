@@ -133,7 +133,7 @@ namespace ExtractingPlayer
 
 		public static void SaveFile(string fileName, string content)
 		{
-			if (!Directory.Exists(Path.GetDirectoryName(fileName)))
+			if (Path.GetDirectoryName(fileName).Length > 0 && !Directory.Exists(Path.GetDirectoryName(fileName)))
 				Directory.CreateDirectory(Path.GetDirectoryName(fileName));
 
 			StreamWriter sw = new StreamWriter(fileName,false);
@@ -145,7 +145,7 @@ namespace ExtractingPlayer
 		{
 			detectFormat();
 			if (this.outpFormat == outputFormat.TEXT || this.outpFormat == outputFormat.XML)
-				if (!Directory.Exists(Path.GetDirectoryName(prjSetts.OutputFile)))
+				if (Path.GetDirectoryName(prjSetts.OutputFile).Length > 0 && !Directory.Exists(Path.GetDirectoryName(prjSetts.OutputFile)))
 					Directory.CreateDirectory(Path.GetDirectoryName(prjSetts.OutputFile));
 			Random rnd = new Random();
 			switch (outpFormat)
