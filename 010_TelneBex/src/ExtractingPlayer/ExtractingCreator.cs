@@ -1117,8 +1117,8 @@ namespace ExtractingPlayer
 		{
 			// set the timeout counter
 			this.lastAction = DateTime.Now;
-			// Throws NullReferenceException when no status handler is attached.
-			this.OnStatusItem(this, logStr);
+			if (this.OnStatusItem != null)
+				this.OnStatusItem(this, logStr);
 		}
 		#endregion
 	}
