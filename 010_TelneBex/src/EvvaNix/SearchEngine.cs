@@ -133,7 +133,7 @@ namespace EvvaNix
     {
       try
       {
-        extEngine.terminate = true;
+        if(extEngine != null) extEngine.terminate = true;
         try
         {
           extEngine.Stop();
