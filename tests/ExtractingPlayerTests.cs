@@ -95,10 +95,15 @@ namespace Tests
                 Rows = new[] { new RowItem { RowPath = "::html::body.0::table.0::tr.0", Fields = new[] { Field("title", "::td.0", FieldItem.FieldType.Text), link, Field("price", "::td.1", FieldItem.FieldType.Text), sheet } } } };
             ExtractingItem detail = new ExtractingItem { NavItem = new RegularNavigate(site + "/book1.html"), ExtractionExist = true,
                 Rows = new[] { new RowItem { RowPath = "::html::body.0::div.0", Fields = new[] { Field("author", "::p.0", FieldItem.FieldType.Text) } } } };
+            return Save(list, detail);
+        }
+
+        string Save(params ExtractingItem[] items)
+        {
             ProjectSettings settings = new ProjectSettings { OutputFile = Path.Combine(dir, "rows.txt"), OutputDirectory = Path.Combine(dir, "files"), DelayNavigation = "0" };
             Directory.CreateDirectory(settings.OutputDirectory);
             string file = Path.Combine(dir, "books.lnex");
-            TelneBex.SavingEngine.Save(new ArrayList { list, detail }, file, settings);
+            TelneBex.SavingEngine.Save(new ArrayList(items), file, settings);
             return file;
         }
 
@@ -141,6 +146,29 @@ namespace Tests
                 Assert.Equal("sheet of " + b[1], File.ReadAllText(Path.Combine(dir, "files", "127.0.0.1" + port + "-files-" + b[1] + ".txt")));
         }
 
+        // Each book takes two table rows (two row definitions: title and link, then price), and its
+        // detail page opens by a recorded click on its link.
+        [Fact]
+        public void ADetailClickOnRowsOfTwoDefinitionsOpensEachRowsOwnPage()
+        {
+            string trs = "";
+            foreach (string[] b in books.Take(3))
+                trs += "<tr><td><a href='/book" + b[0] + ".html'>" + b[1] + "</a></td></tr><tr><td>" + b[2] + "</td></tr>";
+            pages["/pairs.html"] = "<html><body><table>" + trs + "</table></body></html>";
+            FieldItem link = Field("link", "::td.0::a.0", FieldItem.FieldType.URL);
+            link.BelowDepends = true;
+            ExtractingItem list = new ExtractingItem { NavItem = new RegularNavigate(site + "/pairs.html"), ExtractionExist = true, Rows = new[] {
+                new RowItem { RowPath = "::html::body.0::table.0::tr.0", Fields = new[] { Field("title", "::td.0", FieldItem.FieldType.Text), link } },
+                new RowItem { RowPath = "::html::body.0::table.0::tr.1", Fields = new[] { Field("price", "::td.0", FieldItem.FieldType.Text) } } } };
+            FormNavigate click = new FormNavigate { ElementPath = "::html::body.0::table.0::tr.0::td.0::a.0", EventType = "onclick", Url = site + "/book1.html" };
+            ExtractingItem detail = new ExtractingItem { NavItem = click, ExtractionExist = true,
+                Rows = new[] { new RowItem { RowPath = "::html::body.0::div.0", Fields = new[] { Field("author", "::p.0", FieldItem.FieldType.Text) } } } };
+
+            List<string> rows = Run(Save(list, detail), null);
+
+            Assert.Equal(books.Take(3).Select(b => "author=" + b[3] + " link=" + site + "/book" + b[0] + ".html price=" + b[2] + " title=" + b[1]).ToArray(), rows.ToArray());
+        }
+
         [Fact]
         public void StopEndsARun()
         {
@@ -179,7 +207,7 @@ namespace Tests
         }
 
         [Fact]
-        public void RowsAreSavedAsTextInTheColumnsOrder()
+        public void RowsAreSavedAsTextInTheColumnsOrderAlsoToABareFileName()
         {
             ProjectSettings settings = new ProjectSettings { OutputFile = Path.Combine(dir, "out", "rows.txt"), ColumnSeparator = ";", TextQualifier = "'" };
             ResultsSaver saver = new ResultsSaver(settings);
@@ -189,6 +217,17 @@ namespace Tests
             saver.Close();
 
             Assert.Equal(new[] { "'Alpha';'12.50';'Ann'", "'Beta';;'Bob'" }, File.ReadAllLines(settings.OutputFile));
+
+            // a bare file name is a file in the current folder
+            string cwd = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = dir;
+            try
+            {
+                saver = new ResultsSaver(new ProjectSettings { OutputFile = "bare.txt" });
+                saver.Close();
+            }
+            finally { Environment.CurrentDirectory = cwd; }
+            Assert.True(File.Exists(Path.Combine(dir, "bare.txt")));
         }
 
         [Fact]
@@ -207,7 +246,7 @@ namespace Tests
         }
 
         [Fact]
-        public void RowsAreSavedIntoADatabaseTableByTheMapping()
+        public void RowsAreSavedIntoADatabaseTableByTheMappingAndARefusedRowIsAnError()
         {
             DbConnectionStringBuilder db = new DbConnectionStringBuilder { ConnectionString = Environment.GetEnvironmentVariable("SUITE_TEST_DB") };
             string odbc = "Driver={MariaDB Unicode};Server=" + db["Server"] + ";Port=" + db["Port"] + ";Database=" + db["Database"] + ";User=" + db["Uid"] + ";";
@@ -222,6 +261,8 @@ namespace Tests
                 ResultsSaver saver = new ResultsSaver(settings);
                 saver.AddResultItem(Result("title", "Alpha", "price", "12.50", "author", "Ann"));
                 saver.AddResultItem(Result("title", "O'Brien"));
+                // a row the table refuses (a price longer than its column) is an error, not a row silently lost
+                Assert.ThrowsAny<Exception>(() => saver.AddResultItem(Result("title", "Gamma", "price", "30.10 for the hardback edition")));
                 saver.Close();
 
                 List<string> saved = new List<string>();

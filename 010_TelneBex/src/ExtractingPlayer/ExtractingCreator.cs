@@ -418,6 +418,8 @@ namespace ExtractingPlayer
 				foreach (ArrayList arr in allTDs)
 				{
 					Hashtable retTab = new Hashtable();
+					// the row element that holds the BelowDepends field: its path plus belowPath is the detail click
+					ElementItem trItem = null;
 					// Fields from all row definitions are merged into one table; when a key
 					// repeats, the later value overwrites the earlier one.
 					for (int k = 0 ; k < arr.Count ; k++)
@@ -433,14 +435,17 @@ namespace ExtractingPlayer
 								{
 									Hashtable intRet = TelneBex.logic.GetText(fi, itm);
 									if (fi.BelowDepends)
+									{
 										belowPath = fi.RelativePath;
+										trItem = fndEl;
+									}
 									foreach (string key in intRet.Keys)
 										retTab[key] = intRet[key];
 								}
 							}
 						}
-						trItems.Add(fndEl);
 					}
+					trItems.Add(trItem);
 					retvals.Add(retTab);
 				}
 				#endregion
@@ -789,7 +794,7 @@ namespace ExtractingPlayer
 				}
 				else
 				{
-					if (extItem.NextPageInner.Length==0)
+					if (extItem.NextPageInner.Length==0 && mainDoc != null)
 					{
 						RecorderEngine.FormNavigate fn = new RecorderEngine.FormNavigate();
 						// When there is no next-page text, the recorded path is clicked blindly;
@@ -814,6 +819,8 @@ namespace ExtractingPlayer
 			if (rext.FromBelow)
 			{
 				rext.FromBelow=false;
+				if (rext.npNavs.Count>0)
+					rext.npNavs.RemoveAt(0);
 				navigator.Back();
 			}
 			else
@@ -967,11 +974,15 @@ namespace ExtractingPlayer
 			{
 				// set the timeout counter
 				this.lastAction = DateTime.Now;
-				// waiting for documents
+				// waiting for documents, 20 minutes at most from here (the idle player's passes keep
+				// pushing lastAction on); a navigation that gave none by then gives no documents
+				DateTime waitUntil = DateTime.Now.AddMinutes(20);
 				while (documents.Count == 0)
 				{
 					Thread.Sleep(100);
 					Application.DoEvents();
+					if (waitUntil < DateTime.Now)
+						return new ArrayList();
 				}
 
 				this.parseDoc = true;
@@ -1106,8 +1117,8 @@ namespace ExtractingPlayer
 		{
 			// set the timeout counter
 			this.lastAction = DateTime.Now;
-			// Throws NullReferenceException when no status handler is attached.
-			this.OnStatusItem(this, logStr);
+			if (this.OnStatusItem != null)
+				this.OnStatusItem(this, logStr);
 		}
 		#endregion
 	}

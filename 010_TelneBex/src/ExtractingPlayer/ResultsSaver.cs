@@ -116,28 +116,24 @@ namespace ExtractingPlayer
 				i++;
 			}
 
-			try
-			{
-				cmd.ActiveConnection = this.dbOutput;
-				cmd.CommandType = CommandTypeEnum.adCmdText;
-				// Table and column names are concatenated into the SQL text; only values go
-				// through positional parameters. Keys and values are filled by the same Hashtable
-				// enumeration, so they stay aligned.
-				cmd.CommandText = "insert into " + prjSetts.TableName + " (" + string.Join(", ", fields) +") " +
-					"values (" + string.Join(", ", marks) + ")";
-				foreach (string val in vals)
-					cmd.Parameters.Append(cmd.CreateParameter(string.Empty, DataTypeEnum.adVarWChar,
-						ParameterDirectionEnum.adParamInput, val == null ? 1 : Math.Max(1, val.Length), val));
-				object affected;
-				object pars = Type.Missing;
-				cmd.Execute(out affected, ref pars, (int)ExecuteOptionEnum.adExecuteNoRecords);
-			}
-			catch(Exception){}
+			cmd.ActiveConnection = this.dbOutput;
+			cmd.CommandType = CommandTypeEnum.adCmdText;
+			// Table and column names are concatenated into the SQL text; only values go
+			// through positional parameters. Keys and values are filled by the same Hashtable
+			// enumeration, so they stay aligned.
+			cmd.CommandText = "insert into " + prjSetts.TableName + " (" + string.Join(", ", fields) +") " +
+				"values (" + string.Join(", ", marks) + ")";
+			foreach (string val in vals)
+				cmd.Parameters.Append(cmd.CreateParameter(string.Empty, DataTypeEnum.adVarWChar,
+					ParameterDirectionEnum.adParamInput, val == null ? 1 : Math.Max(1, val.Length), val));
+			object affected;
+			object pars = Type.Missing;
+			cmd.Execute(out affected, ref pars, (int)ExecuteOptionEnum.adExecuteNoRecords);
 		}
 
 		public static void SaveFile(string fileName, string content)
 		{
-			if (!Directory.Exists(Path.GetDirectoryName(fileName)))
+			if (Path.GetDirectoryName(fileName).Length > 0 && !Directory.Exists(Path.GetDirectoryName(fileName)))
 				Directory.CreateDirectory(Path.GetDirectoryName(fileName));
 
 			StreamWriter sw = new StreamWriter(fileName,false);
@@ -149,7 +145,7 @@ namespace ExtractingPlayer
 		{
 			detectFormat();
 			if (this.outpFormat == outputFormat.TEXT || this.outpFormat == outputFormat.XML)
-				if (!Directory.Exists(Path.GetDirectoryName(prjSetts.OutputFile)))
+				if (Path.GetDirectoryName(prjSetts.OutputFile).Length > 0 && !Directory.Exists(Path.GetDirectoryName(prjSetts.OutputFile)))
 					Directory.CreateDirectory(Path.GetDirectoryName(prjSetts.OutputFile));
 			Random rnd = new Random();
 			switch (outpFormat)
