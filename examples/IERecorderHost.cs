@@ -8,7 +8,7 @@ using Microsoft.Win32;
 
 namespace Examples
 {
-    // Plays Internet Explorer's part for the recorder side panel (006 MainRec): a window with the
+    // Plays Internet Explorer's part for the recorder side panel (IERecorder.MainRec): a window with the
     // stand-in browser and an address box, and the panel docked beside it, handed the browser
     // (Explorer set, ExplorerAttached raised). An optional argument is the first address to open.
     // The panel keeps its logs under its install folder, the registry value Path that its installer

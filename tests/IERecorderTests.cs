@@ -19,7 +19,7 @@ using static Tests.Helpers;
 
 namespace Tests
 {
-    // Each job of the recorder panel (006 MainRec) from its buttons, with the panel docked beside the
+    // Each job of the recorder panel (IERecorder.MainRec) from its buttons, with the panel docked beside the
     // stand-in browser and handed it as Internet Explorer does (examples/IERecorderHost.cs), over pages
     // written to a temporary folder. Its dialogs are answered from a timer. The panel's registry key
     // (settings, recent files) starts empty but for Path (the logs' folder) and is put back afterwards.
