@@ -1,6 +1,6 @@
 // Stand-in for the LLUpdateCTRL ActiveX control, the maker's download engine (a COM server that cannot
 // be had here): the server that AxLLUPDATECTRLLib.AxLLUpdateCTRL hosts. The suite places the control on
-// 008's window but calls nothing on it: its host shows nothing at run time (stubs/AxHost.cs), its properties
+// VeldarenExtractingCreator's window but calls nothing on it: its host shows nothing at run time (stubs/AxHost.cs), its properties
 // keep what is set, its methods are not stood in.
 using System;
 using System.Runtime.InteropServices;

@@ -19,7 +19,7 @@ using Timer = System.Windows.Forms.Timer;
 
 namespace Tests
 {
-    // The creator wizard (008 Form1) as Main starts it, driven through its buttons and its pages' controls
+    // The creator wizard (Veldaren.ExtractingCreator.Form1) as Main starts it, driven through its buttons and its pages' controls
     // over pages written to a temporary folder. Form1 holds the licence check: the tests run unregistered
     // from no licence store (as CaldaVioTests), and the recent-projects list is put back afterwards.
     [Collection("Licence store")]
