@@ -19,7 +19,7 @@ using static Tests.Helpers;
 
 namespace Tests
 {
-    // Runs a project saved with 009's SavingEngine over a loopback HTTP server: a list page of three
+    // Runs a project saved with TelneBex's SavingEngine over a loopback HTTP server: a list page of three
     // books with a next page of two (whose own next link leads to itself), one detail page per book
     // reached through the BelowDepends link, and a sheet per book downloaded as a file.
     public class ExtractingPlayerTests : IDisposable
