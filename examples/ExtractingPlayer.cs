@@ -13,7 +13,7 @@ using Veldaren.ExtractingCreator;
 
 namespace Examples
 {
-    // 010 ExtractingPlayer: serves a small book shop on 127.0.0.1 (a list of three books with a next
+    // ExtractingPlayer: serves a small book shop on 127.0.0.1 (a list of three books with a next
     // page of two, a detail page per book, a sheet per book), saves an extraction project for it with
     // TelneBex's SavingEngine (title, price, the detail page's author, the sheet downloaded as a file), runs
     // it in a SearchEngine and saves its rows with ResultsSaver, printing where they went.
