@@ -8,7 +8,7 @@ namespace LNFLATBROWSERLib
     /// ClassInterfaceType.None, so COM sees only the implemented event interface and no generated
     /// class interface.
     /// </summary>
-    [ClassInterface((ClassInterfaceType)0)]
+    [ClassInterface(ClassInterfaceType.None)]
     public sealed class _DLNFlatBrowserEvents_SinkHelper : _DLNFlatBrowserEvents
     {
         public _DLNFlatBrowserEvents_FileDownloadEventHandler m_FileDownloadDelegate;
