@@ -4,13 +4,13 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 /// <summary>
-/// Outgoing event interface; 4096 is TypeLibTypeFlags.FDispatchable. The component raises these
+/// Outgoing event interface. The component raises these
 /// through IDispatch by DispId, so a sink answers only to DispIds that match the component's own.
 /// </summary>
 [ComImport]
 [Guid("9a390248-088d-4c3c-97fb-fdd1d3dea9af")]
 [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
-[TypeLibType(4096)]
+[TypeLibType(TypeLibTypeFlags.FDispatchable)]
 public interface _DLLUpdateCTRLEvents
 {
 	[DispId(1)]
