@@ -3,20 +3,6 @@ namespace AxLNFLATBROWSERLib {
     using System.Windows.Forms;
     using System.Windows.Forms.Design;
     /// <summary>
-    ///Event arguments to the OnStatusTextChange handler.
-    ///</summary>
-    public class _DLNFlatBrowserEvents_OnStatusTextChangeEvent {
-        
-        /// <summary>
-        ///<para>Event parameter text.</para>
-        ///</summary>
-        public string text;
-        
-        public _DLNFlatBrowserEvents_OnStatusTextChangeEvent(string text) {
-            this.text = text;
-        }
-    }
-    /// <summary>
     ///<para>A managed event multicaster class that implements LNFLATBROWSERLib._DLNFlatBrowserEvents event sink.</para>
     ///</summary>
     public class AxLNFlatBrowserEventMulticaster : LNFLATBROWSERLib._DLNFlatBrowserEvents {
