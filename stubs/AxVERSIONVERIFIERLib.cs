@@ -1,5 +1,5 @@
 // Stand-in for AxVERSIONVERIFIERLib, the aximp-made wrapper of the VersionVerifier ActiveX control that
-// VeldarenExtractingCreator's window holds (not in the first commit): AxVersionVerifier, written in the pattern of
+// VeldarenExtractingCreator's window holds: AxVersionVerifier, written in the pattern of
 // AxLLUPDATECTRLLib.AxLLUpdateCTRL, over the stand-in host AxVERSIONVERIFIERLib.AxHost and the
 // stand-in server VERSIONVERIFIERLib.VersionVerifierServer.
 namespace AxVERSIONVERIFIERLib {
