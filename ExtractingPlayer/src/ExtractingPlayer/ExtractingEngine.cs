@@ -1030,7 +1030,7 @@ namespace ExtractingPlayer
 			// set the timeout counter
 			this.lastAction = DateTime.Now;
 			// we need to parse document to store it
-			if ((object)this.pauseAt == (object) navItem)
+			if (this.pauseAt == navItem)
 			{
 				parseDocument = true;
 				Application.DoEvents();
@@ -1041,7 +1041,7 @@ namespace ExtractingPlayer
 			// set the timeout counter
 			this.lastAction = DateTime.Now;
 			// storing documents
-			if ((object)this.pauseAt == (object) evArg.NavItem)
+			if (this.pauseAt == evArg.NavItem)
 			{
                 if (this.OnStatusItem != null)
 					this.OnStatusItem(this, "parsing document..");
@@ -1088,10 +1088,10 @@ namespace ExtractingPlayer
 						if (evArg.Url.Split('/')[0] == navExtUrl.Split('/')[0])
 						{
 							lastNextPage = new FormNavigate();
-							((FormNavigate)lastNextPage).Url = evArg.Url;
-							((FormNavigate)lastNextPage).PostData = evArg.PostData;
-							((FormNavigate)lastNextPage).Cookies = evArg.Cookies;
-							((FormNavigate)lastNextPage).Headers = evArg.Headers;
+							lastNextPage.Url = evArg.Url;
+							lastNextPage.PostData = evArg.PostData;
+							lastNextPage.Cookies = evArg.Cookies;
+							lastNextPage.Headers = evArg.Headers;
 							recordedNextPage = true;
 						}
 					}
@@ -1099,10 +1099,10 @@ namespace ExtractingPlayer
 						if (evArg.Url == navExtUrl || (navExtUrl.Length>0 && navExtUrl == "onclick"))
 						{
 							lastNextPage = new FormNavigate();
-							((FormNavigate)lastNextPage).Url = evArg.Url;
-							((FormNavigate)lastNextPage).PostData = evArg.PostData;
-							((FormNavigate)lastNextPage).Cookies = evArg.Cookies;
-							((FormNavigate)lastNextPage).Headers = evArg.Headers;
+							lastNextPage.Url = evArg.Url;
+							lastNextPage.PostData = evArg.PostData;
+							lastNextPage.Cookies = evArg.Cookies;
+							lastNextPage.Headers = evArg.Headers;
 							recordedNextPage = true;
 						}
 				}
