@@ -163,7 +163,7 @@ namespace EvvaNix
       extEngine = new ExtractingEngine(webAgent, parameters, true);
       extEngine.AddResultItem += new OnResultItem(extEngine_AddResultItem);
       extEngine.AddStatusItem += new OnStatusItem(extEngine_AddStatusItem);
-      ArrayList al = extEngine.LoadExtractions(m_fileName);
+      extEngine.LoadExtractions(m_fileName);
       try
       {
         extEngine.RunExtractor();
