@@ -382,7 +382,7 @@ namespace ExtractingPlayer
 
 				#region looking for rows
 				// aggregat rows by path and percent
-				ArrayList arrWrks = new ArrayList();
+				ArrayList arrRowElements = new ArrayList();
 				ArrayList arrRowDefs = new ArrayList();
 				foreach(TelneBex.RowItem extRow in extItem.Rows)
 				{
@@ -398,7 +398,7 @@ namespace ExtractingPlayer
 							ElementItem fndItem = mainDoc.GetItemFromPath(rowPath);
 							if (fndItem != null)
 							{
-								arrWrks.Add(fndItem);
+								arrRowElements.Add(fndItem);
 								arrRowDefs.Add(extRow);
 							}
 						}
@@ -409,7 +409,7 @@ namespace ExtractingPlayer
 				{
 					// Element k of each similar-row group lines up with arrRowDefs[k]. Any error
 					// in the parser leaves the page with no rows.
-					allTDs = new TelneBex.OldParser(arrWrks, extItem.RowPercent).GetSimilarRows();
+					allTDs = new TelneBex.OldParser(arrRowElements, extItem.RowPercent).GetSimilarRows();
 				}
 				catch {}
 				ArrayList retvals = new ArrayList();
@@ -597,7 +597,7 @@ namespace ExtractingPlayer
 						{
 							ResultItem[] ritms = new ResultItem[outerrow.Count];
 							int ind = 0;
-							int numm = 0;
+							int blankFields = 0;
 							// A row is dropped when more than half of its fields are empty or only
 							// whitespace; with 5 fields, Max is 2, so 3 blank fields reject the
 							// row.
@@ -613,10 +613,10 @@ namespace ExtractingPlayer
 									ritms[ind].Value.Trim() == null ||
 									ritms[ind].Value.Trim().Length == 0)
 								{
-									numm ++;
+									blankFields ++;
 								}
 								ind ++;
-								if (numm > Max)
+								if (blankFields > Max)
 									okToAdd = false;
 							}
 							// sending result
