@@ -196,8 +196,8 @@ namespace EvvaNix
 
     private void safeAddResults(ResultItem[] results)
     {
-      foreach(ResultItem resItme in results)
-          Results.Add(resItme);
+      foreach(ResultItem resItem in results)
+          Results.Add(resItem);
 
       // fire onNewResult event and pass it to upper level
       if(onNewResult != null)
