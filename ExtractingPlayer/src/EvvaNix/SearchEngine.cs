@@ -163,7 +163,7 @@ namespace EvvaNix
       extEngine = new ExtractingEngine(webAgent, parameters, true);
       extEngine.AddResultItem += new OnResultItem(extEngine_AddResultItem);
       extEngine.AddStatusItem += new OnStatusItem(extEngine_AddStatusItem);
-      ArrayList al = extEngine.LoadExtractions(m_fileName);
+      extEngine.LoadExtractions(m_fileName);
       try
       {
         extEngine.RunExtractor();
@@ -196,8 +196,8 @@ namespace EvvaNix
 
     private void safeAddResults(ResultItem[] results)
     {
-      foreach(ResultItem resItme in results)
-          Results.Add(resItme);
+      foreach(ResultItem resItem in results)
+          Results.Add(resItem);
 
       // fire onNewResult event and pass it to upper level
       if(onNewResult != null)
