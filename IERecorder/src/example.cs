@@ -16,9 +16,9 @@ namespace IERecorder
 
 		public void play()
 		{
-			SHDocVw.WebBrowserClass navigator = new SHDocVw.WebBrowserClass();
-			navigator.Visible = true;
-			RecorderEngine.Navigator playingNav = new RecorderEngine.Navigator(navigator);
+			SHDocVw.WebBrowserClass webBrowser = new SHDocVw.WebBrowserClass();
+			webBrowser.Visible = true;
+			RecorderEngine.Navigator playingNav = new RecorderEngine.Navigator(webBrowser);
 			// The navigations file is read from the working directory.
 			ArrayList navigations = RecorderEngine.SavingEngine.Load("example.xml");
 			playingNav.SetNavigations(navigations);
@@ -27,9 +27,9 @@ namespace IERecorder
 
 		public void save()
 		{
-			SHDocVw.WebBrowserClass navigator = new SHDocVw.WebBrowserClass();
-			navigator.Visible = true;
-			RecorderEngine.Recorder recordingNav = new RecorderEngine.Recorder(navigator);
+			SHDocVw.WebBrowserClass webBrowser = new SHDocVw.WebBrowserClass();
+			webBrowser.Visible = true;
+			RecorderEngine.Recorder recordingNav = new RecorderEngine.Recorder(webBrowser);
 			// Stopping right after starting captures nothing from the user; it shows only the call
 			// order: start, stop, then save the navigations.
 			recordingNav.StartRecording();
