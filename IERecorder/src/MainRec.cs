@@ -726,7 +726,7 @@ namespace IERecorder
 			{
 				// A right click selects the node under the cursor first, so the context menu acts
 				// on it; a click on empty space sets the selection to null.
-				if((int)e.Button == (int)System.Windows.Forms.MouseButtons.Right)
+				if(e.Button == System.Windows.Forms.MouseButtons.Right)
 					trMain.SelectedNode = trMain.GetNodeAt(e.X,e.Y);
 			}
 			catch
