@@ -172,7 +172,6 @@ namespace IERecorder
 			// Never below zero, or the loop below would wait for a count the emptied key cannot reach.
 			int max=Math.Max(appSet.RecentItems-1,0);
 			RegistryKey key=Registry.LocalMachine.CreateSubKey(confPath+@"\"+"Recent");
-			string lastFile;
 			// Deletes the first listed name until one slot is free; with names padded to nine
 			// digits this is usually the oldest.
 			while(key.ValueCount>max)
@@ -182,8 +181,7 @@ namespace IERecorder
 				//
 				foreach(string fileKey in key.GetValueNames())
 				{
-					lastFile=fileKey;
-					key.DeleteValue(lastFile,false);
+					key.DeleteValue(fileKey,false);
 					break;
 				}
 			}
