@@ -203,10 +203,10 @@ namespace Phrases
             // Both texts are split the same way. The token lists stay in text order and are
             // chained by prev/next. The tables map each key to all of its occurrences, so every
             // right occurrence of a left word can be tried as a start point.
-            Hashtable LeftHashTable = Break(ChieneseJapaneseCorean, (string)left, LeftOutLine);
+            Hashtable LeftHashTable = Break(ChieneseJapaneseCorean, left, LeftOutLine);
 
             ArrayList RightOutLine = new ArrayList();
-            Hashtable RightHashtable = Break(ChieneseJapaneseCorean, (string)right, RightOutLine);
+            Hashtable RightHashtable = Break(ChieneseJapaneseCorean, right, RightOutLine);
 
             Hashtable UsedLeft = new Hashtable();
             Hashtable UsedRight = new Hashtable();
