@@ -439,7 +439,7 @@ namespace Phrases
             charEnum.Reset();
             TokenTypes currentTokenType = TokenTypes.Nothing;
             
-            bool isChinese = true;
+            bool isLatin = true;
             WordBreaker.word lastWord = null;
 
             while (charEnum.MoveNext())
@@ -537,13 +537,13 @@ namespace Phrases
                 }
                 else
                 {
-                    isChinese = false;
+                    isLatin = false;
                     // In the CJK mode, chars below 256 follow the Western rules. Any char from 256
                     // up follows the rules for East Asian scripts further down.
                     if (value < 256)
-                        isChinese = true;
+                        isLatin = true;
 
-                    if (isChinese)
+                    if (isLatin)
                     {
                         if (char.IsLetterOrDigit(value))
                         {
