@@ -228,9 +228,9 @@ namespace Phrases
                 ArrayList rights = (ArrayList)RightHashtable[l.key];
                 for (IEnumerator itr = rights.GetEnumerator(); itr.MoveNext(); )
                 {
-                    word r2 = (word)itr.Current;
+                    word r = (word)itr.Current;
 
-                    if (UsedRight.ContainsKey(r2.endofword))
+                    if (UsedRight.ContainsKey(r.endofword))
                         continue;
 
                     // Counts consecutive mismatches. A matching pair resets it to zero, so only an
@@ -240,7 +240,7 @@ namespace Phrases
 
                     // up
                     word sl = l;
-                    word sr = r2;
+                    word sr = r;
                     ArrayList Sim = new ArrayList();
                     ArrayList SimRight = new ArrayList();
 
@@ -314,7 +314,7 @@ namespace Phrases
 
                     // down
                     sl = l.prev;
-                    sr = r2.prev;
+                    sr = r.prev;
                     int down = 0;
 
                     if (sr != null && sl != null)
