@@ -279,10 +279,10 @@ namespace Phrases
                             // words to find the current left key. If it is found, the right
                             // position jumps there and, the pair now matching, the count is reset.
                             // This lets extra words inserted on the right be tolerated.
-                            word sol1 = Synchronize(sl, sr, WordsTryTosynchronize, false);
-                            if (sol1 != null)
+                            word synced = Synchronize(sl, sr, WordsTryTosynchronize, false);
+                            if (synced != null)
                             {
-                                sr = sol1;
+                                sr = synced;
                                 numberDifferent = 0;
                             }
                             // Reaching the limit ends the loop. The mismatched pair that stopped
@@ -329,10 +329,10 @@ namespace Phrases
                                 // Synchronize here scans the right side backwards along prev. A
                                 // successful skip lands on a matching pair, which is stored below
                                 // and, like any matching pair, resets the count.
-                                word sol2 = Synchronize(sl, sr, WordsTryTosynchronize, true);
-                                if (sol2 != null)
+                                word synced = Synchronize(sl, sr, WordsTryTosynchronize, true);
+                                if (synced != null)
                                 {
-                                    sr = sol2;
+                                    sr = synced;
                                     numberDifferent = 0;
                                 }
 
