@@ -203,10 +203,10 @@ namespace Phrases
             // Both texts are split the same way. The token lists stay in text order and are
             // chained by prev/next. The tables map each key to all of its occurrences, so every
             // right occurrence of a left word can be tried as a start point.
-            Hashtable LeftHashTable = Break(ChieneseJapaneseCorean, (string)left, LeftOutLine);
+            Hashtable LeftHashTable = Break(ChieneseJapaneseCorean, left, LeftOutLine);
 
             ArrayList RightOutLine = new ArrayList();
-            Hashtable RightHashtable = Break(ChieneseJapaneseCorean, (string)right, RightOutLine);
+            Hashtable RightHashtable = Break(ChieneseJapaneseCorean, right, RightOutLine);
 
             Hashtable UsedLeft = new Hashtable();
             Hashtable UsedRight = new Hashtable();
@@ -228,9 +228,9 @@ namespace Phrases
                 ArrayList rights = (ArrayList)RightHashtable[l.key];
                 for (IEnumerator itr = rights.GetEnumerator(); itr.MoveNext(); )
                 {
-                    word r2 = (word)itr.Current;
+                    word r = (word)itr.Current;
 
-                    if (UsedRight.ContainsKey(r2.endofword))
+                    if (UsedRight.ContainsKey(r.endofword))
                         continue;
 
                     // Counts consecutive mismatches. A matching pair resets it to zero, so only an
@@ -240,7 +240,7 @@ namespace Phrases
 
                     // up
                     word sl = l;
-                    word sr = r2;
+                    word sr = r;
                     ArrayList Sim = new ArrayList();
                     ArrayList SimRight = new ArrayList();
 
@@ -279,10 +279,10 @@ namespace Phrases
                             // words to find the current left key. If it is found, the right
                             // position jumps there and, the pair now matching, the count is reset.
                             // This lets extra words inserted on the right be tolerated.
-                            word sol1 = Synchronize(sl, sr, WordsTryTosynchronize, false);
-                            if (sol1 != null)
+                            word synced = Synchronize(sl, sr, WordsTryTosynchronize, false);
+                            if (synced != null)
                             {
-                                sr = sol1;
+                                sr = synced;
                                 numberDifferent = 0;
                             }
                             // Reaching the limit ends the loop. The mismatched pair that stopped
@@ -314,7 +314,7 @@ namespace Phrases
 
                     // down
                     sl = l.prev;
-                    sr = r2.prev;
+                    sr = r.prev;
                     int down = 0;
 
                     if (sr != null && sl != null)
@@ -329,10 +329,10 @@ namespace Phrases
                                 // Synchronize here scans the right side backwards along prev. A
                                 // successful skip lands on a matching pair, which is stored below
                                 // and, like any matching pair, resets the count.
-                                word sol2 = Synchronize(sl, sr, WordsTryTosynchronize, true);
-                                if (sol2 != null)
+                                word synced = Synchronize(sl, sr, WordsTryTosynchronize, true);
+                                if (synced != null)
                                 {
-                                    sr = sol2;
+                                    sr = synced;
                                     numberDifferent = 0;
                                 }
 
@@ -439,7 +439,7 @@ namespace Phrases
             charEnum.Reset();
             TokenTypes currentTokenType = TokenTypes.Nothing;
             
-            bool isChinese = true;
+            bool isLatin = true;
             WordBreaker.word lastWord = null;
 
             while (charEnum.MoveNext())
@@ -537,13 +537,13 @@ namespace Phrases
                 }
                 else
                 {
-                    isChinese = false;
+                    isLatin = false;
                     // In the CJK mode, chars below 256 follow the Western rules. Any char from 256
                     // up follows the rules for East Asian scripts further down.
                     if (value < 256)
-                        isChinese = true;
+                        isLatin = true;
 
-                    if (isChinese)
+                    if (isLatin)
                     {
                         if (char.IsLetterOrDigit(value))
                         {
