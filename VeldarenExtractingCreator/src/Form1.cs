@@ -277,15 +277,15 @@ namespace Veldaren.ExtractingCreator
 							// is kept when its NavItem equals the navigation, and a navigation
 							// with no match gets an empty item (ExtractionExist false). Old items
 							// whose navigation is gone are dropped.
-							ArrayList ex = new ArrayList();
-							ex.AddRange(extractions);
+							ArrayList previous = new ArrayList();
+							previous.AddRange(extractions);
 							extractions = new ArrayList();
 
 							foreach(Navigate n in navigations)
 							{
-								bool flag = true;
+								bool unmatched = true;
 
-								foreach(ExtractingItem exi in ex)
+								foreach(ExtractingItem exi in previous)
 									if(exi.NavItem.Equals(n))
 									{
 										extractions.Add(exi);
@@ -293,12 +293,12 @@ namespace Veldaren.ExtractingCreator
 										// pair with a second item instead of the same one. The
 										// break right after it stops the enumeration of the list
 										// just changed.
-										ex.Remove(exi);
-										flag = false;
+										previous.Remove(exi);
+										unmatched = false;
 										break;
 									}
 
-								if(flag)
+								if(unmatched)
 								{
 									ExtractingItem exi = new ExtractingItem();
 									exi.ExtractionExist = false;
