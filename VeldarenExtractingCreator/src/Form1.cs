@@ -895,14 +895,14 @@ namespace Veldaren.ExtractingCreator
 							intres.AppendChild(event_type);
 						}
 						else intres.Attributes["type"].Value="Regular";
-				XmlNode impath = doc.CreateElement("url");
-				impath.InnerText=item.Url;
-				intres.AppendChild(impath);
+				XmlNode url = doc.CreateElement("url");
+				url.InnerText=item.Url;
+				intres.AppendChild(url);
 				if(item.Cookies!=null)
 				{
-					XmlNode coliurki=doc.CreateElement("cookies");
-					coliurki.InnerText=item.Cookies;
-					intres.AppendChild(coliurki);
+					XmlNode cookies=doc.CreateElement("cookies");
+					cookies.InnerText=item.Cookies;
+					intres.AppendChild(cookies);
 				}
 				if(item.Headers!=null)
 				{
