@@ -1017,16 +1017,16 @@ namespace Veldaren.ExtractingCreator
 
 		private void axVersionVerifier1_OnNewVersion(object sender, AxVERSIONVERIFIERLib._DVersionVerifierEvents_OnNewVersionEvent e)
 		{
-			DialogResult result2 = MessageBox.Show("A new version "+e.remoteNewVersion+" is available. Do You want to upgrade?",
+			DialogResult result = MessageBox.Show("A new version "+e.remoteNewVersion+" is available. Do You want to upgrade?",
 				"Live upgrade",MessageBoxButtons.YesNo);
-			switch(result2)
+			switch(result)
 			{
 				case DialogResult.Yes:
-					System.Diagnostics.Process proc2 = new System.Diagnostics.Process();
-					proc2.StartInfo.ErrorDialog=true;
-					proc2.StartInfo.Arguments="vwt.xml";
-					proc2.StartInfo.FileName="LNupgrade.exe";
-					proc2.Start();					
+					System.Diagnostics.Process proc = new System.Diagnostics.Process();
+					proc.StartInfo.ErrorDialog=true;
+					proc.StartInfo.Arguments="vwt.xml";
+					proc.StartInfo.FileName="LNupgrade.exe";
+					proc.Start();					
 					break;
 				case DialogResult.No:
 					break;
