@@ -230,9 +230,9 @@ namespace Veldaren.ExtractingCreator
 							if (navigations.Count > 0)
 							{
 								object o = null; 
-								object PO = ((Navigate)navigations[0]).PostData; 
+								object postData = ((Navigate)navigations[0]).PostData; 
 								recorder1.axWebBrowser1.Navigate(((Navigate)navigations[0]).Url, 
-									ref o, ref o, ref PO,  ref o); 
+									ref o, ref o, ref postData,  ref o); 
 							}
 						}
 						else
@@ -980,10 +980,10 @@ namespace Veldaren.ExtractingCreator
 					// The value is URL-encoded (its text as UTF-8), so the body is all ASCII.
 					object PostDataAsObject = Encoding.ASCII.GetBytes(FullEx);
 
-					object ue = "http://download.veldaren.com/exception/exception.aspx";
+					object reportUrl = "http://download.veldaren.com/exception/exception.aspx";
 					
 				{
-					axWB.Navigate2(ref ue, ref Optional, ref Optional, ref PostDataAsObject, ref HeadersAsString);
+					axWB.Navigate2(ref reportUrl, ref Optional, ref Optional, ref PostDataAsObject, ref HeadersAsString);
 				}
 					break;		
 			}				
