@@ -78,7 +78,7 @@ namespace Veldaren.ExtractingCreator
 		private AxLLUPDATECTRLLib.AxLLUpdateCTRL axLLUpdateCTRL1;
 		private AxVERSIONVERIFIERLib.AxVersionVerifier axVersionVerifier1;
 		private System.Windows.Forms.Button btnWatch;
-		private string VideoURL = "";
+		private string VideoFile = "";
 
 		public Form1(string[] args)
 		{
@@ -251,7 +251,7 @@ namespace Veldaren.ExtractingCreator
 					recorder1.Visible = true;
 					btnWatch.Enabled = true;
 					// Each step sets the tutorial file that the Watch button downloads.
-					VideoURL="VWT1.avi";
+					VideoFile="VWT1.avi";
 					bBack.Enabled = true;
 
 					// Makes the next Recorder step rebuild the extraction list from the recorded
@@ -312,7 +312,7 @@ namespace Veldaren.ExtractingCreator
 						recorder1.newNavigations = null;
 						recorder1.NeedToExtra = false;
 						recorder1.Visible = false;
-						VideoURL="VWT2.avi";
+						VideoFile="VWT2.avi";
 
 						extractor1.SetExtractions(extractions, navigations);
 						extractor1.Visible = true;
@@ -341,7 +341,7 @@ namespace Veldaren.ExtractingCreator
 						extractor1.Visible = false;
 						extraLogic1.SetExtractions(extractions);
 						extraLogic1.Visible = true;
-						VideoURL="VWT4.avi";
+						VideoFile="VWT4.avi";
 					}
 					break;
 				case FormState.ExtraLogic:
@@ -437,13 +437,13 @@ namespace Veldaren.ExtractingCreator
 					extractor1.Visible = false;
 					recorder1.Visible = true;
 					btnWatch.Enabled = true;
-					VideoURL="VWT1.avi";
+					VideoFile="VWT1.avi";
 					break;
 				case FormState.ExtraLogic:
 					state = FormState.ExtractingCreator;
 					extraLogic1.Visible = false;
 					extractor1.Visible = true;
-					VideoURL="VWT2.avi";
+					VideoFile="VWT2.avi";
 					break;
 				case FormState.Download:
 					state = FormState.ExtraLogic;
@@ -1037,7 +1037,7 @@ namespace Veldaren.ExtractingCreator
 		private void btnWatch_Click(object sender, System.EventArgs e)
 		{
 			// Downloads the current step's video into the program directory under the same name.
-			dvf.DownloadFile("http://www.veldaren.com/ftp/tut/"+VideoURL,Path.GetDirectoryName(Application.ExecutablePath)+"\\"+VideoURL);
+			dvf.DownloadFile("http://www.veldaren.com/ftp/tut/"+VideoFile,Path.GetDirectoryName(Application.ExecutablePath)+"\\"+VideoFile);
 		}
 
 	}
