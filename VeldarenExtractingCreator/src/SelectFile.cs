@@ -273,8 +273,8 @@ namespace Veldaren.ExtractingCreator {
 			int number = int.Parse(text.Split(' ')[0].Replace(".", ""));
 			string[] recent = setts.GetRecent();
 			foreach(string path in recent) {
-				int back = int.Parse(path.Split(' ')[0]);
-				if(back == number) {
+				int entryNumber = int.Parse(path.Split(' ')[0]);
+				if(entryNumber == number) {
 					string path2 = path.Split(new char[] {' '}, 2)[1];
 					tExist.Text = path2;
 					extractions = TelneBex.SavingEngine.Load(tExist.Text, projSett);
