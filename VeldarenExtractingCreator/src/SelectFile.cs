@@ -275,8 +275,7 @@ namespace Veldaren.ExtractingCreator {
 			foreach(string path in recent) {
 				int entryNumber = int.Parse(path.Split(' ')[0]);
 				if(entryNumber == number) {
-					string path2 = path.Split(new char[] {' '}, 2)[1];
-					tExist.Text = path2;
+					tExist.Text = path.Split(new char[] {' '}, 2)[1];
 					extractions = TelneBex.SavingEngine.Load(tExist.Text, projSett);
 					tDescription.Text = projSett.Description;
 					break;
