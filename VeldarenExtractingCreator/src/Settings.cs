@@ -40,12 +40,10 @@ namespace Veldaren.ExtractingCreator
 			//Correct Keys
 			while(conf.ValueCount >recStoreDepth)
 			{
-				string delKey;
 				foreach(string nam in conf.GetValueNames())
 				{
-					delKey = nam;
 					//Delete First key
-					conf.DeleteValue(delKey,false);
+					conf.DeleteValue(nam,false);
 					break;
 				}
 			}
