@@ -552,7 +552,7 @@ namespace Veldaren.ExtractingCreator
 					objNewConn.ConnectionString = tConnString.Text;
 
 					// Declares Variant type variable to pass into the PromptEdit method by reference.
-					object ByRefVariantVar = (object) objNewConn;
+					object ByRefVariantVar = objNewConn;
 
 					// PromptEdit method call.
 					try
