@@ -78,7 +78,7 @@ namespace Veldaren.ExtractingCreator
 		private AxLLUPDATECTRLLib.AxLLUpdateCTRL axLLUpdateCTRL1;
 		private AxVERSIONVERIFIERLib.AxVersionVerifier axVersionVerifier1;
 		private System.Windows.Forms.Button btnWatch;
-		private string VideoURL = "";
+		private string VideoFile = "";
 
 		public Form1(string[] args)
 		{
@@ -230,9 +230,9 @@ namespace Veldaren.ExtractingCreator
 							if (navigations.Count > 0)
 							{
 								object o = null; 
-								object PO = ((Navigate)navigations[0]).PostData; 
+								object postData = ((Navigate)navigations[0]).PostData; 
 								recorder1.axWebBrowser1.Navigate(((Navigate)navigations[0]).Url, 
-									ref o, ref o, ref PO,  ref o); 
+									ref o, ref o, ref postData,  ref o); 
 							}
 						}
 						else
@@ -251,7 +251,7 @@ namespace Veldaren.ExtractingCreator
 					recorder1.Visible = true;
 					btnWatch.Enabled = true;
 					// Each step sets the tutorial file that the Watch button downloads.
-					VideoURL="VWT1.avi";
+					VideoFile="VWT1.avi";
 					bBack.Enabled = true;
 
 					// Makes the next Recorder step rebuild the extraction list from the recorded
@@ -277,15 +277,15 @@ namespace Veldaren.ExtractingCreator
 							// is kept when its NavItem equals the navigation, and a navigation
 							// with no match gets an empty item (ExtractionExist false). Old items
 							// whose navigation is gone are dropped.
-							ArrayList ex = new ArrayList();
-							ex.AddRange(extractions);
+							ArrayList previous = new ArrayList();
+							previous.AddRange(extractions);
 							extractions = new ArrayList();
 
 							foreach(Navigate n in navigations)
 							{
-								bool flag = true;
+								bool unmatched = true;
 
-								foreach(ExtractingItem exi in ex)
+								foreach(ExtractingItem exi in previous)
 									if(exi.NavItem.Equals(n))
 									{
 										extractions.Add(exi);
@@ -293,12 +293,12 @@ namespace Veldaren.ExtractingCreator
 										// pair with a second item instead of the same one. The
 										// break right after it stops the enumeration of the list
 										// just changed.
-										ex.Remove(exi);
-										flag = false;
+										previous.Remove(exi);
+										unmatched = false;
 										break;
 									}
 
-								if(flag)
+								if(unmatched)
 								{
 									ExtractingItem exi = new ExtractingItem();
 									exi.ExtractionExist = false;
@@ -312,7 +312,7 @@ namespace Veldaren.ExtractingCreator
 						recorder1.newNavigations = null;
 						recorder1.NeedToExtra = false;
 						recorder1.Visible = false;
-						VideoURL="VWT2.avi";
+						VideoFile="VWT2.avi";
 
 						extractor1.SetExtractions(extractions, navigations);
 						extractor1.Visible = true;
@@ -341,7 +341,7 @@ namespace Veldaren.ExtractingCreator
 						extractor1.Visible = false;
 						extraLogic1.SetExtractions(extractions);
 						extraLogic1.Visible = true;
-						VideoURL="VWT4.avi";
+						VideoFile="VWT4.avi";
 					}
 					break;
 				case FormState.ExtraLogic:
@@ -437,13 +437,13 @@ namespace Veldaren.ExtractingCreator
 					extractor1.Visible = false;
 					recorder1.Visible = true;
 					btnWatch.Enabled = true;
-					VideoURL="VWT1.avi";
+					VideoFile="VWT1.avi";
 					break;
 				case FormState.ExtraLogic:
 					state = FormState.ExtractingCreator;
 					extraLogic1.Visible = false;
 					extractor1.Visible = true;
-					VideoURL="VWT2.avi";
+					VideoFile="VWT2.avi";
 					break;
 				case FormState.Download:
 					state = FormState.ExtraLogic;
@@ -895,14 +895,14 @@ namespace Veldaren.ExtractingCreator
 							intres.AppendChild(event_type);
 						}
 						else intres.Attributes["type"].Value="Regular";
-				XmlNode impath = doc.CreateElement("url");
-				impath.InnerText=item.Url;
-				intres.AppendChild(impath);
+				XmlNode url = doc.CreateElement("url");
+				url.InnerText=item.Url;
+				intres.AppendChild(url);
 				if(item.Cookies!=null)
 				{
-					XmlNode coliurki=doc.CreateElement("cookies");
-					coliurki.InnerText=item.Cookies;
-					intres.AppendChild(coliurki);
+					XmlNode cookies=doc.CreateElement("cookies");
+					cookies.InnerText=item.Cookies;
+					intres.AppendChild(cookies);
 				}
 				if(item.Headers!=null)
 				{
@@ -980,10 +980,10 @@ namespace Veldaren.ExtractingCreator
 					// The value is URL-encoded (its text as UTF-8), so the body is all ASCII.
 					object PostDataAsObject = Encoding.ASCII.GetBytes(FullEx);
 
-					object ue = "http://download.veldaren.com/exception/exception.aspx";
+					object reportUrl = "http://download.veldaren.com/exception/exception.aspx";
 					
 				{
-					axWB.Navigate2(ref ue, ref Optional, ref Optional, ref PostDataAsObject, ref HeadersAsString);
+					axWB.Navigate2(ref reportUrl, ref Optional, ref Optional, ref PostDataAsObject, ref HeadersAsString);
 				}
 					break;		
 			}				
@@ -1017,16 +1017,16 @@ namespace Veldaren.ExtractingCreator
 
 		private void axVersionVerifier1_OnNewVersion(object sender, AxVERSIONVERIFIERLib._DVersionVerifierEvents_OnNewVersionEvent e)
 		{
-			DialogResult result2 = MessageBox.Show("A new version "+e.remoteNewVersion+" is available. Do You want to upgrade?",
+			DialogResult result = MessageBox.Show("A new version "+e.remoteNewVersion+" is available. Do You want to upgrade?",
 				"Live upgrade",MessageBoxButtons.YesNo);
-			switch(result2)
+			switch(result)
 			{
 				case DialogResult.Yes:
-					System.Diagnostics.Process proc2 = new System.Diagnostics.Process();
-					proc2.StartInfo.ErrorDialog=true;
-					proc2.StartInfo.Arguments="vwt.xml";
-					proc2.StartInfo.FileName="LNupgrade.exe";
-					proc2.Start();					
+					System.Diagnostics.Process proc = new System.Diagnostics.Process();
+					proc.StartInfo.ErrorDialog=true;
+					proc.StartInfo.Arguments="vwt.xml";
+					proc.StartInfo.FileName="LNupgrade.exe";
+					proc.Start();					
 					break;
 				case DialogResult.No:
 					break;
@@ -1037,7 +1037,7 @@ namespace Veldaren.ExtractingCreator
 		private void btnWatch_Click(object sender, System.EventArgs e)
 		{
 			// Downloads the current step's video into the program directory under the same name.
-			dvf.DownloadFile("http://www.veldaren.com/ftp/tut/"+VideoURL,Path.GetDirectoryName(Application.ExecutablePath)+"\\"+VideoURL);
+			dvf.DownloadFile("http://www.veldaren.com/ftp/tut/"+VideoFile,Path.GetDirectoryName(Application.ExecutablePath)+"\\"+VideoFile);
 		}
 
 	}
