@@ -207,7 +207,7 @@ namespace TelneBex
                                                                           this.tabControl1});
             this.Name = "LNExtractingMaker";
             this.Size = new System.Drawing.Size(288, 372);
-            this.SizeChanged += new System.EventHandler(this.TelneBexControl_SizeChanged);
+            this.SizeChanged += new System.EventHandler(this.LNExtractingMaker_SizeChanged);
             this.tabControl1.ResumeLayout(false);
             this.tpRows.ResumeLayout(false);
             this.tpNextPage.ResumeLayout(false);
@@ -575,7 +575,7 @@ namespace TelneBex
             return false;
         }
 
-        private void TelneBexControl_SizeChanged(object sender, System.EventArgs e)
+        private void LNExtractingMaker_SizeChanged(object sender, System.EventArgs e)
         {
             Size s = tabControl1.Size;
             s.Width = this.Size.Width - 8;
