@@ -12,7 +12,7 @@ namespace TelneBex
 	{
         private ArrayList baseElems;
         private int percent;
-        private long parent = 0;
+        private long baseParentsCount = 0;
         public OldParser(ArrayList baseElems, int percent)
         {
             this.baseElems = baseElems;
@@ -31,10 +31,10 @@ namespace TelneBex
             long baseParents = parentsCount(baseEl);
             ArrayList allElements = new ArrayList();
             // getChildsByTag reads this depth, so it must be set before the call below.
-            parent = parentsCount(baseEl);
+            baseParentsCount = parentsCount(baseEl);
             // Collects, in pre-order from the root, every element that has the sample's tag or
             // sits at the sample's depth.
-            this.getChildsByTag(getParent(baseEl), baseEl.Tag, allElements);
+            this.getChildsByTag(getRoot(baseEl), baseEl.Tag, allElements);
             for (int i = 0; i < allElements.Count; i++)
             {
                 ElementItem checkingItem = (ElementItem)allElements[i];
@@ -203,7 +203,7 @@ namespace TelneBex
             if (elItem.Tag.ToLower() == tag.ToLower())
                 result.Add(elItem);
             else
-                if (parent == parentsCount(elItem))
+                if (baseParentsCount == parentsCount(elItem))
                 result.Add(elItem);
             if (elItem.Childs != null)
             {
@@ -212,10 +212,10 @@ namespace TelneBex
             }
         }
 
-        private ElementItem getParent(ElementItem elItem)
+        private ElementItem getRoot(ElementItem elItem)
         {
             if (elItem.Parent != null)
-                return getParent(elItem.Parent);
+                return getRoot(elItem.Parent);
             else
                 return elItem;
         }
