@@ -238,7 +238,7 @@ namespace TelneBex
 				if(cEditor.ShowDialog() == DialogResult.OK)
 				{
 					// get Row element
-					ElementItem rElem = GetParent(lnhtmLtree1.trHTML.SelectedNode);
+					ElementItem rElem = GetRow(lnhtmLtree1.trHTML.SelectedNode);
 					string rPath = rElem.Path;
 
 					// Preview rebuilds the path as row Path + RelativePath. If the row Path is P
@@ -465,10 +465,10 @@ namespace TelneBex
 		/// </summary>
 		/// <param name="startAt"></param>
 		/// <returns></returns>
-		private ElementItem GetParent(TreeNode startAt)
+		private ElementItem GetRow(TreeNode startAt)
 		{
 			if(startAt.Parent != null)
-				return GetParent(startAt.Parent);
+				return GetRow(startAt.Parent);
 			else
 				return (ElementItem)startAt.Tag;
 		}

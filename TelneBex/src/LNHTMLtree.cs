@@ -623,7 +623,7 @@ namespace TelneBex
 		public void AddFields(ElementItem fldElem)
 		{
 			// The subtree is built outside the tree and added in one Invoke as a new top-level
-			// node. LNFields.GetParent depends on this to find the row.
+			// node. LNFields.GetRow depends on this to find the row.
 			TreeNode _node= addFields(fldElem);
 
 			if(_node != null)
