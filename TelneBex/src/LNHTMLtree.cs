@@ -35,7 +35,7 @@ namespace TelneBex
 		/// Holds the ElementItem tags of nodes marked through SelectRow(), not the TreeNodes
 		/// themselves.
 		/// </summary>
-		ArrayList selectedNodes = new ArrayList();
+		ArrayList rowElements = new ArrayList();
 
         public OnClickEvent OnClickEvent;
 
@@ -263,8 +263,8 @@ namespace TelneBex
 			{
 				// The first pick is accepted as is. Later picks must pass canSibling against every
 				// element already chosen.
-				if(selectedNodes.Count > 0 && 
-					!OldParser.canSibling(selectedNodes, (ElementItem)this.trHTML.SelectedNode.Tag))
+				if(rowElements.Count > 0 && 
+					!OldParser.canSibling(rowElements, (ElementItem)this.trHTML.SelectedNode.Tag))
 				{
 					MessageBox.Show("Element can't be part of the record");
 				}
@@ -272,7 +272,7 @@ namespace TelneBex
 				{
 					SelectRow(this.trHTML.SelectedNode);
 
-					selectedNodes.Add(this.trHTML.SelectedNode.Tag);
+					rowElements.Add(this.trHTML.SelectedNode.Tag);
 				}
 			}
 			else
@@ -286,10 +286,10 @@ namespace TelneBex
 		public void SelectSimilarRows(int percent)
 		{
 			// Checks the matching elements and their subtrees in the tree but does not add them to
-			// selectedNodes. Elements with no tree node are skipped.
-			if(selectedNodes.Count > 0)
+			// rowElements. Elements with no tree node are skipped.
+			if(rowElements.Count > 0)
 			{
-				ArrayList lr= new OldParser(selectedNodes, percent).GetSimilarRows();
+				ArrayList lr= new OldParser(rowElements, percent).GetSimilarRows();
 
 				foreach(ArrayList _row in lr)
 				{
@@ -337,7 +337,7 @@ namespace TelneBex
 		public void DeselectAll()
 		{
 			// Clears the stored selection and every check mark together.
-			this.selectedNodes.Clear();
+			this.rowElements.Clear();
 
 			if(this.trHTML.Nodes != null)
 			{
@@ -364,7 +364,7 @@ namespace TelneBex
 		public ArrayList GetExtractionElements()
 		{
 			// Callers get the live list, which Clear and DeselectAll empty in place.
-			return this.selectedNodes;
+			return this.rowElements;
 		}
 
 		/// <summary>
@@ -675,7 +675,7 @@ namespace TelneBex
 			// Removes the root node too; the next SetData creates it again.
 			trHTML.Nodes.Clear();
 
-			selectedNodes.Clear();
+			rowElements.Clear();
 		}
 
 		// get node from given element
