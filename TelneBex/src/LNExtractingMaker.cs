@@ -40,7 +40,7 @@ namespace TelneBex
         private IHTMLElement highlighted = null;
         private string highlightedcolor = string.Empty;
         private Navigate stopAtNavigation = null;
-        private bool navigationRiched = false;
+        private bool navigationReached = false;
 
 
         private ArrayList tempDocuments = new ArrayList();
@@ -311,11 +311,11 @@ namespace TelneBex
         /// </summary>
         private void navigator_BeforePlItem(object sender, OnBeforeItemEventArg evArg)
         {
-            if (navigationRiched)
+            if (navigationReached)
                 evArg.Cancel = true;
 
             if (evArg.NavItem == stopAtNavigation)
-                navigationRiched = true;
+                navigationReached = true;
         }
 
         private void navigator_StopPlaying(object sender, OnPlayingCompleteEventArg evArg)
@@ -359,7 +359,7 @@ namespace TelneBex
 
                     if (existItem.Rows != null)
                     {
-                        bool someRos = false;
+                        bool someRowFound = false;
                         foreach (RowItem row in existItem.Rows)
                         {
                             ArrayList docs = new ArrayList();
@@ -378,7 +378,7 @@ namespace TelneBex
                             }
                             if (rowFound != null)
                             {
-                                someRos = true;
+                                someRowFound = true;
                                 lnRecords1.CheckElement(rowFound);
                                 
                                 if (row.Fields != null && row.Fields.Length > 0)
@@ -408,7 +408,7 @@ namespace TelneBex
                         }
                         // Similar rows are checked once, after every saved row has been checked,
                         // and only if at least one was found.
-                        if (someRos)
+                        if (someRowFound)
                             lnRecords1.CheckAllSimilars();
                     }
 
@@ -535,9 +535,9 @@ namespace TelneBex
                         if (fetched > 0)
                         {
                             IWebBrowser2 frame = (IWebBrowser2)obj;
-                            HTMLDocument finded = findFrame(htDoc, (HTMLDocument)frame.Document);
-                            if (finded != null)
-                                return finded;
+                            HTMLDocument found = findFrame(htDoc, (HTMLDocument)frame.Document);
+                            if (found != null)
+                                return found;
                         }
                         else
                             break;

@@ -42,13 +42,13 @@ namespace TelneBex
                 if (Math.Abs(parentsCount(checkingItem) - baseParents) < 2)
                 {
                     bool childsEqual = true;
-                    long chekingChildsCount = (checkingItem.Childs == null ? 0 : checkingItem.Childs.Length);
+                    long checkingChildsCount = (checkingItem.Childs == null ? 0 : checkingItem.Childs.Length);
                     // Child counts must be within 50% of the sample's. For example, a sample with
                     // 4 children accepts 2 to 6. A childless sample needs a childless candidate.
                     if (baseChildsCount > 0)
-                        childsEqual = (Math.Abs(baseChildsCount - chekingChildsCount) * 100 / baseChildsCount) <= 50;
+                        childsEqual = (Math.Abs(baseChildsCount - checkingChildsCount) * 100 / baseChildsCount) <= 50;
                     else
-                        childsEqual = (chekingChildsCount == 0);
+                        childsEqual = (checkingChildsCount == 0);
                     // Being at the same depth alone is enough to skip the child-count rule.
                     if (childsEqual || parentsCount(checkingItem) == parentsCount(baseEl))
                         if (checkTag(checkingItem, baseEl))
