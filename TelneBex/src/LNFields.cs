@@ -332,11 +332,11 @@ namespace TelneBex
 				{
 					// parentRow is set when the column is created, so it locates the list that
 					// owns the field.
-					ArrayList lop = (ArrayList)fields[sField.parentRow];
-					int idx = lop.IndexOf(this.lFields.SelectedItems[0].Tag);
+					ArrayList rowFields = (ArrayList)fields[sField.parentRow];
+					int idx = rowFields.IndexOf(this.lFields.SelectedItems[0].Tag);
 					
 					// Replacing in place keeps the column's position in its row's list.
-					lop[idx] = cEditor.FldItem;
+					rowFields[idx] = cEditor.FldItem;
 
 					// redraw fields
 					this.redrawFields();

@@ -140,21 +140,21 @@ namespace TelneBex
 		internal void SetData(MainDocument mainDoc, string framePath)
 		{
 			// init tree
-			TreeNode __node;
+			TreeNode rootNode;
 
 			// A single "root" node is created once. Every later document or frame is placed
 			// beneath it.
 			if(trHTML.Nodes == null || trHTML.Nodes.Count <= 0)
 			{
-				__node = new TreeNode("root", 0, 0);
+				rootNode = new TreeNode("root", 0, 0);
 
-				Invoke(new AddTreeNode(AddNode), new object[]{__node});
+				Invoke(new AddTreeNode(AddNode), new object[]{rootNode});
 			}
 			else
-				__node = trHTML.Nodes[0];
+				rootNode = trHTML.Nodes[0];
 
 			// add a node of main window
-			TreeNode fNode = fillFrame(framePath, __node);
+			TreeNode fNode = fillFrame(framePath, rootNode);
 
 			// set tag as UserActionsEngine.MainDocument
 			fNode.Tag = mainDoc;
@@ -655,7 +655,7 @@ namespace TelneBex
 
 		private ArrayList getChilds(ArrayList elItems, int idx)
 		{
-			ArrayList __result= new ArrayList();
+			ArrayList result= new ArrayList();
 
 			foreach(ElementItem _elItem in elItems)
 			{
@@ -664,10 +664,10 @@ namespace TelneBex
 				if(_elItem.Childs == null || _elItem.Childs.Length <= idx)
 					return null;
 
-				__result.Add(_elItem.Childs[idx]);
+				result.Add(_elItem.Childs[idx]);
 			}
 
-			return __result;
+			return result;
 		}
 
 		public void Clear()

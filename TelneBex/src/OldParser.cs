@@ -226,14 +226,14 @@ namespace TelneBex
         /// </summary>
         private int getDiff(ElementItem baseElem, ElementItem sibElem, int diff)
         {
-            int b1 = getNumberInParent(baseElem);
-            int b2 = getNumberInParent(sibElem);
-            if (b1 < 0 || b2 < 0)
+            int baseIndex = getNumberInParent(baseElem);
+            int sibIndex = getNumberInParent(sibElem);
+            if (baseIndex < 0 || sibIndex < 0)
                 return int.MinValue;
-            else if (b2 - b1 < 0)
+            else if (sibIndex - baseIndex < 0)
                 return 0;
             else
-                return (b2 - b1);
+                return (sibIndex - baseIndex);
         }
 
         private int getChildsScore(ElementItem elItem)

@@ -910,10 +910,10 @@ namespace TelneBex
                     }
                     else al.Add(s);
 
-				string[] au=new string[al.Count];
+				string[] pieces=new string[al.Count];
                 for (int i=0;i<al.Count;i++ )                
-					au[i]=(string)al[i];
-                return au;
+					pieces[i]=(string)al[i];
+                return pieces;
 	
 			}
 			else return null;
