@@ -157,7 +157,7 @@ namespace TelneBex
 							// missing either attribute throws.
 							foreach(XmlNode xSett_map in xSet_Child.ChildNodes)
 							{
-								projSett.Mapping[(string)xSett_map.Attributes["column"].Value] = xSett_map.Attributes["field"].Value;
+								projSett.Mapping[xSett_map.Attributes["column"].Value] = xSett_map.Attributes["field"].Value;
 							}
 							break;
 					}

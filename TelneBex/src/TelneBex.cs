@@ -871,7 +871,7 @@ namespace TelneBex
 				// JSMethod is the body of ModifyField(obj, arg): obj is the element node and arg
 				// the text. Its return value becomes the field text.
 				sc.AddCode("function ModifyField(obj,arg){"+fi.JSMethod+"}");
-				object[] oArr={(object)fi.ElItem.Node,(object)text};			
+				object[] oArr={fi.ElItem.Node,text};			
 				return(string)sc.Run("ModifyField",ref oArr);				
 			}
 			catch{}
