@@ -60,13 +60,12 @@ namespace TelneBex
       this.elItem = elItem;
       this.webAgent = webAgent;
       ElementItem url = logic.FindUrl( this.elItem );
-      FieldItem tfi = new FieldItem();
+      fi = new FieldItem();
       if( url != null )
-        tfi.Type = FieldItem.FieldType.URL;
+        fi.Type = FieldItem.FieldType.URL;
       else
-        tfi.Type = FieldItem.FieldType.Text;
-      tfi.ElItem = this.elItem;
-      fi = tfi;
+        fi.Type = FieldItem.FieldType.Text;
+      fi.ElItem = this.elItem;
       redrawItem();
     }
 

@@ -279,10 +279,8 @@ namespace TelneBex
 		{
 			this.lFields.Items.Clear();
 
-			foreach(object k in fields.Keys)
+			foreach(ElementItem elemItem in fields.Keys)
 			{
-				ElementItem elemItem = (ElementItem)k;
-				
 				// add fields
 				foreach(FieldItem fldItem in (ArrayList)fields[elemItem])
 				{
