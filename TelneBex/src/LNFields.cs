@@ -238,7 +238,7 @@ namespace TelneBex
 				if(cEditor.ShowDialog() == DialogResult.OK)
 				{
 					// get Row element
-					ElementItem rElem = GetParent(lnhtmLtree1.trHTML.SelectedNode);
+					ElementItem rElem = GetRow(lnhtmLtree1.trHTML.SelectedNode);
 					string rPath = rElem.Path;
 
 					// Preview rebuilds the path as row Path + RelativePath. If the row Path is P
@@ -279,10 +279,8 @@ namespace TelneBex
 		{
 			this.lFields.Items.Clear();
 
-			foreach(object k in fields.Keys)
+			foreach(ElementItem elemItem in fields.Keys)
 			{
-				ElementItem elemItem = (ElementItem)k;
-				
 				// add fields
 				foreach(FieldItem fldItem in (ArrayList)fields[elemItem])
 				{
@@ -332,11 +330,11 @@ namespace TelneBex
 				{
 					// parentRow is set when the column is created, so it locates the list that
 					// owns the field.
-					ArrayList lop = (ArrayList)fields[sField.parentRow];
-					int idx = lop.IndexOf(this.lFields.SelectedItems[0].Tag);
+					ArrayList rowFields = (ArrayList)fields[sField.parentRow];
+					int idx = rowFields.IndexOf(this.lFields.SelectedItems[0].Tag);
 					
 					// Replacing in place keeps the column's position in its row's list.
-					lop[idx] = cEditor.FldItem;
+					rowFields[idx] = cEditor.FldItem;
 
 					// redraw fields
 					this.redrawFields();
@@ -465,10 +463,10 @@ namespace TelneBex
 		/// </summary>
 		/// <param name="startAt"></param>
 		/// <returns></returns>
-		private ElementItem GetParent(TreeNode startAt)
+		private ElementItem GetRow(TreeNode startAt)
 		{
 			if(startAt.Parent != null)
-				return GetParent(startAt.Parent);
+				return GetRow(startAt.Parent);
 			else
 				return (ElementItem)startAt.Tag;
 		}

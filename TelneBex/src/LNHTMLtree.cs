@@ -35,7 +35,7 @@ namespace TelneBex
 		/// Holds the ElementItem tags of nodes marked through SelectRow(), not the TreeNodes
 		/// themselves.
 		/// </summary>
-		ArrayList selectedNodes = new ArrayList();
+		ArrayList rowElements = new ArrayList();
 
         public OnClickEvent OnClickEvent;
 
@@ -140,21 +140,21 @@ namespace TelneBex
 		internal void SetData(MainDocument mainDoc, string framePath)
 		{
 			// init tree
-			TreeNode __node;
+			TreeNode rootNode;
 
 			// A single "root" node is created once. Every later document or frame is placed
 			// beneath it.
 			if(trHTML.Nodes == null || trHTML.Nodes.Count <= 0)
 			{
-				__node = new TreeNode("root", 0, 0);
+				rootNode = new TreeNode("root", 0, 0);
 
-				Invoke(new AddTreeNode(AddNode), new object[]{__node});
+				Invoke(new AddTreeNode(AddNode), new object[]{rootNode});
 			}
 			else
-				__node = trHTML.Nodes[0];
+				rootNode = trHTML.Nodes[0];
 
 			// add a node of main window
-			TreeNode fNode = fillFrame(framePath, __node);
+			TreeNode fNode = fillFrame(framePath, rootNode);
 
 			// set tag as UserActionsEngine.MainDocument
 			fNode.Tag = mainDoc;
@@ -263,8 +263,8 @@ namespace TelneBex
 			{
 				// The first pick is accepted as is. Later picks must pass canSibling against every
 				// element already chosen.
-				if(selectedNodes.Count > 0 && 
-					!OldParser.canSibling(selectedNodes, (ElementItem)this.trHTML.SelectedNode.Tag))
+				if(rowElements.Count > 0 && 
+					!OldParser.canSibling(rowElements, (ElementItem)this.trHTML.SelectedNode.Tag))
 				{
 					MessageBox.Show("Element can't be part of the record");
 				}
@@ -272,7 +272,7 @@ namespace TelneBex
 				{
 					SelectRow(this.trHTML.SelectedNode);
 
-					selectedNodes.Add(this.trHTML.SelectedNode.Tag);
+					rowElements.Add(this.trHTML.SelectedNode.Tag);
 				}
 			}
 			else
@@ -286,10 +286,10 @@ namespace TelneBex
 		public void SelectSimilarRows(int percent)
 		{
 			// Checks the matching elements and their subtrees in the tree but does not add them to
-			// selectedNodes. Elements with no tree node are skipped.
-			if(selectedNodes.Count > 0)
+			// rowElements. Elements with no tree node are skipped.
+			if(rowElements.Count > 0)
 			{
-				ArrayList lr= new OldParser(selectedNodes, percent).GetSimilarRows();
+				ArrayList lr= new OldParser(rowElements, percent).GetSimilarRows();
 
 				foreach(ArrayList _row in lr)
 				{
@@ -337,7 +337,7 @@ namespace TelneBex
 		public void DeselectAll()
 		{
 			// Clears the stored selection and every check mark together.
-			this.selectedNodes.Clear();
+			this.rowElements.Clear();
 
 			if(this.trHTML.Nodes != null)
 			{
@@ -364,7 +364,7 @@ namespace TelneBex
 		public ArrayList GetExtractionElements()
 		{
 			// Callers get the live list, which Clear and DeselectAll empty in place.
-			return this.selectedNodes;
+			return this.rowElements;
 		}
 
 		/// <summary>
@@ -623,7 +623,7 @@ namespace TelneBex
 		public void AddFields(ElementItem fldElem)
 		{
 			// The subtree is built outside the tree and added in one Invoke as a new top-level
-			// node. LNFields.GetParent depends on this to find the row.
+			// node. LNFields.GetRow depends on this to find the row.
 			TreeNode _node= addFields(fldElem);
 
 			if(_node != null)
@@ -655,7 +655,7 @@ namespace TelneBex
 
 		private ArrayList getChilds(ArrayList elItems, int idx)
 		{
-			ArrayList __result= new ArrayList();
+			ArrayList result= new ArrayList();
 
 			foreach(ElementItem _elItem in elItems)
 			{
@@ -664,10 +664,10 @@ namespace TelneBex
 				if(_elItem.Childs == null || _elItem.Childs.Length <= idx)
 					return null;
 
-				__result.Add(_elItem.Childs[idx]);
+				result.Add(_elItem.Childs[idx]);
 			}
 
-			return __result;
+			return result;
 		}
 
 		public void Clear()
@@ -675,7 +675,7 @@ namespace TelneBex
 			// Removes the root node too; the next SetData creates it again.
 			trHTML.Nodes.Clear();
 
-			selectedNodes.Clear();
+			rowElements.Clear();
 		}
 
 		// get node from given element

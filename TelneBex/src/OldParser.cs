@@ -12,7 +12,7 @@ namespace TelneBex
 	{
         private ArrayList baseElems;
         private int percent;
-        private long parent = 0;
+        private long baseParentsCount = 0;
         public OldParser(ArrayList baseElems, int percent)
         {
             this.baseElems = baseElems;
@@ -31,10 +31,10 @@ namespace TelneBex
             long baseParents = parentsCount(baseEl);
             ArrayList allElements = new ArrayList();
             // getChildsByTag reads this depth, so it must be set before the call below.
-            parent = parentsCount(baseEl);
+            baseParentsCount = parentsCount(baseEl);
             // Collects, in pre-order from the root, every element that has the sample's tag or
             // sits at the sample's depth.
-            this.getChildsByTag(getParent(baseEl), baseEl.Tag, allElements);
+            this.getChildsByTag(getRoot(baseEl), baseEl.Tag, allElements);
             for (int i = 0; i < allElements.Count; i++)
             {
                 ElementItem checkingItem = (ElementItem)allElements[i];
@@ -42,13 +42,13 @@ namespace TelneBex
                 if (Math.Abs(parentsCount(checkingItem) - baseParents) < 2)
                 {
                     bool childsEqual = true;
-                    long chekingChildsCount = (checkingItem.Childs == null ? 0 : checkingItem.Childs.Length);
+                    long checkingChildsCount = (checkingItem.Childs == null ? 0 : checkingItem.Childs.Length);
                     // Child counts must be within 50% of the sample's. For example, a sample with
                     // 4 children accepts 2 to 6. A childless sample needs a childless candidate.
                     if (baseChildsCount > 0)
-                        childsEqual = (Math.Abs(baseChildsCount - chekingChildsCount) * 100 / baseChildsCount) <= 50;
+                        childsEqual = (Math.Abs(baseChildsCount - checkingChildsCount) * 100 / baseChildsCount) <= 50;
                     else
-                        childsEqual = (chekingChildsCount == 0);
+                        childsEqual = (checkingChildsCount == 0);
                     // Being at the same depth alone is enough to skip the child-count rule.
                     if (childsEqual || parentsCount(checkingItem) == parentsCount(baseEl))
                         if (checkTag(checkingItem, baseEl))
@@ -203,7 +203,7 @@ namespace TelneBex
             if (elItem.Tag.ToLower() == tag.ToLower())
                 result.Add(elItem);
             else
-                if (parent == parentsCount(elItem))
+                if (baseParentsCount == parentsCount(elItem))
                 result.Add(elItem);
             if (elItem.Childs != null)
             {
@@ -212,10 +212,10 @@ namespace TelneBex
             }
         }
 
-        private ElementItem getParent(ElementItem elItem)
+        private ElementItem getRoot(ElementItem elItem)
         {
             if (elItem.Parent != null)
-                return getParent(elItem.Parent);
+                return getRoot(elItem.Parent);
             else
                 return elItem;
         }
@@ -226,14 +226,14 @@ namespace TelneBex
         /// </summary>
         private int getDiff(ElementItem baseElem, ElementItem sibElem, int diff)
         {
-            int b1 = getNumberInParent(baseElem);
-            int b2 = getNumberInParent(sibElem);
-            if (b1 < 0 || b2 < 0)
+            int baseIndex = getNumberInParent(baseElem);
+            int sibIndex = getNumberInParent(sibElem);
+            if (baseIndex < 0 || sibIndex < 0)
                 return int.MinValue;
-            else if (b2 - b1 < 0)
+            else if (sibIndex - baseIndex < 0)
                 return 0;
             else
-                return (b2 - b1);
+                return (sibIndex - baseIndex);
         }
 
         private int getChildsScore(ElementItem elItem)

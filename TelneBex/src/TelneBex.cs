@@ -871,7 +871,7 @@ namespace TelneBex
 				// JSMethod is the body of ModifyField(obj, arg): obj is the element node and arg
 				// the text. Its return value becomes the field text.
 				sc.AddCode("function ModifyField(obj,arg){"+fi.JSMethod+"}");
-				object[] oArr={(object)fi.ElItem.Node,(object)text};			
+				object[] oArr={fi.ElItem.Node,text};			
 				return(string)sc.Run("ModifyField",ref oArr);				
 			}
 			catch{}
@@ -910,10 +910,10 @@ namespace TelneBex
                     }
                     else al.Add(s);
 
-				string[] au=new string[al.Count];
+				string[] pieces=new string[al.Count];
                 for (int i=0;i<al.Count;i++ )                
-					au[i]=(string)al[i];
-                return au;
+					pieces[i]=(string)al[i];
+                return pieces;
 	
 			}
 			else return null;
