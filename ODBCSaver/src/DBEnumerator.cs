@@ -11,8 +11,8 @@ namespace ODBCSaver
         /// <summary>
         /// Rows are kept so Reset can start a fresh enumerator over the same collection.
         /// </summary>
-        private DataRowCollection d;
-        private System.Collections.IEnumerator iu;
+        private DataRowCollection rows;
+        private System.Collections.IEnumerator rowEnumerator;
         private Table tbl;
         private string idname;
         /// <summary>
@@ -28,18 +28,18 @@ namespace ODBCSaver
         /// <param name="NameofID"></param>
         public DBEnumerator(DataRowCollection dc, Table td, string NameofID)
         {
-            this.d = dc;
-            this.iu = dc.GetEnumerator();
+            this.rows = dc;
+            this.rowEnumerator = dc.GetEnumerator();
             this.tbl = td;
             this.idname = NameofID;
         }
         public bool MoveNext()
         {
-            return iu.MoveNext();
+            return rowEnumerator.MoveNext();
         }
         public void Reset()
         {
-            this.iu = d.GetEnumerator();
+            this.rowEnumerator = rows.GetEnumerator();
         }
         /// <summary>
         /// Return the object of the relation.
@@ -55,20 +55,20 @@ namespace ODBCSaver
             {
                 // Throws if called before MoveNext or after it returned false, as the
                 // DataRowCollection enumerator does.
-                DataRow dr = (DataRow)iu.Current;
-                object attr1 = dr[idname];
+                DataRow dr = (DataRow)rowEnumerator.Current;
+                object id = dr[idname];
                 // The id value is passed as a string, so a DBNull id column becomes an empty
                 // string here.
-                object propertyclass = tbl.GetObj(attr1.ToString());
-                if((tbl.DontConvertReference == false) && (propertyclass is ODBCSaver.SystemReferenceTable))
+                object item = tbl.GetObj(id.ToString());
+                if((tbl.DontConvertReference == false) && (item is ODBCSaver.SystemReferenceTable))
                 {
-                    SystemReferenceTable reftab = (SystemReferenceTable)propertyclass;
+                    SystemReferenceTable reftab = (SystemReferenceTable)item;
                     if(useObjectFrom == false)
-                        propertyclass = reftab.GetObjectTo();
+                        item = reftab.GetObjectTo();
                     else
-                        propertyclass = reftab.GetObjectFrom();
+                        item = reftab.GetObjectFrom();
                 }
-                return propertyclass;
+                return item;
             }
         }
     }
