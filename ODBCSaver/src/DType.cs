@@ -5,26 +5,26 @@ namespace ODBCSaver
 
     public class DType : IType
     {
-        private System.Type tt;
+        private System.Type type;
         public DType(Type t)
         {
-            tt = t;
+            type = t;
         }
         public System.Reflection.MethodInfo[] GetMethods()
         {
-            return tt.GetMethods();
+            return type.GetMethods();
         }
         public System.Reflection.PropertyInfo[] GetProperties()
         {
-            return tt.GetProperties();
+            return type.GetProperties();
         }
         public System.Reflection.FieldInfo[] GetFields()
         {
-            return tt.GetFields();
+            return type.GetFields();
         }
         public string GetTableName()
         {
-            return DataSaver.GetTableName(tt);
+            return DataSaver.GetTableName(type);
         }
         /// <summary>
         /// Each call hands the wrapped type to DataSaver, so this class only fixes the type and
@@ -32,11 +32,11 @@ namespace ODBCSaver
         /// </summary>
         public DataSaver GetClass(Connection con)
         {
-            return DataSaver.GetClass(con, tt);
+            return DataSaver.GetClass(con, type);
         }
         public DataSaver GetClass(Connection con, string ID)
         {
-            return DataSaver.GetClass(con, tt, ID);
+            return DataSaver.GetClass(con, type, ID);
         }
     }
 }
