@@ -82,9 +82,8 @@ namespace ODBCSaver
         /// </summary>
         public static string AssemblyName(string typeName)
         {
-            string[] li = typeName.Split(".".ToCharArray());
-            string name = li[0];
-            return name;
+            string[] parts = typeName.Split(".".ToCharArray());
+            return parts[0];
         }
     }
 }
