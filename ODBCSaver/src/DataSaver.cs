@@ -215,11 +215,11 @@ namespace ODBCSaver
 		
 		protected void	LoadRecord(Connection conn, IType myType, string myID)
 		{
-			string	cmds	= "SELECT * FROM " + table + " where " + MainIDname + "=" +  ID;
+			string	sql		= "SELECT * FROM " + table + " where " + MainIDname + "=" +  ID;
 			Command cmd		= (Command)con.CreateCommand();
-			cmd.CommandText	= cmds;
+			cmd.CommandText	= sql;
 			DataReader reader = null;
-			for(int tryans = 0; tryans < 3; tryans++)
+			for(int attempt = 0; attempt < 3; attempt++)
 				try
 				{
 					reader = (DataReader)cmd.ExecuteReader();
@@ -228,11 +228,11 @@ namespace ODBCSaver
 				catch(Exception ex)
 				{
 					if( Logger.con != null )
-						Logger.Error(ex.Message + "\r\n" + ex.StackTrace + "\r\n" + cmds);
+						Logger.Error(ex.Message + "\r\n" + ex.StackTrace + "\r\n" + sql);
 					if( dialect.RetryException(ex) )
 					{
-						System.Threading.Thread.Sleep((tryans+1)*100);
-						if(tryans<2)
+						System.Threading.Thread.Sleep((attempt+1)*100);
+						if(attempt<2)
 							continue;
 					}
 					throw new Exception(ex.Message + "\r\n" + cmd.CommandText);
@@ -247,15 +247,15 @@ namespace ODBCSaver
 			if(sch!=null && sch.PrimaryKey.Length>0)
 				MainIDname=sch.PrimaryKey[0].ColumnName;
 
-			Hashtable p=new Hashtable();
-			for(int cont = 0; cont < reader.FieldCount; cont ++)
+			Hashtable values=new Hashtable();
+			for(int i = 0; i < reader.FieldCount; i ++)
 			{ 
-				string name = reader.GetName(cont) ;
-				p.Add( name, reader[cont] );
+				string name = reader.GetName(i) ;
+				values.Add( name, reader[i] );
 			} 
-			if( DefineInDatabaseFromParent( "__extended" ) && !Convert.IsDBNull( p["__extended"] ) && p["__extended"] != null )
+			if( DefineInDatabaseFromParent( "__extended" ) && !Convert.IsDBNull( values["__extended"] ) && values["__extended"] != null )
 			{
-				m_xd.LoadXml((string) p["__extended" ]);
+				m_xd.LoadXml((string) values["__extended" ]);
 				if( m_xd.DocumentElement != null )
 				{
 					XmlNodeList properties = m_xd.DocumentElement.SelectNodes( "kv" );
@@ -277,7 +277,7 @@ namespace ODBCSaver
 			}
 			reader.Close();
  
-			rows = p;
+			rows = values;
 		}
 
 		XmlDocument m_xd;
@@ -740,18 +740,18 @@ namespace ODBCSaver
 		/// </summary>
 		public static Hashtable	ListColumns(Connection con, String tableName)
 		{
-			String	cmds			= "SELECT * FROM " + tableName;
+			String	sql				= "SELECT * FROM " + tableName;
 			DataAdapter
-					mySchemaAdapter	= new DataAdapter(cmds, con);
-			DataSet	VMyDataSet		= new DataSet();
-			mySchemaAdapter.Fill(VMyDataSet, 0, 1, tableName);
-			DataTable datatable		= VMyDataSet.Tables[0];
-			Hashtable t				= new Hashtable();
+					mySchemaAdapter	= new DataAdapter(sql, con);
+			DataSet	dataSet			= new DataSet();
+			mySchemaAdapter.Fill(dataSet, 0, 1, tableName);
+			DataTable datatable		= dataSet.Tables[0];
+			Hashtable columns		= new Hashtable();
 			foreach( DataColumn dc in datatable.Columns )
-				t.Add( dc.ColumnName, dc.DataType );
-			VMyDataSet.Dispose();
+				columns.Add( dc.ColumnName, dc.DataType );
+			dataSet.Dispose();
 			mySchemaAdapter.Dispose();
-			return t;
+			return columns;
 		}
 
 		/// <summary>
