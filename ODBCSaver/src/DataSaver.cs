@@ -413,9 +413,7 @@ namespace ODBCSaver
 				
 						bool isDBNull = Convert.IsDBNull( valueToReturn );
 
-						Type boolType = typeof(bool);
-				
-						if(p.Equals(boolType))
+						if(p.Equals(typeof(bool)))
 							if( valueToReturn == null || isDBNull)
 								return false;
 						if( p == typeof( double ) || p == typeof( decimal ) || p == typeof( int ) )
@@ -473,8 +471,7 @@ namespace ODBCSaver
 		public virtual PropertyInfo[] GetProperties()
 		{
 			Type theType= this.GetType();					//Define the type of the class
-			PropertyInfo[] arrPi= theType.GetProperties();	//Fill the property array
-			return arrPi;
+			return theType.GetProperties();	//Fill the property array
 		}
 
 		public virtual bool	DefineInDatabaseFromParent( string PropertyName )
@@ -782,8 +779,7 @@ namespace ODBCSaver
 
 		public static bool operator!= (DataSaver operand1, DataSaver operand2)
 		{
-			bool temp=(operand1==operand2);
-			return !temp;
+			return !(operand1==operand2);
 		}
 		
 		/// <summary>
@@ -838,15 +834,13 @@ namespace ODBCSaver
 		{
 			try
 			{
-				Type theType=myType;
 				Type[] theTypes={typeof(Connection), typeof(string)};
-				ConstructorInfo constructor = theType.GetConstructor(BindingFlags.Instance | BindingFlags.Public,
+				ConstructorInfo constructor = myType.GetConstructor(BindingFlags.Instance | BindingFlags.Public,
 					null, CallingConventions.HasThis, theTypes, null);
-				object[] temp=new object[2];
-				temp[0]=con;
-				temp[1]=ID;
-				DataSaver C=(DataSaver) constructor.Invoke(temp);
-				return C;
+				object[] args=new object[2];
+				args[0]=con;
+				args[1]=ID;
+				return (DataSaver) constructor.Invoke(args);
 			}
 			catch(Exception)
 			{
