@@ -770,8 +770,8 @@ namespace ODBCSaver
 
 		public static bool	operator== (DataSaver operand1, DataSaver operand2)
 		{
-			Object c=(Object) operand1;
-			Object d=(Object) operand2;
+			Object c=operand1;
+			Object d=operand2;
 			if(c==null && d==null) return true;
 			else if (c==null || d==null) return false;
 			else return (operand1.GetID()==operand2.GetID());
