@@ -422,7 +422,7 @@ namespace ODBCSaver
 
 						if( Dialect.provider == dialect.sqlProvider.MYSQL && p == typeof( System.DateTime ) )
 						{
-							System.DateTime dt = new System.DateTime(1,1,1);
+							System.DateTime dt = System.DateTime.MinValue;
 							//does not allow dates like 0000-00-00... 
 							if( valueToReturn is MySqlDateTime )
 							{
