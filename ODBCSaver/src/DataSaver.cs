@@ -931,12 +931,12 @@ namespace ODBCSaver
 		public DataSaver	GetSingleReference(string attribute)
 		{
 			Table t		= new Table( con, typeof( SystemReferenceTable ) );
-			int	o	= t.GetID("where fromID =" + ID.ToString() + " and fromTable='" + Dialect.WrapName(table)
+			int	refID	= t.GetID("where fromID =" + ID.ToString() + " and fromTable='" + Dialect.WrapName(table)
 							+ "' AND attribute='" + attribute + "'" );
-			if( o > -1 )
+			if( refID > -1 )
 			{
-				SystemReferenceTable os = new SystemReferenceTable( con, typeof( SystemReferenceTable ), o.ToString( ) );
-				return os.GetObjectTo();
+				SystemReferenceTable reference = new SystemReferenceTable( con, typeof( SystemReferenceTable ), refID.ToString( ) );
+				return reference.GetObjectTo();
 			}
 			else
 				return null;
@@ -967,30 +967,30 @@ namespace ODBCSaver
 			if( obj.ID == "" || ID == "")
 				throw new Exception("ID = null. The reference can't be set.");
 			Table t		= new Table( con, typeof( SystemReferenceTable ) );
-			int	o		= 0;
+			int	refID	= 0;
 
 			if( obj != null )
-				o	= t.GetID("where fromID =" + ID.ToString() + " and fromTable='" + Dialect.WrapName(table)
+				refID	= t.GetID("where fromID =" + ID.ToString() + " and fromTable='" + Dialect.WrapName(table)
 							+ "' AND ToID=" + obj.ID.ToString() + " AND ToTable='" + Dialect.WrapName( obj.table)+ "'" + " AND attribute='" + attribute + "'" );
 			else
 				throw new Exception("Null reference!");
 
-			SystemReferenceTable os = null;
+			SystemReferenceTable reference = null;
 
-			if( o > -1 )
-				os = new SystemReferenceTable( con, typeof( SystemReferenceTable ), o.ToString( ) );
+			if( refID > -1 )
+				reference = new SystemReferenceTable( con, typeof( SystemReferenceTable ), refID.ToString( ) );
 			else
-				os = new SystemReferenceTable( con, typeof( SystemReferenceTable) );
-			os.fromID		= Convert.ToInt32(ID,10);
-			os.fromTable	= Dialect.WrapName( table );
-			os.typeFrom		= this.GetType();
-			os.typeTo		= obj.GetType();
-			os.ToID			= Convert.ToInt32(obj.ID,10);
-			os.ToTable		= Dialect.WrapName( obj.table );
-			os.attribute	= attribute;
-			os.SaveProperties();
+				reference = new SystemReferenceTable( con, typeof( SystemReferenceTable) );
+			reference.fromID	= Convert.ToInt32(ID,10);
+			reference.fromTable	= Dialect.WrapName( table );
+			reference.typeFrom	= this.GetType();
+			reference.typeTo	= obj.GetType();
+			reference.ToID		= Convert.ToInt32(obj.ID,10);
+			reference.ToTable	= Dialect.WrapName( obj.table );
+			reference.attribute	= attribute;
+			reference.SaveProperties();
 			
-			return os;
+			return reference;
 		}
 
 		public new Type GetType()
@@ -1003,10 +1003,10 @@ namespace ODBCSaver
 			if( obj != null && obj.ID == "")
 				throw new Exception("ID = null. The reference can't be set.");
 			Table t		= new Table( con, typeof( SystemReferenceTable ) );
-			int	o		= 0;
+			int	refID	= 0;
 
 			if( obj != null )
-				o	= t.GetID("where fromID =" + ID.ToString() + " and fromTable='" + Dialect.WrapName(table)
+				refID	= t.GetID("where fromID =" + ID.ToString() + " and fromTable='" + Dialect.WrapName(table)
 							+ "' AND ToTable='" + Dialect.WrapName( obj.table)+ "'" + " AND attribute='" + attribute + "'" );
 			else
 			{
@@ -1019,7 +1019,7 @@ namespace ODBCSaver
 				return null;				
 			}
 
-			if( o > -1 )
+			if( refID > -1 )
 			{
 				Command cmd =(Command) con.CreateCommand();
 				cmd.CommandText ="delete from SystemReferenceTable where fromTable='" 
@@ -1027,17 +1027,17 @@ namespace ODBCSaver
 					+ " AND attribute='" + attribute + "'";
 				dialect.ExecuteNonQuery( cmd );
 			}
-			SystemReferenceTable os = new SystemReferenceTable( con, typeof( SystemReferenceTable) );
-			os.fromID		= Convert.ToInt32(ID,10);
-			os.fromTable	= Dialect.WrapName( table );
-			os.typeFrom		= this.GetType();
-			os.typeTo		= obj.GetType();
-			os.ToID			= Convert.ToInt32(obj.ID,10);
-			os.ToTable		= Dialect.WrapName( obj.table );
-			os.attribute	= attribute;
-			os.SaveProperties();
+			SystemReferenceTable reference = new SystemReferenceTable( con, typeof( SystemReferenceTable) );
+			reference.fromID	= Convert.ToInt32(ID,10);
+			reference.fromTable	= Dialect.WrapName( table );
+			reference.typeFrom	= this.GetType();
+			reference.typeTo	= obj.GetType();
+			reference.ToID		= Convert.ToInt32(obj.ID,10);
+			reference.ToTable	= Dialect.WrapName( obj.table );
+			reference.attribute	= attribute;
+			reference.SaveProperties();
 			
-			return os;
+			return reference;
 		}
 
 		public Connection	Connection()
