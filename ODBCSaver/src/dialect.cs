@@ -24,7 +24,7 @@ namespace ODBCSaver
             OleDb
         }
         private sqlProvider pr;
-        private ISQLProvider d;
+        private ISQLProvider sqlTypes;
         /// <summary>
         /// Names already starting with the provider's quote character are returned unchanged, so
         /// wrapping twice is harmless. An empty name makes Substring throw.
@@ -102,36 +102,36 @@ namespace ODBCSaver
         /// <summary>
         /// Returns the string that defines the provider-specific hundred byte database text type
         /// </summary>
-        public string FixedText { get { return this.d.FixedText; } }
-        public string BOOL { get { return this.d.BOOL; } }
+        public string FixedText { get { return this.sqlTypes.FixedText; } }
+        public string BOOL { get { return this.sqlTypes.BOOL; } }
         /// <summary>
         /// Returns the string that defines the provider-specific database timestamp type
         /// </summary>
-        public string datetime { get { return this.d.datetime; } }
+        public string datetime { get { return this.sqlTypes.datetime; } }
         /// <summary>
         /// Returns the string that defines the provider-specific database interger type
         /// </summary>
-        public string INT { get { return this.d.INT; } }
+        public string INT { get { return this.sqlTypes.INT; } }
         /// <summary>
         /// Returns the string that defines the provider-specific database decimal type
         /// </summary>
-        public string Decimal { get { return this.d.Decimal; } }
+        public string Decimal { get { return this.sqlTypes.Decimal; } }
         /// <summary>
         /// Returns the string that defines the provider-specific database unicode variable text type
         /// </summary>
-        public string UnicodeFixedText { get { return this.d.UnicodeFixedText; } }
+        public string UnicodeFixedText { get { return this.sqlTypes.UnicodeFixedText; } }
         /// <summary>
         /// Returns the string that defines the provider-specific database unicode long text type
         /// </summary>
-        public string UnicodeLongText { get { return this.d.UnicodeLongText; } }
+        public string UnicodeLongText { get { return this.sqlTypes.UnicodeLongText; } }
         /// <summary>
         /// Returns the string that defines the provider-specific database long text type
         /// </summary>
-        public string LongText { get { return this.d.LongText; } }
+        public string LongText { get { return this.sqlTypes.LongText; } }
         /// <summary>
         /// Returns the string that defines the provider-specific database currency type
         /// </summary>
-        public string money { get { return this.d.money; } }
+        public string money { get { return this.sqlTypes.money; } }
         public dialect(sqlProvider provider) { this.pr = provider; SetDialect(); }
         public dialect(Connection cn) { this.pr = ParseProvider(cn); SetDialect(); }
         /// <summary>
@@ -141,30 +141,30 @@ namespace ODBCSaver
         /// <returns></returns>
         public Hashtable ListTables(Connection cnn)
         {
-            Hashtable h_return = new Hashtable();
+            Hashtable tables = new Hashtable();
             if (this.provider == sqlProvider.MSACCESS)
             {
                 OleDbConnection conn = (OleDbConnection)cnn.GetConnection();
                 // The restriction array selects only user tables; the fourth slot is TABLE_TYPE.
                 DataTable UserTables = conn.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, new object[] { null, null, null, "TABLE" });
                 foreach (DataRow row in UserTables.Rows)
-                    h_return.Add(row["TABLE_NAME"].ToString().ToLower(), row["TABLE_NAME"].ToString().ToLower());
-                return h_return;
+                    tables.Add(row["TABLE_NAME"].ToString().ToLower(), row["TABLE_NAME"].ToString().ToLower());
+                return tables;
             }
             else
             {
-                string sql1 = "";
+                string sql = "";
                 if (provider == sqlProvider.MSSQL)
-                    sql1 = "select * from SYSOBJECTS where TYPE = 'U' order by NAME";
+                    sql = "select * from SYSOBJECTS where TYPE = 'U' order by NAME";
                 if (this.provider == sqlProvider.MYSQL)
-                    sql1 = "SHOW TABLES";
-                Command cmd1 = (Command)cnn.CreateCommand();
-                cmd1.CommandText = sql1;
-                DataReader dro = (DataReader)cmd1.ExecuteReader();
-                while (dro.Read())
-                    h_return.Add(dro[0].ToString().ToLower(), dro[0].ToString());
-                dro.Close();
-                return h_return;
+                    sql = "SHOW TABLES";
+                Command cmd = (Command)cnn.CreateCommand();
+                cmd.CommandText = sql;
+                DataReader reader = (DataReader)cmd.ExecuteReader();
+                while (reader.Read())
+                    tables.Add(reader[0].ToString().ToLower(), reader[0].ToString());
+                reader.Close();
+                return tables;
             }
         }
         /// <summary>
@@ -200,11 +200,11 @@ namespace ODBCSaver
         private void SetDialect()
         {
             if (this.pr == sqlProvider.MSACCESS)
-                this.d = new MSACCESS();
+                this.sqlTypes = new MSACCESS();
             if (this.pr == sqlProvider.MSSQL)
-                this.d = new MSSQL();
+                this.sqlTypes = new MSSQL();
             if (this.pr == sqlProvider.MYSQL)
-                this.d = new MYSQL();
+                this.sqlTypes = new MYSQL();
 
         }
         /// <summary>
