@@ -41,11 +41,11 @@ namespace ODBCSaver
         {
             if (name == "_Name")
             {
-                string gtn = GetTableName(GetType());
+                string tableName = GetTableName(GetType());
                 if (returnNameIndexOnly)
-                    return gtn + "_" + name;
+                    return tableName + "_" + name;
                 else
-                    return Dialect.GetIndexSyntax(gtn + "_" + name, gtn, name, false);
+                    return Dialect.GetIndexSyntax(tableName + "_" + name, tableName, name, false);
             }
             else
                 return base.isIndex(name, returnNameIndexOnly);
@@ -227,16 +227,16 @@ namespace ODBCSaver
 
             if (Session["domains"] == null)
                 Session["domains"] = new Hashtable();
-            Hashtable hd = (Hashtable)Session["domains"];
+            Hashtable cachedRecords = (Hashtable)Session["domains"];
             // Records are cached per session under "userID_domainID", for example "7_3"; a null
             // result is cached too, so later rights changes are not seen in that session.
-            string hdn = account.ID + "_" + domain.ID;
-            if (hd.ContainsKey(hdn))
-                return (SecurityRecord)hd[hdn];
+            string key = account.ID + "_" + domain.ID;
+            if (cachedRecords.ContainsKey(key))
+                return (SecurityRecord)cachedRecords[key];
             else
             {
                 SecurityRecord sr=domain.GetUserRecord(account);
-                hd[hdn] = sr;
+                cachedRecords[key] = sr;
                 return sr;
             }
         }
@@ -248,14 +248,14 @@ namespace ODBCSaver
         /// <returns></returns>
         public SecurityRecord GetUserRecord(SecurityUser user)
         {
-            SecurityRecord sst=null;
+            SecurityRecord record=null;
             if (user == null)
             {
                 
                 // With no user the domain's Everyone record is used, so anonymous callers still
                 // get the logon rights.
-                sst = GetEveryOneRecord();
-                return sst;
+                record = GetEveryOneRecord();
+                return record;
             }
             Table tb = new Table(con, typeof(SecurityRecord));
             // A direct user record counts only when it has no group, meaning group is null or
@@ -275,9 +275,9 @@ namespace ODBCSaver
             // record.
             foreach (SecurityGroup sg in gr)
             {
-                 sst= GetGroupRecord(sg);
-                if (!sst.everyOne)
-                    return sst;
+                 record= GetGroupRecord(sg);
+                if (!record.everyOne)
+                    return record;
             }
             // If every group matched is an Everyone record, the first one is returned.
             foreach (SecurityGroup sg in gr)
