@@ -254,8 +254,7 @@ namespace ODBCSaver
                 
                 // With no user the domain's Everyone record is used, so anonymous callers still
                 // get the logon rights.
-                record = GetEveryOneRecord();
-                return record;
+                return GetEveryOneRecord();
             }
             Table tb = new Table(con, typeof(SecurityRecord));
             // A direct user record counts only when it has no group, meaning group is null or
@@ -295,8 +294,7 @@ namespace ODBCSaver
             // A group record must have no user, meaning user is null or below 1, so it stays apart
             // from per-user records.
             tb.SQL += " where Domain="+this.ID+" and "+group.Dialect.WrapName("group")+"="+group.ID+" and ((user is null) or (user<1))";
-            SecurityRecord sr = (SecurityRecord)tb.GetFirst();
-            return sr;
+            return (SecurityRecord)tb.GetFirst();
         }
         /// <summary>
         /// Retrives a cursor to all security records within this domain.

@@ -359,16 +359,14 @@ namespace ODBCSaver
 					{ //if some exception is generated then use this method of counting....
 						if (ad == null)
 							Define();
-						int n2 = ds.Tables[0].Rows.Count;
-						return n2;
+						return ds.Tables[0].Rows.Count;
 					}
 				}
 				else
 				{
 					if (ad == null)
 						Define();
-					int n = ds.Tables[0].Rows.Count;
-					return n;
+					return ds.Tables[0].Rows.Count;
 				}
 			}
 		}
