@@ -73,20 +73,20 @@ public bool everyOne
 		}
 		public static bool readbit(int v,int bitNumber)
 		{
-			BitVector32 varia=new BitVector32(v);
+			BitVector32 bits=new BitVector32(v);
 			int mask=BitVector32.CreateMask();
 			for(int i=0;i<bitNumber;i++)
 				mask=BitVector32.CreateMask(mask);
-			return varia[mask];
+			return bits[mask];
 		}
 		public static int setbit(int v,int bitNumber, bool val)
 		{
-			BitVector32 varia=new BitVector32(v);
+			BitVector32 bits=new BitVector32(v);
 			int mask=BitVector32.CreateMask();
 			for(int i=0;i<bitNumber;i++)
 				mask=BitVector32.CreateMask(mask);
-			varia[mask]=val;
-			return varia.Data;
+			bits[mask]=val;
+			return bits.Data;
 		}
 		public static string debug(int var)
 		{
@@ -103,16 +103,16 @@ public bool everyOne
 		{
 			if(SuperAdmin)
 				return true;
-			int var=this.Mask;
-			if(ownerBoolean)var = this.OwnerMask;
-			return readbit(var,operation);
+			int mask=this.Mask;
+			if(ownerBoolean)mask = this.OwnerMask;
+			return readbit(mask,operation);
 		}
 		public void SetO(bool ownerBoolean,int operation,bool val)
 		{
-			int var=this.Mask;
-			if(ownerBoolean)var = this.OwnerMask;
-			var=setbit(var,operation,val);
-			if(ownerBoolean)this.OwnerMask = var;else this.Mask = var;
+			int mask=this.Mask;
+			if(ownerBoolean)mask = this.OwnerMask;
+			mask=setbit(mask,operation,val);
+			if(ownerBoolean)this.OwnerMask = mask;else this.Mask = mask;
 		}
 
 		public bool   GetWrite(bool ownerBoolean){return GetO(ownerBoolean,SecureOperation.OPERATION_WRITE);}
