@@ -46,27 +46,27 @@ namespace ODBCSaver
         /// </summary>
         public override string isIndex(string name, bool returnNameIndexOnly)
         {
-            string b = this.Dialect.WrapName("fromID") + "," + this.Dialect.WrapName("attribute") + "," + this.Dialect.WrapName("fromTable") + "," + this.Dialect.WrapName("ToID") + "," + this.Dialect.WrapName("ToTable") + "";
+            string fromIDColumns = this.Dialect.WrapName("fromID") + "," + this.Dialect.WrapName("attribute") + "," + this.Dialect.WrapName("fromTable") + "," + this.Dialect.WrapName("ToID") + "," + this.Dialect.WrapName("ToTable") + "";
             // ToID is left out of the attribute index; the fromID and ToID indexes include it.
-            string c = this.Dialect.WrapName("fromID") + "," + this.Dialect.WrapName("attribute") + "," + this.Dialect.WrapName("fromTable") + "," + this.Dialect.WrapName("ToTable");
-            string d = this.Dialect.WrapName("ToID") + "," + this.Dialect.WrapName("attribute") + "," + this.Dialect.WrapName("fromTable") + "," + this.Dialect.WrapName("ToTable");
+            string attributeColumns = this.Dialect.WrapName("fromID") + "," + this.Dialect.WrapName("attribute") + "," + this.Dialect.WrapName("fromTable") + "," + this.Dialect.WrapName("ToTable");
+            string toIDColumns = this.Dialect.WrapName("ToID") + "," + this.Dialect.WrapName("attribute") + "," + this.Dialect.WrapName("fromTable") + "," + this.Dialect.WrapName("ToTable");
             if (name == "fromID")
                 if (returnNameIndexOnly)
                     return "SystemReferenceTable_fromID";
                 else
-                    return Dialect.GetIndexSyntax("SystemReferenceTable_fromID", "SystemReferenceTable", b, false);
+                    return Dialect.GetIndexSyntax("SystemReferenceTable_fromID", "SystemReferenceTable", fromIDColumns, false);
             else
                 if (name == "ToID")
                     if (returnNameIndexOnly)
                         return "SystemReferenceTable_ToID";
                     else
-                        return Dialect.GetIndexSyntax("SystemReferenceTable_ToID", "SystemReferenceTable", d, false);
+                        return Dialect.GetIndexSyntax("SystemReferenceTable_ToID", "SystemReferenceTable", toIDColumns, false);
                 else
                     if (name == "attribute")
                         if (returnNameIndexOnly)
                             return "SystemReferenceTable_attribute";
                         else
-                            return Dialect.GetIndexSyntax("SystemReferenceTable_attribute", "SystemReferenceTable", c, false);
+                            return Dialect.GetIndexSyntax("SystemReferenceTable_attribute", "SystemReferenceTable", attributeColumns, false);
                     else
                         return base.isIndex(name, returnNameIndexOnly);
 
@@ -151,9 +151,9 @@ namespace ODBCSaver
             // build the object itself.
             if( typeTo.GetInterface("IType", true) != null)
             {
-                IType dsv = (IType)DataSaver.GetClass(this.con, typeTo);
+                IType factory = (IType)DataSaver.GetClass(this.con, typeTo);
                 // The id is passed as text, so ToID 42 is looked up as "42".
-                return dsv.GetClass(this.con, this.ToID.ToString());
+                return factory.GetClass(this.con, this.ToID.ToString());
             }
             else
                 return DataSaver.GetClass(con, typeTo, this.ToID.ToString());
@@ -162,8 +162,8 @@ namespace ODBCSaver
         {
             if (typeFrom.GetInterface("IType", true) != null)
             {
-                IType dsv = (IType)DataSaver.GetClass(this.con, typeFrom);
-                return dsv.GetClass(this.con, this.fromID.ToString());
+                IType factory = (IType)DataSaver.GetClass(this.con, typeFrom);
+                return factory.GetClass(this.con, this.fromID.ToString());
             }
             else
                 return DataSaver.GetClass(con, typeFrom, this.fromID.ToString());
