@@ -20,7 +20,7 @@ namespace ODBCSaver
 	{
 		public Connection con;
 		public Hashtable tables;
-        IType t;
+        IType type;
 		public string SQL;
 		public int RowsToReturnhowMany;
 		public int RowsToReturnStartingFrom;
@@ -52,7 +52,7 @@ namespace ODBCSaver
 			MainIDname="ID";
 			ad=null;
 			con=conn;
-			t=ty;
+			type=ty;
 			dia=new dialect(conn);
 			string dbtableName=dia.WrapName(ty.GetTableName());
 			SQL="Select * from "+dbtableName+" ";
@@ -70,7 +70,7 @@ namespace ODBCSaver
 
 		public bool Exists(string SQLWhereClause)
 		{
-			string mySql="SELECT * from "+t.GetTableName()+" "+SQLWhereClause;
+			string mySql="SELECT * from "+type.GetTableName()+" "+SQLWhereClause;
 			Command cmd=(Command)con.CreateCommand();
 			cmd.CommandText=mySql;
 			DataReader rs=dialect.ExecuteReader(cmd);
@@ -81,15 +81,15 @@ namespace ODBCSaver
 
 		public DataSaver GetObj(string ID)
 		{
-			return t.GetClass(con,ID);
+			return type.GetClass(con,ID);
 		}
 
         public void SetSQLReturnReferencesToObject(DataSaver ds)
         {
             SQL = SQL + ",SystemReferenceTable where SystemReferenceTable.fromTable='" +
-            TextLiteral(dia, t.GetTableName()) + "' AND SystemReferenceTable.ToTable='" +
+            TextLiteral(dia, type.GetTableName()) + "' AND SystemReferenceTable.ToTable='" +
             TextLiteral(dia, ds.table) + "' AND SystemReferenceTable.ToID=" +
-             IdLiteral(ds.ID) + " and SystemReferenceTable.fromID=" + t.GetTableName() + ".ID";
+             IdLiteral(ds.ID) + " and SystemReferenceTable.fromID=" + type.GetTableName() + ".ID";
         }
         public void SetSQLReturnReferencesToObject(DataSaver ds,string attribute)
         {
@@ -118,14 +118,14 @@ namespace ODBCSaver
         /// <returns></returns>
         public int GetID(string SQLWhereClause)
         {
-            string mySql = "SELECT * from " + t.GetTableName() + " " + SQLWhereClause;
+            string mySql = "SELECT * from " + type.GetTableName() + " " + SQLWhereClause;
             DataAdapter ad = new DataAdapter(mySql, con);
             DataSet ds = new DataSet();
             for (int i = 0; i < 3; i++)
             {
                 try
                 {
-                    ad.Fill(ds, 0, 1, t.GetTableName());
+                    ad.Fill(ds, 0, 1, type.GetTableName());
                 }
                 catch (Exception ex)
                 {
@@ -174,7 +174,7 @@ namespace ODBCSaver
 
 		public bool Exists(int ID)//find if object with exists with such ID
 		{
-            string mySql = "SELECT * from " + t.GetTableName() + " where " + MainIDname + "=" + ID.ToString() + "";
+            string mySql = "SELECT * from " + type.GetTableName() + " where " + MainIDname + "=" + ID.ToString() + "";
 			Command cmd=(Command)con.CreateCommand();
 			cmd.CommandText=mySql;
 			DataReader rs=dialect.ExecuteReader(cmd);
@@ -194,7 +194,7 @@ namespace ODBCSaver
 
         public DataSaver CreateNew()
         {
-            DataSaver ds = t.GetClass(con);
+            DataSaver ds = type.GetClass(con);
             ds.MainIDname = this.MainIDname;
             ds.OnSaveNew += new DataSaverDefineEventHandler(d_OnSaveNew);
 
@@ -225,11 +225,11 @@ namespace ODBCSaver
         public void DeleteObject(string id, string tab) //it does not delete references to this object
         {
             string idValue = IdLiteral(id);
-            Table tab1 = new Table(con, typeof(SystemReferenceTable));
-            tab1.SQL += " where ToID=" + idValue + " AND ToTable='" + TextLiteral(dia, tab) + "'";
-            foreach (DataSaver cur in tab1)
+            Table references = new Table(con, typeof(SystemReferenceTable));
+            references.SQL += " where ToID=" + idValue + " AND ToTable='" + TextLiteral(dia, tab) + "'";
+            foreach (DataSaver cur in references)
             {
-                throw new Exception("Object "+cur.GetType().ToString()+"<<id=" + cur.ID + ">>> has the reference to the object You try to delete. Total " + tab1.Count + " referes toID="+id+"  totable="+tab);
+                throw new Exception("Object "+cur.GetType().ToString()+"<<id=" + cur.ID + ">>> has the reference to the object You try to delete. Total " + references.Count + " referes toID="+id+"  totable="+tab);
             }
             Command cmd = (Command) con.CreateCommand();
             cmd.CommandText = "delete from SystemReferenceTable where fromID=" + idValue + " and fromTable='" + TextLiteral(dia, tab) + "'";
@@ -243,12 +243,12 @@ namespace ODBCSaver
             string tab = d.table;
             dialect di = new dialect(con);
             string idValue = IdLiteral(id);
-            Table tab1 = new Table(con, typeof(SystemReferenceTable));
-            tab1.SQL += " where ToID=" + idValue + " AND ToTable='" + TextLiteral(di, tab) + "'";
-            foreach (DataSaver cur in tab1)
+            Table references = new Table(con, typeof(SystemReferenceTable));
+            references.SQL += " where ToID=" + idValue + " AND ToTable='" + TextLiteral(di, tab) + "'";
+            foreach (DataSaver cur in references)
             {
   
-                throw new Exception("Object " + cur.GetType().ToString() + "<<id=" + cur.ID + ">>> has the reference to the object You try to delete. Total " + tab1.Count + " referes toID=" + id + "  totable=" + tab);
+                throw new Exception("Object " + cur.GetType().ToString() + "<<id=" + cur.ID + ">>> has the reference to the object You try to delete. Total " + references.Count + " referes toID=" + id + "  totable=" + tab);
             }
             Command cmd = (Command)con.CreateCommand();
             cmd.CommandText = "delete from SystemReferenceTable where fromID=" + idValue + " and fromTable='" + TextLiteral(di, tab) + "'";
@@ -282,10 +282,10 @@ namespace ODBCSaver
 					{
 						if(RowsToReturnhowMany>-1 && RowsToReturnStartingFrom>-1)
 						{
-							ad.Fill(ds,RowsToReturnStartingFrom,RowsToReturnhowMany,t.GetTableName());
+							ad.Fill(ds,RowsToReturnStartingFrom,RowsToReturnhowMany,type.GetTableName());
 							break;
 						}
-						ad.Fill(ds,t.GetTableName());
+						ad.Fill(ds,type.GetTableName());
 					}
 					catch(Exception ex)
 					{
@@ -312,10 +312,10 @@ namespace ODBCSaver
 				{
 					if(RowsToReturnhowMany>-1 && RowsToReturnStartingFrom>-1)
 					{
-						ad.Fill(ds,RowsToReturnStartingFrom,RowsToReturnhowMany,t.GetTableName());
+						ad.Fill(ds,RowsToReturnStartingFrom,RowsToReturnhowMany,type.GetTableName());
 						break;
 					}
-					ad.Fill(ds,t.GetTableName());
+					ad.Fill(ds,type.GetTableName());
 				}
 				catch(Exception ex)
 				{
@@ -330,7 +330,7 @@ namespace ODBCSaver
 				break;
 			}
             if (useTableName())
-                MainIDname = t.GetTableName() + ".ID";
+                MainIDname = type.GetTableName() + ".ID";
 		}
 
 		public int Count
@@ -375,9 +375,9 @@ namespace ODBCSaver
 		{
             if (ad == null)
                 Define();
-            DBEnumerator d = new DBEnumerator(ds.Tables[0].Rows, this, MainIDname);
-            d.useObjectFrom = useObjectFrom;
-			return d;
+            DBEnumerator enumerator = new DBEnumerator(ds.Tables[0].Rows, this, MainIDname);
+            enumerator.useObjectFrom = useObjectFrom;
+			return enumerator;
 		}//GetEnumerator
 
         public DataSet dataSet
