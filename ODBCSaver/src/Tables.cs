@@ -34,17 +34,14 @@ namespace ODBCSaver
 			// for mysql use not null auto_increment primary key
 			if(con.isMySql)
 				str = "CREATE TABLE " + tName +"( "+ id +" INT NOT NULL AUTO_INCREMENT, PRIMARY KEY("+ id +"), ";
-			Type tb = myType;
 			// Create Table from fields and props
 			// fields
             foreach(FieldInfo fi in ds.GetFields())
             {
                 // Only members declared on this exact type become columns; inherited fields are
                 // left to the parent's table.
-                if( !fi.DeclaringType.Equals(tb) )
+                if( !fi.DeclaringType.Equals(myType) )
                     continue;			
-                string fiType= fi.FieldType.FullName;
-                fiType= fiType.ToLower();
 				
                 if(fi.FieldType.IsPrimitive==false && !isDataSaver(fi.FieldType) && !ds.SaveableType(fi.FieldType) )
                     continue;
@@ -77,7 +74,7 @@ namespace ODBCSaver
             { 
                 // Unlike fields, an inherited property is kept when DefineInDatabaseFromParent
                 // allows it for that name.
-                if(!ds.DefineInDatabaseFromParent(pi.Name) && !pi.DeclaringType.Equals(tb))
+                if(!ds.DefineInDatabaseFromParent(pi.Name) && !pi.DeclaringType.Equals(myType))
                     continue;
                 // Indexers and arrays have no single column value, so they are skipped.
                 if(pi.GetIndexParameters().Length == 0 &&  (!pi.PropertyType.IsArray) )
@@ -86,8 +83,6 @@ namespace ODBCSaver
                     if(ds.GetLengthOfString(pi.Name) == null)
                         continue;
                     Type piType = pi.PropertyType;
-                    string pType= piType.Name;
-                    pType= pType.ToLower();
 
                     if(piType.IsPrimitive==false && !isDataSaver(pi.PropertyType) && !ds.SaveableType(pi.PropertyType) )
                         continue;
@@ -163,8 +158,7 @@ namespace ODBCSaver
 
 			foreach(PropertyInfo pi in ds.GetProperties())
 			{ 
-				Type tb = myType;
-				if(!pi.DeclaringType.Equals(tb))
+				if(!pi.DeclaringType.Equals(myType))
 					continue;
 				if(pi.GetIndexParameters().Length == 0 &&  (!pi.PropertyType.IsArray) )
 				{
@@ -243,16 +237,12 @@ namespace ODBCSaver
 			tName= ds.Dialect.WrapName(DataSaver.GetTableName(myType));
 			string astr = "Alter TABLE "+tName+" ADD ";
 			// do fields and properties using reflection
-			Type tb1 = myType;
 			FieldInfo[] ffields = ds.GetFields();
 			ArrayList cmds= new ArrayList();
             foreach(FieldInfo fi in ffields)
             {
-				Type tb2 = myType;
-                if( !fi.DeclaringType.Equals(tb2) )
+                if( !fi.DeclaringType.Equals(myType) )
                     continue;			
-                string fiType= fi.FieldType.FullName;
-                fiType= fiType.ToLower();
 				
                 if(fi.FieldType.IsPrimitive==false && !isDataSaver(fi.FieldType) && !ds.SaveableType(fi.FieldType) )
                     continue;
@@ -273,8 +263,7 @@ namespace ODBCSaver
             // properties
             foreach(PropertyInfo pi in ds.GetProperties())
             { 
-				Type tb2 = myType;
-                if(!ds.DefineInDatabaseFromParent(pi.Name) && !pi.DeclaringType.Equals(tb2))
+                if(!ds.DefineInDatabaseFromParent(pi.Name) && !pi.DeclaringType.Equals(myType))
                     continue;
                 if(pi.GetIndexParameters().Length == 0 &&  (!pi.PropertyType.IsArray) )
                 {
@@ -282,8 +271,6 @@ namespace ODBCSaver
                     if(ds.GetLengthOfString(pi.Name) == null)
                         continue;
                     Type piType = pi.PropertyType;
-                    string pType= piType.Name;
-                    pType= pType.ToLower();
 
                     if(piType.IsPrimitive==false && !isDataSaver(pi.PropertyType) && !ds.SaveableType(pi.PropertyType) )
                         continue;
@@ -346,20 +333,13 @@ namespace ODBCSaver
 			// create non base classes
             ArrayList dbTypes = new ArrayList();
             // These types are always rebuilt, whatever types were passed in.
-            System.Type tm = typeof(SystemReferenceTable);
-            dbTypes.Add(tm);
-            tm = typeof(Development);
-            dbTypes.Add(tm);
-            tm = typeof(SecurityRecord);
-            dbTypes.Add(tm);
-            tm = typeof(SecurityDomain);
-            dbTypes.Add(tm);
-            tm = typeof(SystemLogger);
-            dbTypes.Add(tm);
-            tm = typeof(SecurityGroup);
-            dbTypes.Add(tm);
-            tm = typeof(SecurityUser);
-            dbTypes.Add(tm);
+            dbTypes.Add(typeof(SystemReferenceTable));
+            dbTypes.Add(typeof(Development));
+            dbTypes.Add(typeof(SecurityRecord));
+            dbTypes.Add(typeof(SecurityDomain));
+            dbTypes.Add(typeof(SystemLogger));
+            dbTypes.Add(typeof(SecurityGroup));
+            dbTypes.Add(typeof(SecurityUser));
 
             foreach(System.Type t in dbTypes)
             {
