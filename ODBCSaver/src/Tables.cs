@@ -230,12 +230,12 @@ namespace ODBCSaver
 			if(ds1.Tables.Count<1)
 				return;
 			DataTable dtable = ds1.Tables[0];
-			Hashtable tb = new Hashtable();
+			Hashtable columns = new Hashtable();
 			// get fields
 			foreach(DataColumn dc in dtable.Columns)
-				tb.Add(dc.ColumnName, dc.DataType);
+				columns.Add(dc.ColumnName, dc.DataType);
 			tName= ds.Dialect.WrapName(DataSaver.GetTableName(myType));
-			string astr = "Alter TABLE "+tName+" ADD ";
+			string alterPrefix = "Alter TABLE "+tName+" ADD ";
 			// do fields and properties using reflection
 			FieldInfo[] ffields = ds.GetFields();
 			ArrayList cmds= new ArrayList();
@@ -250,15 +250,15 @@ namespace ODBCSaver
                 if(fi.Name == ds.MainIDname)
                     continue;
 				// always skip if field exists
-				if(tb.ContainsKey(fi.Name))
+				if(columns.ContainsKey(fi.Name))
 					continue;
                 if(ds.GetLengthOfString(fi.Name) == null)
                     continue;
 				
                 if(!isDataSaver(fi.FieldType))
-                    cmds.Add(astr + fi.Name+" "+ ds.GetLengthOfString(fi.Name)+";");
+                    cmds.Add(alterPrefix + fi.Name+" "+ ds.GetLengthOfString(fi.Name)+";");
                 else
-                    cmds.Add(astr + fi.Name + " int;");
+                    cmds.Add(alterPrefix + fi.Name + " int;");
             }//end for each
             // properties
             foreach(PropertyInfo pi in ds.GetProperties())
@@ -277,23 +277,23 @@ namespace ODBCSaver
 
                     if(pi.Name == ds.MainIDname)
                         continue;
-					if(tb.ContainsKey(pi.Name))
+					if(columns.ContainsKey(pi.Name))
 						continue;
     
                     if(ds.GetLengthOfString(pi.Name) == null)
                         continue;
                     if(!isDataSaver(pi.PropertyType))
-						cmds.Add( astr + pi.Name+" "+ ds.GetLengthOfString(pi.Name)+";");
+						cmds.Add( alterPrefix + pi.Name+" "+ ds.GetLengthOfString(pi.Name)+";");
                     else
-                        cmds.Add(astr + pi.Name +" int;");
+                        cmds.Add(alterPrefix + pi.Name +" int;");
 
                 }
             }//end of properties
 			// Each column is added by its own ALTER statement, run in order; a failure stops the
 			// remaining ones.
-			foreach(string ra in cmds)
+			foreach(string alter in cmds)
 			{
-				cmd.CommandText=ra;
+				cmd.CommandText=alter;
 				dialect.ExecuteNonQuery(cmd);
 			}
 		}
@@ -320,9 +320,9 @@ namespace ODBCSaver
 				if(fnames.ContainsKey(n) && !alter)
 				{
 					Command cmd= (Command)con.CreateCommand();
-					string tN=DataSaver.GetTableName(t).ToLower();
-					tN=d.WrapName(tN);
-					cmd.CommandText= "DROP TABLE "+ tN;
+					string tableName=DataSaver.GetTableName(t).ToLower();
+					tableName=d.WrapName(tableName);
+					cmd.CommandText= "DROP TABLE "+ tableName;
 					dialect.ExecuteNonQuery(cmd);
 
 				}else if(fnames.ContainsKey(n))
