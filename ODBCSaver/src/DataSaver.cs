@@ -215,11 +215,11 @@ namespace ODBCSaver
 		
 		protected void	LoadRecord(Connection conn, IType myType, string myID)
 		{
-			string	cmds	= "SELECT * FROM " + table + " where " + MainIDname + "=" +  ID;
+			string	sql		= "SELECT * FROM " + table + " where " + MainIDname + "=" +  ID;
 			Command cmd		= (Command)con.CreateCommand();
-			cmd.CommandText	= cmds;
+			cmd.CommandText	= sql;
 			DataReader reader = null;
-			for(int tryans = 0; tryans < 3; tryans++)
+			for(int attempt = 0; attempt < 3; attempt++)
 				try
 				{
 					reader = (DataReader)cmd.ExecuteReader();
@@ -228,11 +228,11 @@ namespace ODBCSaver
 				catch(Exception ex)
 				{
 					if( Logger.con != null )
-						Logger.Error(ex.Message + "\r\n" + ex.StackTrace + "\r\n" + cmds);
+						Logger.Error(ex.Message + "\r\n" + ex.StackTrace + "\r\n" + sql);
 					if( dialect.RetryException(ex) )
 					{
-						System.Threading.Thread.Sleep((tryans+1)*100);
-						if(tryans<2)
+						System.Threading.Thread.Sleep((attempt+1)*100);
+						if(attempt<2)
 							continue;
 					}
 					throw new Exception(ex.Message + "\r\n" + cmd.CommandText);
@@ -247,15 +247,15 @@ namespace ODBCSaver
 			if(sch!=null && sch.PrimaryKey.Length>0)
 				MainIDname=sch.PrimaryKey[0].ColumnName;
 
-			Hashtable p=new Hashtable();
-			for(int cont = 0; cont < reader.FieldCount; cont ++)
+			Hashtable values=new Hashtable();
+			for(int i = 0; i < reader.FieldCount; i ++)
 			{ 
-				string name = reader.GetName(cont) ;
-				p.Add( name, reader[cont] );
+				string name = reader.GetName(i) ;
+				values.Add( name, reader[i] );
 			} 
-			if( DefineInDatabaseFromParent( "__extended" ) && !Convert.IsDBNull( p["__extended"] ) && p["__extended"] != null )
+			if( DefineInDatabaseFromParent( "__extended" ) && !Convert.IsDBNull( values["__extended"] ) && values["__extended"] != null )
 			{
-				m_xd.LoadXml((string) p["__extended" ]);
+				m_xd.LoadXml((string) values["__extended" ]);
 				if( m_xd.DocumentElement != null )
 				{
 					XmlNodeList properties = m_xd.DocumentElement.SelectNodes( "kv" );
@@ -277,7 +277,7 @@ namespace ODBCSaver
 			}
 			reader.Close();
  
-			rows = p;
+			rows = values;
 		}
 
 		XmlDocument m_xd;
@@ -413,9 +413,7 @@ namespace ODBCSaver
 				
 						bool isDBNull = Convert.IsDBNull( valueToReturn );
 
-						Type boolType = typeof(bool);
-				
-						if(p.Equals(boolType))
+						if(p.Equals(typeof(bool)))
 							if( valueToReturn == null || isDBNull)
 								return false;
 						if( p == typeof( double ) || p == typeof( decimal ) || p == typeof( int ) )
@@ -424,7 +422,7 @@ namespace ODBCSaver
 
 						if( Dialect.provider == dialect.sqlProvider.MYSQL && p == typeof( System.DateTime ) )
 						{
-							System.DateTime dt = new System.DateTime(1,1,1);
+							System.DateTime dt = System.DateTime.MinValue;
 							//does not allow dates like 0000-00-00... 
 							if( valueToReturn is MySqlDateTime )
 							{
@@ -473,8 +471,7 @@ namespace ODBCSaver
 		public virtual PropertyInfo[] GetProperties()
 		{
 			Type theType= this.GetType();					//Define the type of the class
-			PropertyInfo[] arrPi= theType.GetProperties();	//Fill the property array
-			return arrPi;
+			return theType.GetProperties();	//Fill the property array
 		}
 
 		public virtual bool	DefineInDatabaseFromParent( string PropertyName )
@@ -740,18 +737,18 @@ namespace ODBCSaver
 		/// </summary>
 		public static Hashtable	ListColumns(Connection con, String tableName)
 		{
-			String	cmds			= "SELECT * FROM " + tableName;
+			String	sql				= "SELECT * FROM " + tableName;
 			DataAdapter
-					mySchemaAdapter	= new DataAdapter(cmds, con);
-			DataSet	VMyDataSet		= new DataSet();
-			mySchemaAdapter.Fill(VMyDataSet, 0, 1, tableName);
-			DataTable datatable		= VMyDataSet.Tables[0];
-			Hashtable t				= new Hashtable();
+					mySchemaAdapter	= new DataAdapter(sql, con);
+			DataSet	dataSet			= new DataSet();
+			mySchemaAdapter.Fill(dataSet, 0, 1, tableName);
+			DataTable datatable		= dataSet.Tables[0];
+			Hashtable columns		= new Hashtable();
 			foreach( DataColumn dc in datatable.Columns )
-				t.Add( dc.ColumnName, dc.DataType );
-			VMyDataSet.Dispose();
+				columns.Add( dc.ColumnName, dc.DataType );
+			dataSet.Dispose();
 			mySchemaAdapter.Dispose();
-			return t;
+			return columns;
 		}
 
 		/// <summary>
@@ -773,8 +770,8 @@ namespace ODBCSaver
 
 		public static bool	operator== (DataSaver operand1, DataSaver operand2)
 		{
-			Object c=(Object) operand1;
-			Object d=(Object) operand2;
+			Object c=operand1;
+			Object d=operand2;
 			if(c==null && d==null) return true;
 			else if (c==null || d==null) return false;
 			else return (operand1.GetID()==operand2.GetID());
@@ -782,8 +779,7 @@ namespace ODBCSaver
 
 		public static bool operator!= (DataSaver operand1, DataSaver operand2)
 		{
-			bool temp=(operand1==operand2);
-			return !temp;
+			return !(operand1==operand2);
 		}
 		
 		/// <summary>
@@ -838,15 +834,13 @@ namespace ODBCSaver
 		{
 			try
 			{
-				Type theType=myType;
 				Type[] theTypes={typeof(Connection), typeof(string)};
-				ConstructorInfo constructor = theType.GetConstructor(BindingFlags.Instance | BindingFlags.Public,
+				ConstructorInfo constructor = myType.GetConstructor(BindingFlags.Instance | BindingFlags.Public,
 					null, CallingConventions.HasThis, theTypes, null);
-				object[] temp=new object[2];
-				temp[0]=con;
-				temp[1]=ID;
-				DataSaver C=(DataSaver) constructor.Invoke(temp);
-				return C;
+				object[] args=new object[2];
+				args[0]=con;
+				args[1]=ID;
+				return (DataSaver) constructor.Invoke(args);
 			}
 			catch(Exception)
 			{
@@ -937,12 +931,12 @@ namespace ODBCSaver
 		public DataSaver	GetSingleReference(string attribute)
 		{
 			Table t		= new Table( con, typeof( SystemReferenceTable ) );
-			int	o	= t.GetID("where fromID =" + ID.ToString() + " and fromTable='" + Dialect.WrapName(table)
+			int	refID	= t.GetID("where fromID =" + ID.ToString() + " and fromTable='" + Dialect.WrapName(table)
 							+ "' AND attribute='" + attribute + "'" );
-			if( o > -1 )
+			if( refID > -1 )
 			{
-				SystemReferenceTable os = new SystemReferenceTable( con, typeof( SystemReferenceTable ), o.ToString( ) );
-				return os.GetObjectTo();
+				SystemReferenceTable reference = new SystemReferenceTable( con, typeof( SystemReferenceTable ), refID.ToString( ) );
+				return reference.GetObjectTo();
 			}
 			else
 				return null;
@@ -973,30 +967,30 @@ namespace ODBCSaver
 			if( obj.ID == "" || ID == "")
 				throw new Exception("ID = null. The reference can't be set.");
 			Table t		= new Table( con, typeof( SystemReferenceTable ) );
-			int	o		= 0;
+			int	refID	= 0;
 
 			if( obj != null )
-				o	= t.GetID("where fromID =" + ID.ToString() + " and fromTable='" + Dialect.WrapName(table)
+				refID	= t.GetID("where fromID =" + ID.ToString() + " and fromTable='" + Dialect.WrapName(table)
 							+ "' AND ToID=" + obj.ID.ToString() + " AND ToTable='" + Dialect.WrapName( obj.table)+ "'" + " AND attribute='" + attribute + "'" );
 			else
 				throw new Exception("Null reference!");
 
-			SystemReferenceTable os = null;
+			SystemReferenceTable reference = null;
 
-			if( o > -1 )
-				os = new SystemReferenceTable( con, typeof( SystemReferenceTable ), o.ToString( ) );
+			if( refID > -1 )
+				reference = new SystemReferenceTable( con, typeof( SystemReferenceTable ), refID.ToString( ) );
 			else
-				os = new SystemReferenceTable( con, typeof( SystemReferenceTable) );
-			os.fromID		= Convert.ToInt32(ID,10);
-			os.fromTable	= Dialect.WrapName( table );
-			os.typeFrom		= this.GetType();
-			os.typeTo		= obj.GetType();
-			os.ToID			= Convert.ToInt32(obj.ID,10);
-			os.ToTable		= Dialect.WrapName( obj.table );
-			os.attribute	= attribute;
-			os.SaveProperties();
+				reference = new SystemReferenceTable( con, typeof( SystemReferenceTable) );
+			reference.fromID	= Convert.ToInt32(ID,10);
+			reference.fromTable	= Dialect.WrapName( table );
+			reference.typeFrom	= this.GetType();
+			reference.typeTo	= obj.GetType();
+			reference.ToID		= Convert.ToInt32(obj.ID,10);
+			reference.ToTable	= Dialect.WrapName( obj.table );
+			reference.attribute	= attribute;
+			reference.SaveProperties();
 			
-			return os;
+			return reference;
 		}
 
 		public new Type GetType()
@@ -1009,10 +1003,10 @@ namespace ODBCSaver
 			if( obj != null && obj.ID == "")
 				throw new Exception("ID = null. The reference can't be set.");
 			Table t		= new Table( con, typeof( SystemReferenceTable ) );
-			int	o		= 0;
+			int	refID	= 0;
 
 			if( obj != null )
-				o	= t.GetID("where fromID =" + ID.ToString() + " and fromTable='" + Dialect.WrapName(table)
+				refID	= t.GetID("where fromID =" + ID.ToString() + " and fromTable='" + Dialect.WrapName(table)
 							+ "' AND ToTable='" + Dialect.WrapName( obj.table)+ "'" + " AND attribute='" + attribute + "'" );
 			else
 			{
@@ -1025,7 +1019,7 @@ namespace ODBCSaver
 				return null;				
 			}
 
-			if( o > -1 )
+			if( refID > -1 )
 			{
 				Command cmd =(Command) con.CreateCommand();
 				cmd.CommandText ="delete from SystemReferenceTable where fromTable='" 
@@ -1033,17 +1027,17 @@ namespace ODBCSaver
 					+ " AND attribute='" + attribute + "'";
 				dialect.ExecuteNonQuery( cmd );
 			}
-			SystemReferenceTable os = new SystemReferenceTable( con, typeof( SystemReferenceTable) );
-			os.fromID		= Convert.ToInt32(ID,10);
-			os.fromTable	= Dialect.WrapName( table );
-			os.typeFrom		= this.GetType();
-			os.typeTo		= obj.GetType();
-			os.ToID			= Convert.ToInt32(obj.ID,10);
-			os.ToTable		= Dialect.WrapName( obj.table );
-			os.attribute	= attribute;
-			os.SaveProperties();
+			SystemReferenceTable reference = new SystemReferenceTable( con, typeof( SystemReferenceTable) );
+			reference.fromID	= Convert.ToInt32(ID,10);
+			reference.fromTable	= Dialect.WrapName( table );
+			reference.typeFrom	= this.GetType();
+			reference.typeTo	= obj.GetType();
+			reference.ToID		= Convert.ToInt32(obj.ID,10);
+			reference.ToTable	= Dialect.WrapName( obj.table );
+			reference.attribute	= attribute;
+			reference.SaveProperties();
 			
-			return os;
+			return reference;
 		}
 
 		public Connection	Connection()
