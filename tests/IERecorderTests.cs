@@ -61,9 +61,9 @@ namespace Tests
             Go(start);
             answering.Tick += (s, e) =>
             {
-                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != host && f.Visible && !(f is Block2));
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != host && f.Visible && !(f is BlockWindow));
                 if (dialog != null && answers.Count > 0) answers.Dequeue()(dialog);
-                Form block = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is Block2 && f.Visible);
+                Form block = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is BlockWindow && f.Visible);
                 if (block != null && ++blocked == 100) block.Close();
             };
             answering.Start();
@@ -187,7 +187,7 @@ namespace Tests
             Click("bRec");
 
             Assert.True(blocked < 100, "the block window stayed up");
-            Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f is Block2 && f.Visible);
+            Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f is BlockWindow && f.Visible);
         }
 
         [Fact]

@@ -986,16 +986,16 @@ namespace IERecorder
 			}
 		}
 
-		#region "Block2 Methods"
+		#region "BlockWindow Methods"
 		private delegate DialogResult showBlock();
 		private delegate void showUnBlock();
-		private void recEng_BeforeBlock(object sender, Block2 blockWnd)
+		private void recEng_BeforeBlock(object sender, BlockWindow blockWnd)
 		{
 			// The recorder's block windows are shown and closed through Invoke so they run on the
 			// panel's thread; ShowDialog blocks until the unblock call closes it.
 			this.Invoke(new showBlock(blockWnd.ShowDialog));
 		}
-		private void recEng_BeforeUnBlock(object sender, Block2 blockWnd)
+		private void recEng_BeforeUnBlock(object sender, BlockWindow blockWnd)
 		{
 			this.Invoke(new showUnBlock(blockWnd.Close));
 		}

@@ -17,8 +17,8 @@ namespace RecorderEngine {
 	public delegate void OnBeforeNavigate(object sender, OnBeforeNavigateEventArg e);
 	public delegate void OnBeforeAddingNavigate(object sender, OnBeforeItemEventArg e);
 	public delegate void OnDocumentComplete(object sender, Navigate nav, SHDocVw.WebBrowser document, ref bool cancel);
-	public delegate void OnBeforeBlock(object sender, Block2 block);
-	public delegate void OnBeforeUnBlock(object sender, Block2 block);
+	public delegate void OnBeforeBlock(object sender, BlockWindow block);
+	public delegate void OnBeforeUnBlock(object sender, BlockWindow block);
 	public delegate void OnLogging(object sender, string e);
 
 	public class Recorder
@@ -143,7 +143,7 @@ namespace RecorderEngine {
 		private object syncMDoc;
 		private HTMLEventHandler htmlEvH;
 		private Hashtable adviced;
-		private Block2 blockWnd;
+		private BlockWindow blockWnd;
 		private object syncBlock;
 		private bool thisisfirstNavigate;
 		// A block window is asked for and not yet shown and closed.
@@ -501,7 +501,7 @@ namespace RecorderEngine {
 			if (this.inRec
 				&& EnableBlock) {
 				if (this.blockWnd==null) {
-					this.blockWnd = new Block2();
+					this.blockWnd = new BlockWindow();
 				}
 				if (this.blockWnd!=null
 					&& !this.blockWnd.Visible) {

@@ -8,9 +8,9 @@ namespace RecorderEngine
 	/// Shown modally by the recorder's host while a recorded page loads, so the user cannot act on
 	/// a page that is not complete yet; the host closes it when the page is loaded.
 	/// </summary>
-	public class Block2 : Form
+	public class BlockWindow : Form
 	{
-		public Block2()
+		public BlockWindow()
 		{
 			Label label = new Label();
 			label.Dock = DockStyle.Fill;
