@@ -1025,7 +1025,7 @@ namespace RecorderEngine {
                            || ((IHTMLInputElement)arg.srcElement).type.ToLower() == "image")
 					   || arg.srcElement is IHTMLButtonElement
                        || arg.srcElement is IHTMLAreaElement
-                       || (arg.keyCode == 13 && arg.srcElement is IHTMLInputElement && 
+                       || (arg.keyCode == (int)Keys.Enter && arg.srcElement is IHTMLInputElement && 
                             (((IHTMLInputElement)arg.srcElement).type.ToLower() == "text"
                             || ((IHTMLInputElement)arg.srcElement).type.ToLower() == "password"))))
 					{
@@ -1039,10 +1039,10 @@ namespace RecorderEngine {
 							elemItem = md.GetItemFromNode(arg.srcElement);
 							if (elemItem != null) {
 								if (elemItem.OnSubmit.ContainsEvent
-									&& (arg.keyCode == 13 || arg.keyCode == 32)) {
+									&& (arg.keyCode == (int)Keys.Enter || arg.keyCode == (int)Keys.Space)) {
 									createLastJSNav(elemItem, "onsubmit");
 								} else if (elemItem.OnClick.ContainsEvent
-									&& arg.keyCode == 13) {
+									&& arg.keyCode == (int)Keys.Enter) {
 									createLastJSNav(elemItem, "onclick");
 								} else if (elemItem.OnChange.ContainsEvent) {
 									createLastJSNav(elemItem, "onchange");
