@@ -365,11 +365,11 @@ namespace RecorderEngine
 			{
 				return true;
 			}
-			int len = (int)htDoc.frames.length;
+			int len = htDoc.frames.length;
 			object o;
 			for(int i = 0; i < len; i ++)
 			{
-				o = ((int)i);
+				o = i;
 				mshtml.IHTMLWindow2 el = (mshtml.IHTMLWindow2)htDoc.frames.item(ref o);
 				if(el == null || el.document == null || el.document.body == null || el.document.readyState != "complete")
 					return false;
@@ -1017,15 +1017,15 @@ namespace RecorderEngine
 												headers = headers + "Cookie: " + navItem.Cookies + "\r\n";
 											}
 											{
-												object ourl = (object)url;
+												object ourl = url;
 												// Pay attention - we eat frame name and feed it as target later
-												object oframe = (object)frameName;
-												object oPost = (object)pdata;
-												object oheader = (object)headers;
+												object oframe = frameName;
+												object oPost = pdata;
+												object oheader = headers;
 												go_next.Reset();
 												// Flag 4 is passed to Navigate2 as the navigation
 												// flags.
-												object flags = (object)4;
+												object flags = 4;
 												webBrowser.Navigate2(ref ourl, ref flags, ref oframe, ref oPost, ref oheader);
 											}
 										}
