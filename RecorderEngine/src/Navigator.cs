@@ -360,7 +360,6 @@ namespace RecorderEngine
 		/// </summary>
 		private bool checkframes(mshtml.HTMLDocument htDoc)
 		{
-			bool done = true;
 			if(htDoc.frames == null)
 			{
 				return true;
@@ -380,7 +379,7 @@ namespace RecorderEngine
 						return false;
 				}
 			}
-			return done;
+			return true;
 		}
 		/// <summary>
 		/// Walks embedded browser objects through the OLE container depth first and returns htDoc

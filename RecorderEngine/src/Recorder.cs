@@ -1103,7 +1103,6 @@ namespace RecorderEngine {
 		/// False as soon as any frame, at any depth, lacks a document or body.
 		/// </summary>
 		private bool checkframes(HTMLDocument htDoc) {
-			bool ret = true;
 			if (htDoc.frames == null) {
 				return true;
 			}
@@ -1123,7 +1122,7 @@ namespace RecorderEngine {
 					return false;
 				}
 			}
-			return ret;
+			return true;
 		}
 
 		/// <summary>
