@@ -398,13 +398,13 @@ namespace RecorderEngine
 				OleContInterop.IEnumUnknown puenmUnknown = null;
 				cont.EnumObjects(1,out puenmUnknown);
 				object vobj=null;
-				uint vobj1=0;
+				uint fetched=0;
 				SHDocVw.IWebBrowser2 wb2;
 				HTMLDocument doc;
 				do
 				{
-					puenmUnknown.RemoteNext(1,out vobj,out vobj1);
-					if(vobj1 > 0)
+					puenmUnknown.RemoteNext(1,out vobj,out fetched);
+					if(fetched > 0)
 					{
 						wb2 = (IWebBrowser2)vobj;
 						doc = findFrame(htDoc, wb2.Document as HTMLDocument);
@@ -413,7 +413,7 @@ namespace RecorderEngine
 							return doc;
 						}
 					}
-				}while(vobj1 > 0);
+				}while(fetched > 0);
 			}
 			catch
 			{
@@ -438,13 +438,13 @@ namespace RecorderEngine
 					OleContInterop.IEnumUnknown puenmUnknown = null;
 					cont.EnumObjects(1,out puenmUnknown);
 					object vobj=null;
-					uint vobj1=0;
+					uint fetched=0;
 					SHDocVw.IWebBrowser2 wb2;
 					mshtml.HTMLDocument retDoc;
 					do
 					{
-						puenmUnknown.RemoteNext(1,out vobj,out vobj1);
-						if(vobj1 > 0)
+						puenmUnknown.RemoteNext(1,out vobj,out fetched);
+						if(fetched > 0)
 						{
 							wb2 = (IWebBrowser2)vobj;
 							retDoc = getNamedFrame(frameName, wb2.Document as HTMLDocument);
@@ -453,7 +453,7 @@ namespace RecorderEngine
 								return retDoc;
 							}
 						}
-					}while(vobj1 > 0);
+					}while(fetched > 0);
 				}
 				catch
 				{
@@ -471,11 +471,11 @@ namespace RecorderEngine
 			IHTMLFormElement targForm = null;
 			try
 			{
-				IGetProcessor st_get = new WebCracker(navItem.Url);
-				IPostProcessor wk_post = new WebCracker();
+				IGetProcessor queryVars = new WebCracker(navItem.Url);
+				IPostProcessor postVars = new WebCracker();
 				if(navItem.PostDataString != null)
 				{
-					wk_post.SetData(navItem.PostDataString);
+					postVars.SetData(navItem.PostDataString);
 				}
 				int maxCount = 0;
 				IHTMLElementCollection forms = formsCont.forms;
@@ -503,11 +503,11 @@ namespace RecorderEngine
 								HTMLSelectElementClass input = el as HTMLSelectElementClass;
 								elName = input.name;
 							}
-							if(st_get.IsVariableExist(elName))
+							if(queryVars.IsVariableExist(elName))
 							{
 								count ++;
 							}
-							else if(wk_post.IsVariableExist(elName))
+							else if(postVars.IsVariableExist(elName))
 							{
 								count ++;
 							}
@@ -608,11 +608,11 @@ namespace RecorderEngine
 		/// </summary>
 		private void MakeRequestDataUpdate(Navigate navItem, IHTMLFormElement targForm)
 		{
-			IGetProcessor st_get = new WebCracker(navItem.Url);
-			IPostProcessor wk_post = new WebCracker();
+			IGetProcessor queryVars = new WebCracker(navItem.Url);
+			IPostProcessor postVars = new WebCracker();
 			if(navItem.PostDataString != null)
 			{
-				wk_post.SetData(navItem.PostDataString);
+				postVars.SetData(navItem.PostDataString);
 			}
 			foreach(IHTMLElement el in targForm)
 			{
@@ -621,19 +621,19 @@ namespace RecorderEngine
 					HTMLInputElementClass input = el as HTMLInputElementClass;
 					if(input.type == "hidden")
 					{
-						if(st_get.IsVariableExist(input.name))
+						if(queryVars.IsVariableExist(input.name))
 						{
-							st_get.SetVariableValue(input.name, input.value);
+							queryVars.SetVariableValue(input.name, input.value);
 						}
-						else if(wk_post.IsVariableExist(input.name))
+						else if(postVars.IsVariableExist(input.name))
 						{
-							wk_post.SetVariableValue(input.name, input.value);
+							postVars.SetVariableValue(input.name, input.value);
 						}
 					}
 				}
 			}
-			navItem.Url = ((WebCracker)st_get).AbsoluteUri;
-			navItem.PostDataString = wk_post.GetData();
+			navItem.Url = ((WebCracker)queryVars).AbsoluteUri;
+			navItem.PostDataString = postVars.GetData();
 		}
 		/// <summary>
 		/// Only cookie names already recorded on the item are refreshed from the browser's cookies
@@ -676,12 +676,12 @@ namespace RecorderEngine
 				OleContInterop.IEnumUnknown puenmUnknown = null;
 				cont.EnumObjects(1,out puenmUnknown);
 				object vobj=null;
-				uint vobj1=0;
+				uint fetched=0;
 				int childCount = 0;
 				while(true)
 				{
-					puenmUnknown.RemoteNext(1,out vobj,out vobj1);
-					if(vobj1 <= 0)
+					puenmUnknown.RemoteNext(1,out vobj,out fetched);
+					if(fetched <= 0)
 					{
 						break;
 					}
