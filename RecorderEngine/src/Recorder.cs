@@ -862,7 +862,7 @@ namespace RecorderEngine {
 		/// all enclosing form data at click time. Elements without any such handler leave lastJSNav
 		/// unchanged.
 		/// </summary>
-		private void createLastJSNav(ElementItem elemItem, string entType) {
+		private void createLastJSNav(ElementItem elemItem, string eventType) {
 			if (!elemItem.OnClick.ContainsEvent
 				&& !elemItem.OnSubmit.ContainsEvent
 				&& !elemItem.OnChange.ContainsEvent
@@ -880,21 +880,21 @@ namespace RecorderEngine {
 
 			// Form data is captured now, before the script can change or submit the fields.
 			ElementItem[] theForms = MainDocument.GetForms(elemItem);
-			FormDataContainer[] test = new FormDataContainer[theForms.Length];
+			FormDataContainer[] formsData = new FormDataContainer[theForms.Length];
 
 			for (int i=0; i<theForms.Length;i++) {
-				test[i] = new FormDataContainer();
-				theForms[i].GetChildsFormData(test[i]);
-				test[i].FormPath=theForms[i].Path;
-				test[i].FormName = ((IHTMLFormElement)theForms[i].Node).name;
+				formsData[i] = new FormDataContainer();
+				theForms[i].GetChildsFormData(formsData[i]);
+				formsData[i].FormPath=theForms[i].Path;
+				formsData[i].FormName = ((IHTMLFormElement)theForms[i].Node).name;
 			}
 
-			fn.FormData = test;
+			fn.FormData = formsData;
 
 			// An explicit event type overrides the handler priority order onclick > onsubmit >
 			// onchange > onmousedown > onmouseup.
-			if (entType != null) {
-				fn.EventType = entType;
+			if (eventType != null) {
+				fn.EventType = eventType;
 			} else if (elemItem.OnClick.ContainsEvent) {
 				fn.EventType = "onclick";
 			} else if (elemItem.OnSubmit.ContainsEvent) {
@@ -930,7 +930,7 @@ namespace RecorderEngine {
 		/// Same construction as createLastJSNav, but the result is returned and lastJSNav is left
 		/// unchanged.
 		/// </summary>
-		private FormNavigate createLastJSNavB(ElementItem elemItem, string entType) {
+		private FormNavigate createFormNavigate(ElementItem elemItem, string eventType) {
 			if (!elemItem.OnClick.ContainsEvent
 				&& !elemItem.OnSubmit.ContainsEvent
 				&& !elemItem.OnChange.ContainsEvent
@@ -946,19 +946,19 @@ namespace RecorderEngine {
 			fn.ElementPath = basePath+elemItem.Path;
 
 			ElementItem[] theForms = MainDocument.GetForms(elemItem);
-			FormDataContainer[] test = new FormDataContainer[theForms.Length];
+			FormDataContainer[] formsData = new FormDataContainer[theForms.Length];
 
 			for (int i=0; i<theForms.Length;i++) {
-				test[i] = new FormDataContainer();
-				theForms[i].GetChildsFormData(test[i]);
-				test[i].FormPath=theForms[i].Path;
-				test[i].FormName = ((IHTMLFormElement)theForms[i].Node).name;
+				formsData[i] = new FormDataContainer();
+				theForms[i].GetChildsFormData(formsData[i]);
+				formsData[i].FormPath=theForms[i].Path;
+				formsData[i].FormName = ((IHTMLFormElement)theForms[i].Node).name;
 			}
 
-			fn.FormData = test;
+			fn.FormData = formsData;
 
-			if (entType != null) {
-				fn.EventType = entType;
+			if (eventType != null) {
+				fn.EventType = eventType;
 			} else if (elemItem.OnClick.ContainsEvent) {
 				fn.EventType = "onclick";
 			} else if (elemItem.OnSubmit.ContainsEvent) {
@@ -997,11 +997,11 @@ namespace RecorderEngine {
 				ElementItem elemItem = md.GetItemFromNode(ielem);
 				if (elemItem != null) {
 					if (elemItem.OnSubmit.ContainsEvent) {
-						return createLastJSNavB(elemItem, "onsubmit");
+						return createFormNavigate(elemItem, "onsubmit");
 					} else if (elemItem.OnClick.ContainsEvent) {
-						return createLastJSNavB(elemItem, "onclick");
+						return createFormNavigate(elemItem, "onclick");
 					} else if (elemItem.OnChange.ContainsEvent) {
-						return createLastJSNavB(elemItem, "onchange");
+						return createFormNavigate(elemItem, "onchange");
 					} else {
 						break;
 					}
