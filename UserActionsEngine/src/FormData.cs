@@ -93,9 +93,7 @@ namespace UserActionsEngine
 		{
 			foreach(XmlNode node in elNode.ChildNodes)
 			{
-				// string.IsInterned returns null for strings that are not interned, and those fall
-				// to default. The literal case labels are interned, so the match still works.
-				switch(string.IsInterned(node.Name))
+				switch(node.Name)
 				{
 					case "name":
 						this.Name = node.InnerText;
@@ -217,7 +215,7 @@ namespace UserActionsEngine
 			foreach(XmlNode el in parent.ChildNodes)
 			{
 				// An element without a type attribute throws here; unknown types are ignored.
-				switch(string.IsInterned(el.Attributes["type"].Value))
+				switch(el.Attributes["type"].Value)
 				{
 					case "regular":
 						FormDataRegular fdr = new FormDataRegular();
@@ -297,7 +295,7 @@ namespace UserActionsEngine
 		{
 			foreach(XmlNode node in elNode.ChildNodes)
 			{
-				switch(string.IsInterned(node.Name))
+				switch(node.Name)
 				{
 					case "value":
 						Value = node.InnerText;
@@ -400,7 +398,7 @@ namespace UserActionsEngine
 		{
 			foreach(XmlNode node in elNode.ChildNodes)
 			{
-				switch(string.IsInterned(node.Name))
+				switch(node.Name)
 				{
 					case "name":
 						this.Name = node.InnerText;
@@ -488,7 +486,7 @@ namespace UserActionsEngine
 		{
 			foreach(XmlNode node in elNode.ChildNodes)
 			{
-				switch(string.IsInterned(node.Name))
+				switch(node.Name)
 				{
 					case "value":
 						Value = node.InnerText;
