@@ -344,8 +344,8 @@ namespace UserActionsEngine
 					// A checkbox or radio node is assumed to also implement IHTMLInputElement.
 					if(((IHTMLInputElement)node).type.ToLower().Equals("checkbox"))
 					{
-						FormDataCheckbox fdc2 = new FormDataCheckbox(((IHTMLInputElement)node).name, ((IHTMLInputElement)node).@checked, ((IHTMLInputElement)node).value);
-						fdc.Add(fdc2);
+						FormDataCheckbox fdcb = new FormDataCheckbox(((IHTMLInputElement)node).name, ((IHTMLInputElement)node).@checked, ((IHTMLInputElement)node).value);
+						fdc.Add(fdcb);
 					}
 					else if(((IHTMLInputElement)node).type.ToLower().Equals("radio"))
 					{
