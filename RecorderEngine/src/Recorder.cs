@@ -17,8 +17,8 @@ namespace RecorderEngine {
 	public delegate void OnBeforeNavigate(object sender, OnBeforeNavigateEventArg e);
 	public delegate void OnBeforeAddingNavigate(object sender, OnBeforeItemEventArg e);
 	public delegate void OnDocumentComplete(object sender, Navigate nav, SHDocVw.WebBrowser document, ref bool cancel);
-	public delegate void OnBeforeBlock(object sender, Block2 block);
-	public delegate void OnBeforeUnBlock(object sender, Block2 block);
+	public delegate void OnBeforeBlock(object sender, BlockWindow block);
+	public delegate void OnBeforeUnBlock(object sender, BlockWindow block);
 	public delegate void OnLogging(object sender, string e);
 
 	public class Recorder
@@ -143,7 +143,7 @@ namespace RecorderEngine {
 		private object syncMDoc;
 		private HTMLEventHandler htmlEvH;
 		private Hashtable adviced;
-		private Block2 blockWnd;
+		private BlockWindow blockWnd;
 		private object syncBlock;
 		private bool thisisfirstNavigate;
 		// A block window is asked for and not yet shown and closed.
@@ -501,7 +501,7 @@ namespace RecorderEngine {
 			if (this.inRec
 				&& EnableBlock) {
 				if (this.blockWnd==null) {
-					this.blockWnd = new Block2();
+					this.blockWnd = new BlockWindow();
 				}
 				if (this.blockWnd!=null
 					&& !this.blockWnd.Visible) {
@@ -862,7 +862,7 @@ namespace RecorderEngine {
 		/// all enclosing form data at click time. Elements without any such handler leave lastJSNav
 		/// unchanged.
 		/// </summary>
-		private void createLastJSNav(ElementItem elemItem, string entType) {
+		private void createLastJSNav(ElementItem elemItem, string eventType) {
 			if (!elemItem.OnClick.ContainsEvent
 				&& !elemItem.OnSubmit.ContainsEvent
 				&& !elemItem.OnChange.ContainsEvent
@@ -880,21 +880,21 @@ namespace RecorderEngine {
 
 			// Form data is captured now, before the script can change or submit the fields.
 			ElementItem[] theForms = MainDocument.GetForms(elemItem);
-			FormDataContainer[] test = new FormDataContainer[theForms.Length];
+			FormDataContainer[] formsData = new FormDataContainer[theForms.Length];
 
 			for (int i=0; i<theForms.Length;i++) {
-				test[i] = new FormDataContainer();
-				theForms[i].GetChildsFormData(test[i]);
-				test[i].FormPath=theForms[i].Path;
-				test[i].FormName = ((IHTMLFormElement)theForms[i].Node).name;
+				formsData[i] = new FormDataContainer();
+				theForms[i].GetChildsFormData(formsData[i]);
+				formsData[i].FormPath=theForms[i].Path;
+				formsData[i].FormName = ((IHTMLFormElement)theForms[i].Node).name;
 			}
 
-			fn.FormData = test;
+			fn.FormData = formsData;
 
 			// An explicit event type overrides the handler priority order onclick > onsubmit >
 			// onchange > onmousedown > onmouseup.
-			if (entType != null) {
-				fn.EventType = entType;
+			if (eventType != null) {
+				fn.EventType = eventType;
 			} else if (elemItem.OnClick.ContainsEvent) {
 				fn.EventType = "onclick";
 			} else if (elemItem.OnSubmit.ContainsEvent) {
@@ -930,7 +930,7 @@ namespace RecorderEngine {
 		/// Same construction as createLastJSNav, but the result is returned and lastJSNav is left
 		/// unchanged.
 		/// </summary>
-		private FormNavigate createLastJSNavB(ElementItem elemItem, string entType) {
+		private FormNavigate createFormNavigate(ElementItem elemItem, string eventType) {
 			if (!elemItem.OnClick.ContainsEvent
 				&& !elemItem.OnSubmit.ContainsEvent
 				&& !elemItem.OnChange.ContainsEvent
@@ -946,19 +946,19 @@ namespace RecorderEngine {
 			fn.ElementPath = basePath+elemItem.Path;
 
 			ElementItem[] theForms = MainDocument.GetForms(elemItem);
-			FormDataContainer[] test = new FormDataContainer[theForms.Length];
+			FormDataContainer[] formsData = new FormDataContainer[theForms.Length];
 
 			for (int i=0; i<theForms.Length;i++) {
-				test[i] = new FormDataContainer();
-				theForms[i].GetChildsFormData(test[i]);
-				test[i].FormPath=theForms[i].Path;
-				test[i].FormName = ((IHTMLFormElement)theForms[i].Node).name;
+				formsData[i] = new FormDataContainer();
+				theForms[i].GetChildsFormData(formsData[i]);
+				formsData[i].FormPath=theForms[i].Path;
+				formsData[i].FormName = ((IHTMLFormElement)theForms[i].Node).name;
 			}
 
-			fn.FormData = test;
+			fn.FormData = formsData;
 
-			if (entType != null) {
-				fn.EventType = entType;
+			if (eventType != null) {
+				fn.EventType = eventType;
 			} else if (elemItem.OnClick.ContainsEvent) {
 				fn.EventType = "onclick";
 			} else if (elemItem.OnSubmit.ContainsEvent) {
@@ -997,11 +997,11 @@ namespace RecorderEngine {
 				ElementItem elemItem = md.GetItemFromNode(ielem);
 				if (elemItem != null) {
 					if (elemItem.OnSubmit.ContainsEvent) {
-						return createLastJSNavB(elemItem, "onsubmit");
+						return createFormNavigate(elemItem, "onsubmit");
 					} else if (elemItem.OnClick.ContainsEvent) {
-						return createLastJSNavB(elemItem, "onclick");
+						return createFormNavigate(elemItem, "onclick");
 					} else if (elemItem.OnChange.ContainsEvent) {
-						return createLastJSNavB(elemItem, "onchange");
+						return createFormNavigate(elemItem, "onchange");
 					} else {
 						break;
 					}
@@ -1025,7 +1025,7 @@ namespace RecorderEngine {
                            || ((IHTMLInputElement)arg.srcElement).type.ToLower() == "image")
 					   || arg.srcElement is IHTMLButtonElement
                        || arg.srcElement is IHTMLAreaElement
-                       || (arg.keyCode == 13 && arg.srcElement is IHTMLInputElement && 
+                       || (arg.keyCode == (int)Keys.Enter && arg.srcElement is IHTMLInputElement && 
                             (((IHTMLInputElement)arg.srcElement).type.ToLower() == "text"
                             || ((IHTMLInputElement)arg.srcElement).type.ToLower() == "password"))))
 					{
@@ -1039,10 +1039,10 @@ namespace RecorderEngine {
 							elemItem = md.GetItemFromNode(arg.srcElement);
 							if (elemItem != null) {
 								if (elemItem.OnSubmit.ContainsEvent
-									&& (arg.keyCode == 13 || arg.keyCode == 32)) {
+									&& (arg.keyCode == (int)Keys.Enter || arg.keyCode == (int)Keys.Space)) {
 									createLastJSNav(elemItem, "onsubmit");
 								} else if (elemItem.OnClick.ContainsEvent
-									&& arg.keyCode == 13) {
+									&& arg.keyCode == (int)Keys.Enter) {
 									createLastJSNav(elemItem, "onclick");
 								} else if (elemItem.OnChange.ContainsEvent) {
 									createLastJSNav(elemItem, "onchange");
@@ -1103,7 +1103,6 @@ namespace RecorderEngine {
 		/// False as soon as any frame, at any depth, lacks a document or body.
 		/// </summary>
 		private bool checkframes(HTMLDocument htDoc) {
-			bool ret = true;
 			if (htDoc.frames == null) {
 				return true;
 			}
@@ -1123,7 +1122,7 @@ namespace RecorderEngine {
 					return false;
 				}
 			}
-			return ret;
+			return true;
 		}
 
 		/// <summary>
